@@ -1,0 +1,38 @@
+using Managers;
+using ScriptableObjects.CityEvents;
+
+namespace CityEventSystem.BadConditions.Disasters
+{
+    /// <summary>
+    /// Raises the trouble meter at the start of every turn while active.
+    /// </summary>
+    public class TroubleMagnet : Disaster
+    {
+        public TroubleMagnet(DisasterInfo disasterInfo) : base(disasterInfo) { }
+
+        public override void OnStart()
+        {
+            RunManager.OnTurnStartPermanentEvents.AddListener(Event);
+        }
+
+        public override void OnEnd()
+        { 
+            RunManager.OnTurnStartPermanentEvents.RemoveListener(Event);
+        }
+
+        private void Event()
+        {
+            CityEventsManager.Instance.IncreaseTroubleMeter();
+            Notify();
+        }
+        
+        /// <summary>
+        /// The turn-start listener isn't saved, so loading registers it again.
+        /// </summary>
+        public override void Load(SaveSystem.DataTypes.EventData data)
+        {
+            base.Load(data);
+            OnStart();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using CardSystem;
+using Classes;
+using Managers;
+using ScriptableObjects.CityEvents;
+
+namespace CityEventSystem.BadConditions.Disasters
+{
+    public class UncontrolledMigration : Disaster
+    {
+        private readonly int _id;
+        /// <summary>
+        /// The resources argument is not stored.
+        /// </summary>
+        public UncontrolledMigration(DisasterInfo titleAndText, int cardId, CityResources resources) : base(titleAndText)
+        {
+            _id = cardId;
+        }
+
+        /// <summary>
+        /// Each turn adds a card of the given id to the hand and drains one random resource.
+        /// </summary>
+        public override void OnEveryTurn()
+        {
+            HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(_id), true);
+            var randomResource = CityResources.RandomOne();
+            ResourceManager.Instance.SpendResource(randomResource);
+            
+            Notify();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using CardSystem;
+using CardSystem.Cards;
+using CityEventSystem.Interfaces;
+using Classes;
+using ScriptableObjects.CityEvents;
+using UI;
+
+namespace CityEventSystem.BadConditions.Troubles
+{
+	/// <summary>
+	/// Makes one random card in hand cost one more.
+	/// </summary>
+	public class MarkedUp : Trouble
+	{
+		public MarkedUp(TroubleInfo troubleInfo) : base(troubleInfo)
+		{
+		}
+
+		public override void OnStart()
+		{
+			// Assumes the hand is not empty.
+			Card card = HandManager.Instance.Hand.PickRandom();
+			
+			card.ChangeCostBy(1, 0, CardColor.Blue);
+		}
+	}
+}

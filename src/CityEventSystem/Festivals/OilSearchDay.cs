@@ -1,0 +1,35 @@
+using CardSystem;
+using Classes;
+using Managers;
+using SaveSystem.DataTypes;
+using ScriptableObjects.CityEvents;
+
+namespace CityEventSystem.Festivals
+{
+    public class OilSearchDay : Festival
+    {
+        public OilSearchDay(FestivalInfo titleAndText) : base(titleAndText)
+        {
+        }
+
+        /// <summary>
+        /// Adds three cards of id 2043 to the hand.
+        /// </summary>
+        public override void OnStart()
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(2043), true);
+            }
+        }
+        
+        /// <summary>
+        /// Loading calls OnStart again, so the three cards are added once more.
+        /// </summary>
+        public override void Load(EventData data)
+        {
+            base.Load(data);
+            OnStart();
+        }
+    }
+}

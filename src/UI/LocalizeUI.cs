@@ -1,0 +1,21 @@
+using Interfaces;
+using Managers;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+
+namespace UI
+{
+    [RequireComponent(typeof(TMP_Text))]
+    public class LocalizeUI : MonoBehaviour, ILocalize
+    {
+        public string id;
+        public void Localize()
+        {
+            string newStr = LocalizationManager.Instance.GetFromTable(id);
+            // An empty lookup leaves the existing text in place instead of blanking the label.
+            if (newStr != string.Empty)
+                GetComponent<TMP_Text>().text = newStr;
+        }
+    }
+}
