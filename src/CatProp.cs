@@ -3,9 +3,7 @@ using Managers;
 using GridSystem;
 using System;
 using UnityEngine.SceneManagement;
-using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using UnityEngine.Playables;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 

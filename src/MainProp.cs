@@ -1,11 +1,8 @@
 using UnityEngine;
 using Managers;
-using UnityEngine.UIElements;
-using UnityEngine.Animations.Rigging;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.Rendering;
 using UnityEngine.EventSystems;
 
 

@@ -2,9 +2,6 @@ using DG.Tweening;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
-using BaseDefinition;
-using static Firstpass_Enum;
-using UnityEngine.Playables;
 
 
 /// <summary>

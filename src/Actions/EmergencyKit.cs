@@ -1,6 +1,5 @@
 using CardSystem;
 using CityEventSystem;
-using CityEventSystem.BadConditions.Controls;
 using CityEventSystem.BadConditions.Disasters;
 using Interfaces;
 using Managers;

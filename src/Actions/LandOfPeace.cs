@@ -4,7 +4,6 @@ using CityEventSystem.Festivals;
 using Classes;
 using Interfaces;
 using Managers;
-using SaveSystem.Data;
 using SaveSystem.DataTypes;
 using ScriptableObjects;
 using UnityEngine;

@@ -1,8 +1,8 @@
+using Classes;
 using Interfaces;
 using Managers;
 using SaveSystem.DataTypes;
 using ScriptableObjects;
-using UI.Panels;
 using UnityEngine;
 
 namespace Actions

@@ -7,11 +7,8 @@ using Classes;
 using Interfaces;
 using Managers;
 using PerkSystem;
-using PopupSystem;
 using SaveSystem.DataTypes;
 using ScriptableObjects;
-using UI.Panels;
-using UI.Windows;
 using UnityEngine;
 
 namespace Actions

@@ -4,7 +4,6 @@ using CardSystem.Cards;
 using Enums;
 using Interfaces;
 using Managers;
-using PopupSystem;
 using SaveSystem.DataTypes;
 using ScriptableObjects;
 

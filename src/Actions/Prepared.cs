@@ -3,7 +3,6 @@ using CityEventSystem;
 using Enums;
 using Interfaces;
 using Managers;
-using PopupSystem;
 using ScriptableObjects;
 using UnityEngine.Events;
 

@@ -2,15 +2,12 @@ using CardSystem;
 using CardSystem.Cards;
 using CityEventSystem.BadConditions.Disasters;
 using Classes;
-using DefaultNamespace;
 using Enums;
 using Interfaces;
 using Managers;
-using PopupSystem.Builder;
 using SaveSystem.DataTypes;
 using ScriptableObjects.CityEvents;
 using UI;
-using UI.Windows;
 using UnityEngine;
 using UnityEngine.Events;
 

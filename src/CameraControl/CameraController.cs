@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Classes;
 using Environment;
+using GridSystem;
 using Managers;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,4 +1,5 @@
 using CardSystem.Cards;
+using Classes;
 using GridSystem;
 using Interfaces;
 using UnityEngine;

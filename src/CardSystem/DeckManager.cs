@@ -355,12 +355,12 @@ namespace CardSystem
         {
             return allCards.FindCards(type);
         } 
-        public List<CardInfo> FindCards(CardSet set, bool stickyInclude)
+        public List<CardInfo> FindCards(CardSet set, bool stickyInclude = false)
         {
             return allCards.FindCards(set, stickyInclude);
         }
 
-        public List<CardInfo> FindCards(List<CardSet> sets, bool stickyInclude)
+        public List<CardInfo> FindCards(List<CardSet> sets, bool stickyInclude = false)
         {
             return allCards.FindCards(sets, stickyInclude);
         }

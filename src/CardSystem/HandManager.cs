@@ -671,7 +671,7 @@ namespace CardSystem
             UpdateSlotsPosition();
         }
 
-        public void DiscardCard(Card card, bool played = false)
+        public void DiscardCard(Card card = null, bool played = false)
         {
             if (CardCount < 1)
             {

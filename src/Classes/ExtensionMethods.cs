@@ -81,7 +81,7 @@ namespace Classes
         /// <summary>
         /// Returns null when no card qualifies; on equal cost the earliest card wins.
         /// </summary>
-        public static Card FindMostCheapestCard(this List<Card> cards, bool stickyIncluded)
+        public static Card FindMostCheapestCard(this List<Card> cards, bool stickyIncluded = true)
         {
             // Filtering builds a new list, so the caller's list is never changed.
             if (!stickyIncluded) cards = cards.Where(c => !c.Sticky).ToList();

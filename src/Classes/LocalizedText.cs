@@ -1,5 +1,4 @@
 using System;
-using Data.Scripts;
 using Managers;
 using NaughtyAttributes;
 using UnityEngine;

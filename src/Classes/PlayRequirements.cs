@@ -1,4 +1,3 @@
-using Data.Scripts;
 using NaughtyAttributes;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Data.Scripts;
 
 namespace Classes
 {

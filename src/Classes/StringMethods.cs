@@ -74,7 +74,7 @@ namespace Classes
         /// and as written, so "#WATER", "#water" and "#Water" all match. Mixed-case spellings not
         /// in Rules stay as plain text.
         /// </summary>
-        public static string HandleIcons(string text)
+        public static string HandleIcons(this string text)
         {
             var retText = text;
             foreach (var pair in Rules)
@@ -93,7 +93,7 @@ namespace Classes
             return HandleCardNames(HandlePerkNames(text, CardNameColors), CardNameColors);
         }
 
-        public static string HandleNames(string text, Color color)
+        public static string HandleNames(this string text, Color color)
         {
             return HandleCardNames(HandlePerkNames(text, color), color);
         }
@@ -326,7 +326,7 @@ namespace Classes
         {
             return Managers.SettingsManager.Instance.Language switch
             {
-                Enums.GameLanguage.English => value + "%",
+                Enums.Language.English => value + "%",
                 _ => "%" + value
             };
         }
@@ -601,7 +601,7 @@ namespace Classes
         /// Returns distinct (perk text, "title ($cost)") pairs for the referenced perks, so a perk
         /// mentioned twice is listed once.
         /// </summary>
-        public static (string, string)[] FindInfosInText(string text)
+        public static (string, string)[] FindInfosInText(this string text)
         {
             List<(string, string)> ret = new();
             foreach (Match m in Regex.Matches(text, PerkRegexPattern))
@@ -634,12 +634,12 @@ namespace Classes
             return HaveCardInfo(text) || HavePerkInfo(text);
         }
 
-        public static bool HaveCardInfo(string text)
+        public static bool HaveCardInfo(this string text)
         {
             return Regex.Matches(text, CardRegexPattern).Count > 0;
         }
 
-        public static bool HavePerkInfo(string text)
+        public static bool HavePerkInfo(this string text)
         {
             return Regex.Matches(text, PerkRegexPattern).Count > 0;
         }

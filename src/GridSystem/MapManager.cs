@@ -3,7 +3,6 @@ using System.Linq;
 using CameraControl;
 using CardSystem;
 using CardSystem.Cards;
-using CardSystem.Effects;
 using Classes;
 using DG.Tweening;
 using Enums;

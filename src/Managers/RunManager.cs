@@ -4,7 +4,6 @@ using System.Linq;
 using CardSystem;
 using CardSystem.Cards;
 using CityEventSystem;
-using CityEventSystem.Events;
 using Classes;
 using DG.Tweening;
 using GridSystem;
@@ -137,10 +136,10 @@ namespace Managers
                 // as regular and the extra cards as bonus.
                 if (cardDrawCount + _additionalCardDrawCount < 1) return;
 
-                DeckManager.Instance.DrawCard(cardDrawCount, isBonus: false, pickChanceAdd: false);
+                DeckManager.Instance.DrawCard(cardDrawCount, false);
 
                 if (_additionalCardDrawCount > 0)
-                    DeckManager.Instance.DrawCard(_additionalCardDrawCount, isBonus: true, pickChanceAdd: false);
+                    DeckManager.Instance.DrawCard(_additionalCardDrawCount, true);
             });
 
             OnTurnStartPermanentEvents.AddListener(StartPickController);

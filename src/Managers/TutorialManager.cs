@@ -6,7 +6,6 @@ using CityEventSystem.BadConditions.Disasters;
 using Enums;
 using GridSystem;
 using Interfaces;
-using UI.Overlays;
 using UI.UIPanels;
 using UnityEngine;
 using UnityEngine.Events;

@@ -36,7 +36,7 @@ namespace UI
                 text.text += $"{SetColorToText($"-{safeBonus}#Tm", safety)}";
             }
             // Icon tags in the text are resolved after all colored parts are joined.
-            text.text = HandleIcons(text.text);
+            text.text = StringMethods.HandleIcons(text.text);
         }
 
         public TMP_Text GetText()

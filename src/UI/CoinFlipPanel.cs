@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CardSystem;
 using CardSystem.Cards;
-using Data;
 using Enums;
 using Interfaces;
 using Managers;

@@ -13,7 +13,7 @@ namespace UI
     {
         public bool StringInfoDisplayable() { return true; }
 
-        public (string context, string header)[] PointerInfo()
+        public (string, string)[] PointerInfo()
         {
             // Reads the active goal on every call, so the tooltip tracks current progress; it
             // assumes a goal is active.

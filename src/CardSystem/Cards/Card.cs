@@ -12,7 +12,6 @@ using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using AudioType = Enums.AudioType;
 
 namespace CardSystem.Cards
 {
@@ -278,6 +277,8 @@ namespace CardSystem.Cards
             _additionalCost += value;
             UpdateCardUI();
         }
+
+        public void ChangeCostBy(int value, int min, CardColor color) => ChangeCostBy(value, min);
 
         public void ResetCost()
         {

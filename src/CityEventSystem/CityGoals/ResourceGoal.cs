@@ -1,5 +1,5 @@
 using System.Linq;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using ScriptableObjects.CityEvents;
 
 namespace CityEventSystem.CityGoals

@@ -1,6 +1,6 @@
 using CardSystem;
 using CardSystem.Cards;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using ScriptableObjects.CityEvents;
 
 namespace CityEventSystem.CityGoals

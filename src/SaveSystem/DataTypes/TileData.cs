@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Enums;
-using Polyminos;
 using UnityEngine;
 
 namespace SaveSystem.DataTypes

@@ -1,6 +1,6 @@
 using Classes;
 using UnityEngine;
-using static Enums;
+using Enums;
 
 namespace ScriptableObjects.CityEvents
 {

@@ -123,10 +123,10 @@ namespace Steamworks.NET
         {
             switch (cityEvent)
             {
-                case Festivals.April23:
+                case CityEventSystem.Festivals.April23:
                     SteamAchievementManager.Instance.April23();
                     return;
-                case Festivals.KPopFest:
+                case CityEventSystem.Festivals.KPopFest:
                     SteamAchievementManager.Instance.KPop();
                     break;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Classes;
-using KBCore.Refs;
 using Managers;
 using ScriptableObjects.CardInfos;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Interfaces;
-using KBCore.Refs;
 using Managers;
 using UnityEngine;
 

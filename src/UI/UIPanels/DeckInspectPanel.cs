@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CardSystem.Cards;
 using Classes;
 using DG.Tweening;
-using KBCore.Refs;
 using Managers;
 using TMPro;
 using UnityEngine;

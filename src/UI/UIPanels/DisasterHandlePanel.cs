@@ -3,8 +3,6 @@ using CityEventSystem;
 using CityEventSystem.BadConditions.Disasters;
 using DG.Tweening;
 using Interfaces;
-using KBCore.Refs;
-using ScriptableObjects.EventScripts;
 using SaveSystem.DataTypes;
 using TMPro;
 using UnityEngine;

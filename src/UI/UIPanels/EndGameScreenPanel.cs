@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using KBCore.Refs;
 using Managers;
 using ScriptableObjects;
 using TMPro;

@@ -209,7 +209,7 @@ namespace UI.UIPanels
             }
 
             var enlargeActive = MapManager.Instance.MapEnlargeActive && 
-                                MapManager.Instance.EnlargeType == ModeSystem.MapEnlargeType.EmptyTile;
+                                MapManager.Instance.EnlargeType == Enums.ModeSystem.MapEnlargeType.EmptyTile;
             foreach (var go in enlargePanels)
             {
                 go.SetActive(enlargeActive);

@@ -1,4 +1,4 @@
-using CityEventSystem.Interfaces;
+using Interfaces;
 using PerkSystem;
 using ScriptableObjects.CityEvents;
 

@@ -1,4 +1,4 @@
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using Managers;
 using PerkSystem;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CardSystem;
 using CardSystem.Cards;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using SaveSystem.DataTypes;
 using ScriptableObjects.CityEvents;

@@ -1,4 +1,4 @@
-using CityEventSystem.Interfaces;
+using Interfaces;
 using DG.Tweening;
 using ScriptableObjects.CityEvents;
 using UnityEngine;

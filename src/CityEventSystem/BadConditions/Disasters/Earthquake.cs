@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using DG.Tweening;
 using GridSystem.GridStates;

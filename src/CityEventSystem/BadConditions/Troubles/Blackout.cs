@@ -1,5 +1,5 @@
 using System;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using Managers;
 using ScriptableObjects.CityEvents;

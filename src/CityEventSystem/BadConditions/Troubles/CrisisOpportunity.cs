@@ -1,9 +1,8 @@
 using CardSystem;
 using CardSystem.Cards;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using CityEventSystem.BadConditions.Disasters;
 using Classes;
-using Controls;
 using DG.Tweening;
 using Managers;
 using PerkSystem;

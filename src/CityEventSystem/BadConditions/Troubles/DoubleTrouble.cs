@@ -1,5 +1,5 @@
 using CityEventSystem.BadConditions.Disasters;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using Managers;
 using ScriptableObjects.CityEvents;

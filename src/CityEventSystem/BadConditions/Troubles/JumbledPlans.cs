@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using CardSystem;
 using CardSystem.Cards;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using ScriptableObjects.CityEvents;
 using UnityEngine;

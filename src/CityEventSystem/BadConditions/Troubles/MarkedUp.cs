@@ -1,6 +1,6 @@
 using CardSystem;
 using CardSystem.Cards;
-using CityEventSystem.Interfaces;
+using Interfaces;
 using Classes;
 using ScriptableObjects.CityEvents;
 using UI;

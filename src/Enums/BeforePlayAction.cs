@@ -1,0 +1,11 @@
+namespace Enums
+{
+    public enum BeforePlayAction
+    {
+        DirectPlay,
+        Confirm,
+        DiscardCard,
+        DestroyCard,
+        DuplicateCard
+    }
+}

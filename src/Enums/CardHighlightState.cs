@@ -1,0 +1,9 @@
+namespace Enums
+{
+    public enum CardHighlightState
+    {
+        Default,
+        Playable,
+        Blocked
+    }
+}

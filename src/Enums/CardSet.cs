@@ -1,0 +1,13 @@
+namespace Enums
+{
+    public enum CardSet
+    {
+        A,
+        B,
+        C,
+        D,
+        E,
+        I,
+        T
+    }
+}

@@ -1,0 +1,11 @@
+namespace Enums
+{
+    public enum DestroyType
+    {
+        None,
+        OnCardPlay,
+        OnDiscard,
+        OnCoinHead,
+        OnCoinTail
+    }
+}

@@ -1,0 +1,9 @@
+namespace Enums.ModeSystem
+{
+    public enum MapEnlargeType
+    {
+        Turn,
+        EmptyTile,
+        FilledRate
+    }
+}

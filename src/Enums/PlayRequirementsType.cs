@@ -1,0 +1,14 @@
+namespace Enums
+{
+    public enum PlayRequirementsType
+    {
+        PlayedCardInTurn,
+        PlayedBuildingCardInTurn,
+        MaxCardInHand,
+        MinCardInHand,
+        CountOfResourceOwned,
+        CountOfCardsInDiscardPile,
+        OfficerCount,
+        TypeCardsInDiscardPile
+    }
+}

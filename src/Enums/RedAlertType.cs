@@ -1,0 +1,14 @@
+namespace Enums
+{
+    public enum RedAlertType
+    {
+        None,
+        LowWater,
+        LowEle,
+        LowEnv,
+        LowSafety,
+        Education,
+        Industry,
+        Tourism
+    }
+}

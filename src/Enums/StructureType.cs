@@ -1,0 +1,9 @@
+namespace Enums
+{
+    public enum StructureType
+    {
+        None,
+        Building,
+        Road
+    }
+}

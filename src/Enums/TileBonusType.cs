@@ -1,0 +1,10 @@
+namespace Enums
+{
+    public enum TileBonusType
+    {
+        PositiveEnvironment = 0,
+        NegativeEnvironment = 1,
+        SafetyBonus = 2,
+        None
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IArrowInputUI
+    {
+        public void OnArrowKey(bool down);
+    }
+}

@@ -1,0 +1,9 @@
+using CardSystem.Cards;
+
+namespace Interfaces
+{
+    public interface ICardDestroyEvent
+    {
+        public void OnCardDestroy(Card card);
+    }
+}

@@ -1,0 +1,9 @@
+using CardSystem.Cards;
+
+namespace Interfaces
+{
+    public interface ICardDiscardEvent
+    {
+        public void OnCardDiscard(Card card);
+    }
+}

@@ -1,0 +1,9 @@
+using CityEventSystem;
+
+namespace Interfaces
+{
+    public interface ICityEventHandler
+    {
+        public void OnCityEventAction(CityEvent cityEvent);
+    }
+}

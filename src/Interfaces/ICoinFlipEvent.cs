@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface ICoinFlipEvent
+    {
+        public void OnFlip(bool head);
+    }
+}

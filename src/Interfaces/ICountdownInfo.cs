@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface ICountdownInfo
+    {
+        public int GetCountdown();
+    }
+}

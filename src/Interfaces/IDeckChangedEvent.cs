@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IDeckChangedEvent
+    {
+        public void OnDeckChanged();
+    }
+}

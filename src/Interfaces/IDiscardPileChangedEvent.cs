@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IDiscardPileChangedEvent
+    {
+        public void OnPileChanged();
+    }
+}

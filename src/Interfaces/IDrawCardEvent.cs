@@ -1,0 +1,9 @@
+using CardSystem.Cards;
+
+namespace Interfaces
+{
+    public interface IDrawCardEvent
+    {
+        public void OnDrawCard(Card card, bool additional);
+    }
+}

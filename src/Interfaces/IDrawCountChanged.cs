@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IDrawCountChanged
+    {
+        public void OnDrawCountChanged();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IEndGameCardPlayedEvent
+    {
+        public void OnEndGameCardPlayed();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IEventStringInfo
+    {
+        public string GetInfo();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IGameOverEvent
+    {
+        public void OnGameOver();
+    }
+}

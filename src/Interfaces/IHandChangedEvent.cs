@@ -1,0 +1,7 @@
+namespace Interfaces
+{
+    public interface IHandChangedEvent
+    {
+        public void OnHandChanged();
+    }
+}
