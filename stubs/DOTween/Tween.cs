@@ -1,8 +1,8 @@
 // Stand-in for DOTween: tweens (Tween, Tweener, TweenerCore), the DOTween manager and its hidden frame runner.
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using DG.Tweening.Core;
+using StandIn;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -295,11 +295,10 @@ namespace DG.Tweening
         }
 
         // A tween starts on the frame after the one that created it. An exception from an
-        // OnComplete callback is rethrown after the other tweens had their frame.
+        // OnComplete callback is reported like any game exception, and the other tweens go on.
         internal static void Step(float dt)
         {
             int frame = Time.frameCount;
-            ExceptionDispatchInfo error = null;
             foreach (Tween tween in Tweens.ToArray())
             {
                 if (tween.Killed)
@@ -322,11 +321,10 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     tween.Killed = true;
-                    error ??= ExceptionDispatchInfo.Capture(e);
+                    Engine.ReportException(e);
                 }
             }
             Tweens.RemoveAll(t => t.Killed);
-            error?.Throw();
         }
 
         public static int KillAll(bool complete = false)

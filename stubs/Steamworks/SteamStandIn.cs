@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Runtime.ExceptionServices;
+using StandIn;
 using UnityEngine;
 
 namespace Steamworks
@@ -166,13 +166,12 @@ namespace Steamworks
             Pending.Add((Time.frameCount, action));
         }
 
-        // An exception from a callback is rethrown after the other due callbacks ran.
+        // An exception from a callback is reported like any game exception, and the other callbacks still run.
         internal static void Dispatch()
         {
             int frame = Time.frameCount;
             var due = Pending.FindAll(p => p.Frame != frame);
             Pending.RemoveAll(p => p.Frame != frame);
-            ExceptionDispatchInfo error = null;
             foreach ((int Frame, Action Run) item in due)
             {
                 try
@@ -181,10 +180,9 @@ namespace Steamworks
                 }
                 catch (Exception e)
                 {
-                    error ??= ExceptionDispatchInfo.Capture(e);
+                    Engine.ReportException(e);
                 }
             }
-            error?.Throw();
         }
 
         internal static bool GetStat(string name, out int data)
