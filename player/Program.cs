@@ -6,7 +6,17 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("player: no scenes yet");
+            var player = new Player();
+            player.Start();
+            string line;
+            while (!player.Ended && (line = Console.ReadLine()) != null)
+            {
+                if (!player.Execute(line))
+                {
+                    break;
+                }
+            }
+
             return 0;
         }
     }

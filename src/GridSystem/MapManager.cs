@@ -760,7 +760,7 @@ namespace GridSystem
                 .ToList().Count;
 
             // Each unlocked main building moves the index up by one.
-            var mainStructure = mainStructures[Mathf.Clamp(unlockCount, 0, mainStructures.Length)];
+            var mainStructure = mainStructures[Mathf.Clamp(unlockCount, 0, mainStructures.Length - 1)];
             // The main structure is centred. On a 5x5 map with a 3x3 structure, the origin is
             // (1,1).
             var structurePosition = (mapSize - mainStructure.size) / 2;

@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// Does the engine's part for a player: loads the scenes, runs the frames and turns typed
+    /// commands into the player's input. Each command is followed by 0.5 s of game time.
+    /// </summary>
+    public class Player
+    {
+        private const float CommandTime = 0.5f;
+        private GameObject _hovered;
+
+        public bool Ended { get; private set; }
+
+        public void Start()
+        {
+            Engine.Reset();
+            InputSystem.StandInReset();
+            Steamworks.SteamStandIn.Reset();
+            Kit.Clear();
+            Assets.Clear();
+            Engine.SceneBuilder = Scenes.Build;
+            Scenes.Orders();
+            Engine.LoadScene(0);
+            Engine.RunFor(CommandTime);
+            Ended = Engine.QuitRequested;
+        }
+
+        /// <summary>Runs one typed command; false once the program should end.</summary>
+        public bool Execute(string line)
+        {
+            var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || Ended)
+            {
+                return !Ended;
+            }
+
+            try
+            {
+                if (!Command(parts[0], parts.Skip(1).ToArray()))
+                {
+                    Ended = true;
+                    return false;
+                }
+            }
+            catch (PlayerError e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+            catch (Exception e)
+            {
+                Engine.ReportException(e);
+            }
+
+            if (parts[0] != "wait")
+            {
+                Engine.RunFor(CommandTime);
+            }
+
+            Ended = Engine.QuitRequested;
+            return !Ended;
+        }
+
+        private bool Command(string name, string[] args)
+        {
+            switch (name)
+            {
+                case "screen":
+                    Screen();
+                    break;
+                case "click":
+                    Click(Find(Arg(args, 0)));
+                    break;
+                case "hover":
+                    Hover(Find(Arg(args, 0)));
+                    break;
+                case "type":
+                    var field = Component<TMP_InputField>(Find(Arg(args, 0)));
+                    if (!field.StandInType(args.Length > 1 ? args[1] : ""))
+                    {
+                        throw new PlayerError(args[0] + " does not take text");
+                    }
+
+                    break;
+                case "set":
+                    Set(Find(Arg(args, 0)), Arg(args, 1));
+                    break;
+                case "key":
+                    Key(Arg(args, 0), args.Length > 1 ? args[1] : null);
+                    break;
+                case "tile":
+                case "point":
+                    Tile(Number(Arg(args, 0)), Number(Arg(args, 1)), name == "tile");
+                    break;
+                case "wait":
+                    Engine.RunFor(Number(Arg(args, 0)));
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    throw new PlayerError("unknown command " + name);
+            }
+
+            return true;
+        }
+
+        private static string Arg(string[] args, int index)
+        {
+            if (args.Length <= index)
+            {
+                throw new PlayerError("missing argument");
+            }
+
+            return args[index];
+        }
+
+        private static float Number(string text)
+        {
+            if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+            {
+                throw new PlayerError("not a number: " + text);
+            }
+
+            return value;
+        }
+
+        private static T Component<T>(GameObject go) where T : Component
+        {
+            var component = go.GetComponent<T>();
+            if (component == null)
+            {
+                throw new PlayerError(go.name + " has no " + typeof(T).Name);
+            }
+
+            return component;
+        }
+
+        // ---- screen ----
+
+        private static IEnumerable<Transform> ActiveChildren(Transform parent)
+        {
+            var children = parent == null
+                ? Engine.Roots.Select(g => g.transform)
+                : parent.Cast<Transform>();
+            return children.Where(t => t.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>The segment of a path: the name, and #n when active siblings share it.</summary>
+        private static string Segment(Transform t)
+        {
+            var same = ActiveChildren(t.parent).Where(s => s.name == t.name).ToList();
+            return same.Count > 1 ? t.name + "#" + (same.IndexOf(t) + 1) : t.name;
+        }
+
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? Segment(t) : PathOf(t.parent) + "/" + Segment(t);
+        }
+
+        private static void Screen()
+        {
+            foreach (var root in ActiveChildren(null).ToList())
+            {
+                Print(root);
+            }
+        }
+
+        private static void Print(Transform t)
+        {
+            var line = Describe(t.gameObject);
+            if (line != null)
+            {
+                Console.WriteLine(line);
+            }
+
+            foreach (var child in ActiveChildren(t).ToList())
+            {
+                Print(child);
+            }
+        }
+
+        private static string Describe(GameObject go)
+        {
+            var path = PathOf(go.transform);
+            if (go.TryGetComponent(out TMP_InputField input)) return $"{path}: \"{input.text}\"";
+            if (go.TryGetComponent(out TMP_Dropdown dropdown))
+            {
+                var option = dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "";
+                return $"{path}: {dropdown.value} {option}";
+            }
+
+            if (go.TryGetComponent(out Toggle toggle)) return $"{path}: {(toggle.isOn ? "on" : "off")}";
+            if (go.TryGetComponent(out Slider slider)) return $"{path}: {slider.value.ToString(CultureInfo.InvariantCulture)}";
+            if (go.TryGetComponent(out Button button)) return button.interactable ? $"[{path}]" : $"[{path} x]";
+            if (go.TryGetComponent(out TMP_Text text) && text.enabled && !string.IsNullOrWhiteSpace(text.text))
+            {
+                return $"{path}: {text.text.Replace("\n", " / ")}";
+            }
+
+            return null;
+        }
+
+        // ---- finding objects ----
+
+        private static IEnumerable<Transform> AllActive()
+        {
+            var stack = new Stack<Transform>(ActiveChildren(null).Reverse());
+            while (stack.Count > 0)
+            {
+                var t = stack.Pop();
+                yield return t;
+                foreach (var child in ActiveChildren(t).Reverse())
+                {
+                    stack.Push(child);
+                }
+            }
+        }
+
+        private static (string name, int index) Split(string segment)
+        {
+            var hash = segment.LastIndexOf('#');
+            return hash > 0 && int.TryParse(segment.Substring(hash + 1), out var n)
+                ? (segment.Substring(0, hash), n)
+                : (segment, 0);
+        }
+
+        /// <summary>
+        /// A unique active name, or a path a/b/c from any object named a down its children; c#2
+        /// is the second active child named c.
+        /// </summary>
+        public static GameObject Find(string spec)
+        {
+            var segments = spec.Split('/');
+            var (first, firstIndex) = Split(segments[0]);
+            var found = AllActive().Where(t => t.name == first).ToList();
+            if (firstIndex > 0)
+            {
+                found = found.Count >= firstIndex ? new List<Transform> { found[firstIndex - 1] } : new List<Transform>();
+            }
+
+            foreach (var segment in segments.Skip(1))
+            {
+                var (name, index) = Split(segment);
+                found = found.SelectMany(t =>
+                {
+                    var named = ActiveChildren(t).Where(c => c.name == name).ToList();
+                    return index == 0 ? named : named.Skip(index - 1).Take(1);
+                }).ToList();
+            }
+
+            if (found.Count == 0)
+            {
+                throw new PlayerError("no active object " + spec);
+            }
+
+            if (found.Count > 1)
+            {
+                throw new PlayerError($"{spec} names {found.Count} objects: " +
+                                      string.Join(", ", found.Take(4).Select(t => PathOf(t))));
+            }
+
+            return found[0].gameObject;
+        }
+
+        // ---- input ----
+
+        private static PointerEventData Pointer()
+        {
+            return new PointerEventData(EventSystem.current)
+            {
+                button = PointerEventData.InputButton.Left,
+                position = Engine.MousePosition,
+            };
+        }
+
+        private void Hover(GameObject target)
+        {
+            if (_hovered == target)
+            {
+                return;
+            }
+
+            if (_hovered != null)
+            {
+                ExecuteEvents.Execute(_hovered, Pointer(), ExecuteEvents.pointerExitHandler);
+            }
+
+            _hovered = target;
+            GraphicRaycaster.Hovered = target;
+            var handler = ExecuteEvents.GetEventHandler<IPointerEnterHandler>(target);
+            if (handler != null)
+            {
+                ExecuteEvents.Execute(handler, Pointer(), ExecuteEvents.pointerEnterHandler);
+            }
+        }
+
+        private void Click(GameObject target)
+        {
+            Hover(target);
+            var down = ExecuteEvents.GetEventHandler<IPointerDownHandler>(target);
+            if (down != null)
+            {
+                ExecuteEvents.Execute(down, Pointer(), ExecuteEvents.pointerDownHandler);
+            }
+
+            var up = ExecuteEvents.GetEventHandler<IPointerUpHandler>(target);
+            if (up != null)
+            {
+                ExecuteEvents.Execute(up, Pointer(), ExecuteEvents.pointerUpHandler);
+            }
+
+            var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            if (click == null)
+            {
+                throw new PlayerError(target.name + " takes no click");
+            }
+
+            ExecuteEvents.Execute(click, Pointer(), ExecuteEvents.pointerClickHandler);
+        }
+
+        private static void Set(GameObject target, string value)
+        {
+            if (target.TryGetComponent(out Slider slider))
+            {
+                slider.value = Number(value);
+            }
+            else if (target.TryGetComponent(out Toggle toggle))
+            {
+                toggle.isOn = value == "on";
+            }
+            else if (target.TryGetComponent(out TMP_Dropdown dropdown))
+            {
+                dropdown.value = (int)Number(value);
+            }
+            else
+            {
+                throw new PlayerError(target.name + " is not a slider, toggle or dropdown");
+            }
+        }
+
+        private static void Key(string name, string value)
+        {
+            object parsed = null;
+            if (value != null)
+            {
+                var xy = value.Split(',');
+                parsed = xy.Length == 2 ? new Vector2(Number(xy[0]), Number(xy[1])) : Number(value);
+            }
+
+            // Every live PlayerControls has its own maps, as every enabled binding reacts to a key.
+            var actions = InputSystem.ListEnabledActions()
+                .Where(a => a.actionMap != null && a.actionMap.name + "." + a.name == name)
+                .ToList();
+            if (actions.Count == 0)
+            {
+                throw new PlayerError("no enabled action " + name);
+            }
+
+            foreach (var action in actions)
+            {
+                action.StandInRaise(parsed);
+            }
+        }
+
+        private static void Tile(float x, float y, bool click)
+        {
+            var camera = Camera.main;
+            if (camera == null || !Scenes.TileWorldPosition((int)x, (int)y, out var world))
+            {
+                throw new PlayerError($"no map tile {x} {y}");
+            }
+
+            Engine.MousePosition = camera.WorldToScreenPoint(world);
+            if (click)
+            {
+                Engine.MouseLeftPressedFrame = Time.frameCount + 1;
+                Engine.Frame();
+                Engine.MouseLeftReleasedFrame = Time.frameCount + 1;
+            }
+        }
+    }
+
+    public class PlayerError : Exception
+    {
+        public PlayerError(string message) : base(message)
+        {
+        }
+    }
+}

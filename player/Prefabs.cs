@@ -1,0 +1,303 @@
+// Prefab assets of the game scene: cards, card slot, map structures and tiles, popups, walkers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CardSystem;
+using CardSystem.Cards;
+using Environment;
+using Enums;
+using GridSystem.Structures;
+using Props;
+using TMPro;
+using UI;
+using UI.UIParticles;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+    public static class Prefabs
+    {
+        /// <summary>MapManager.structures in this order: a structure's id is its index, so only append.</summary>
+        public static readonly string[] Structures =
+        {
+            "TownHall", "CityHall", "Capitol", "Road", "Tree", "Rock",
+            "House", "Block", "Plant", "Park", "Tower", "Monument"
+        };
+
+        /// <summary>MapManager.mainStructures: one more main building per MainBuilding unlock.</summary>
+        public static readonly string[] MainStructures = { "TownHall", "CityHall", "Capitol" };
+
+        public static void Register()
+        {
+            Card<BuildingCard>("BuildingCard");
+            Card<ActionCard>("ActionCard");
+            Card<CrisisCard>("CrisisCard");
+            Card<RoadCard>("RoadCard");
+            Card<QuestCard>("QuestCard");
+            Card<QBuildingCard>("QBuildingCard");
+            Card<DemolitionCard>("DemolitionCard");
+            Card<EndGameActionCard>("EndGameActionCard");
+            Card<EndGameBuildingCard>("EndGameBuildingCard");
+            Assets.RegisterPrefab("CardSlot", CardSlot);
+            Assets.RegisterPrefab("DiscardToDeckCard", () => Plain("DiscardToDeckCard"));
+            Assets.RegisterPrefab("RedAlertLock", () => Plain("RedAlertLock"));
+
+            foreach (var name in Structures)
+            {
+                Assets.RegisterPrefab(name, () => Structure(name));
+            }
+
+            Assets.RegisterPrefab("Ground", () => Plain("Ground"));
+            Assets.RegisterPrefab("Highlight", () => Plain("Highlight"));
+            foreach (var name in new[] { "PositiveBonus", "NegativeBonus", "SafetyBonus", "Trash", "Dust", "FireEffect" })
+            {
+                Assets.RegisterPrefab(name, () => Plain(name));
+            }
+
+            // DestroyMapState plays "ShredderAnim" on each: 1x1, 2x1, 2x2.
+            foreach (var name in new[] { "Shredder1x1", "Shredder2x1", "Shredder2x2" })
+            {
+                Assets.RegisterPrefab(name, () =>
+                {
+                    var shredder = Plain(name);
+                    shredder.AddComponent<Animator>();
+                    return shredder;
+                });
+            }
+
+            foreach (var name in new[] { "PositivePopFace", "NegativePopFace", "NeutralPopFace" })
+            {
+                Assets.RegisterPrefab(name, () => PopFace(name));
+            }
+
+            Assets.RegisterPrefab("MessagePopup", () => Popup<MessagePopup>("MessagePopup"));
+            Assets.RegisterPrefab("WarningPopup", () => Popup<MessagePopup>("WarningPopup"));
+            Assets.RegisterPrefab("MessagePopupWithButton", () => Popup<MessagePopupWithButton>("MessagePopupWithButton"));
+            Assets.RegisterPrefab("StarPopupWithButton", () => Popup<MessagePopupWithButton>("StarPopupWithButton"));
+            // The game over panel's unlock rows: one card view of each kind, or an icon.
+            Assets.RegisterPrefab("CardUnlockInfo", () =>
+            {
+                var prefab = Kit.Prefab("CardUnlockInfo");
+                var info = prefab.AddComponent<CardUnlockInfo>();
+                foreach (var field in new[] { "building", "action", "road", "festival", "upgrade" })
+                {
+                    var card = Kit.Wire<UICard>(info, field);
+                    Fill(card);
+                    card.gameObject.SetActive(false);
+                }
+
+                Fill(info);
+                return prefab;
+            });
+            Assets.RegisterPrefab("IconUnlockInfo", () =>
+            {
+                var prefab = Kit.Prefab("IconUnlockInfo");
+                Fill(prefab.AddComponent<IconUnlockInfo>());
+                return prefab;
+            });
+            foreach (var name in new[] { "Car", "Bus" })
+            {
+                Assets.RegisterPrefab(name, () => Walker<Car>(name));
+            }
+
+            foreach (var name in new[] { "Human", "RareHuman" })
+            {
+                Assets.RegisterPrefab(name, () => Walker<Human>(name));
+            }
+        }
+
+        public static T Get<T>(string name) where T : Component
+        {
+            return Assets.Prefab(name).GetComponent<T>();
+        }
+
+        /// <summary>
+        /// Gives every serialized field of an engine type that is still empty a blank of its own,
+        /// as a scene's art and UI would: a child object named after the field (GameObject,
+        /// Transform, Text, Image, Button …), a placeholder sprite, clip or material, or "" for a
+        /// string. Fields of project types, cameras and arrays are left for the caller to set.
+        /// </summary>
+        public static void Fill(Component owner, Transform parent = null)
+        {
+            var types = new List<Type>();
+            for (var t = owner.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+            {
+                types.Insert(0, t);
+            }
+
+            foreach (var field in types.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public |
+                                                                     BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+            {
+                var current = field.GetValue(owner);
+                if (field.IsDefined(typeof(NonSerializedAttribute)) || !(field.IsPublic || field.IsDefined(typeof(SerializeField))) ||
+                    (current is Object asset ? asset != null : current != null))
+                {
+                    continue;
+                }
+
+                var value = Blank(field.FieldType, Kit.FieldName(field.Name), parent != null ? parent : owner.transform);
+                if (value != null)
+                {
+                    field.SetValue(owner, value);
+                }
+            }
+        }
+
+        private static object Blank(Type type, string name, Transform parent)
+        {
+            // Unity never leaves a serialized string null.
+            if (type == typeof(string))
+            {
+                return "";
+            }
+
+            if (type == typeof(GameObject))
+            {
+                return Kit.Obj(name, parent);
+            }
+
+            if (type == typeof(Transform) || type == typeof(RectTransform))
+            {
+                return Kit.Obj(name, parent).transform;
+            }
+
+            if (type == typeof(Sprite))
+            {
+                return Kit.Sprite(name);
+            }
+
+            if (type == typeof(AudioClip))
+            {
+                return Kit.Clip(name);
+            }
+
+            if (type == typeof(Material))
+            {
+                return new Material { name = name };
+            }
+
+            if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(Component).Assembly &&
+                !type.IsAbstract && type != typeof(Camera))
+            {
+                return Kit.Obj(name, parent).AddComponent(type);
+            }
+
+            return null;
+        }
+
+        private static GameObject Plain(string name)
+        {
+            var prefab = Kit.Prefab(name);
+            Kit.New<MeshRenderer>("Mesh", prefab.transform);
+            return prefab;
+        }
+
+        /// <summary>A card: its texts and art, an Animator for the played and destroyed states.</summary>
+        private static void Card<T>(string name) where T : Card
+        {
+            Assets.RegisterPrefab(name, () =>
+            {
+                var prefab = Kit.Prefab(name);
+                prefab.layer = 6;
+                prefab.AddComponent<Animator>();
+                var card = prefab.AddComponent<T>();
+                Kit.Set(card, "highlight", Kit.New<MeshRenderer>("Highlight", prefab.transform));
+                Fill(card);
+                return prefab;
+            });
+        }
+
+        /// <summary>A hand slot: the collider on the "Cards" layer that the pointer finds.</summary>
+        private static GameObject CardSlot()
+        {
+            var prefab = Kit.Prefab("CardSlot");
+            prefab.layer = 6;
+            prefab.AddComponent<CardSlot>();
+            prefab.AddComponent<BoxCollider>().size = new Vector3(1.4f, 2f, 0.1f);
+            return prefab;
+        }
+
+        private static GameObject Structure(string name)
+        {
+            var prefab = Kit.Prefab(name);
+            var road = name == "Road";
+            var structure = road ? prefab.AddComponent<Road>() : prefab.AddComponent<Structure>();
+            Kit.New<MeshRenderer>("Mesh", prefab.transform);
+            structure.size = name switch
+            {
+                "TownHall" or "CityHall" or "Capitol" or "Plant" or "Monument" => new Vector2Int(2, 2),
+                "Block" => new Vector2Int(1, 2),
+                _ => Vector2Int.one
+            };
+            switch (name)
+            {
+                case "Road":
+                    // A road joins the roads; a building stands by a road (below).
+                    structure.structureType = StructureType.Road;
+                    structure.requiredNeighbors = StructureType.Road;
+                    structure.rotatable = false;
+                    foreach (var arm in new[] { "down", "left", "right", "up", "middle" })
+                    {
+                        Kit.WireObj(structure, arm).AddComponent<Animator>();
+                    }
+
+                    break;
+                case "Tree":
+                case "Rock":
+                    structure.structureType = StructureType.None;
+                    structure.canOverbuild = name == "Tree";
+                    break;
+                default:
+                    structure.structureType = StructureType.Building;
+                    structure.requiredNeighbors = StructureType.Road;
+                    // The ghost shown while placing, and the fire that Fire shows on a burning one.
+                    // Both stay active: MapManager.Awake finds their mesh and particles with
+                    // GetComponentInChildren, which skips inactive objects.
+                    var silhouette = Kit.WireObj(structure, "silhouette");
+                    silhouette.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+                    silhouette.AddComponent<MeshRenderer>();
+                    Kit.New<ParticleSystem>("Particles", Kit.WireObj(structure, "fire").transform);
+                    break;
+            }
+
+            return prefab;
+        }
+
+        private static GameObject PopFace(string name)
+        {
+            var prefab = Kit.Prefab(name);
+            var face = prefab.AddComponent<PopFace>();
+            Kit.Set(face, "minSpeed", 2f);
+            Kit.Set(face, "maxSpeed", 4f);
+            Kit.Set(face, "lifetime", 1.5f);
+            Kit.WireObj(face, "sprite").AddComponent<SpriteRenderer>();
+            return prefab;
+        }
+
+        /// <summary>A message popup: header and text; the button kind closes through CloseIt.</summary>
+        private static GameObject Popup<T>(string name) where T : MonoBehaviour
+        {
+            var prefab = Kit.Prefab(name);
+            var popup = prefab.AddComponent<T>();
+            Fill(popup);
+            if (popup is MessagePopupWithButton withButton)
+            {
+                Kit.OnClick(Kit.New<Button>("Close", prefab.transform), withButton, "CloseIt");
+            }
+
+            return prefab;
+        }
+
+        private static GameObject Walker<T>(string name) where T : EnvironmentObject
+        {
+            var prefab = Kit.Prefab(name);
+            var walker = prefab.AddComponent<T>();
+            Kit.WireObj(walker, "pivot");
+            walker.camPos = Kit.Obj("CamPos", prefab.transform).transform;
+            return prefab;
+        }
+    }
+}
