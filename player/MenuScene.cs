@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Managers;
+using ModeSystem;
 using ScriptableObjects;
 using TMPro;
 using UI;
@@ -145,13 +146,29 @@ namespace Player
                 Label(Kit.Text(panel, rule, "", content).transform, "Header", "rule_" + rule);
             }
 
-            var custom = Kit.Wire<CustomModPanel>(panel, "_customModPanel", content);
-            Label(custom.transform, "Text", "custom_mode");
-            custom.gameObject.SetActive(false);
+            Kit.Set(panel, "fakeMods", Assets.LoadAll<GameMode>("menu/soon"));
+            CustomMode(Kit.Wire<CustomModPanel>(panel, "_customModPanel", content));
             var play = Kit.Wire<Button>(panel, "playButton", content);
             Dress(play, "start_play").interactable = false;
             Kit.OnClick(play, menu, "Play");
             return panel;
+        }
+
+        /// <summary>The custom mode's editor: a digits-only field per value (two digits, 0-99) and the trouble meter toggle.</summary>
+        private static void CustomMode(CustomModPanel custom)
+        {
+            Label(custom.transform, "Text", "custom_mode");
+            var digits = ScriptableObject.CreateInstance<TMP_DigitValidator>();
+            foreach (var field in new[] { "startingResources", "startingOfficer", "startingMaxMoney", "redAlertLimit",
+                "meterLength", "cardDrawCount", "mapSizeX", "mapSizeY", "enlargeSizeX", "enlargeSizeY" })
+            {
+                var input = Kit.Wire<TMP_InputField>(custom, field);
+                input.inputValidator = digits;
+                input.characterLimit = 2;
+            }
+
+            Kit.Wire<Toggle>(custom, "troubleMeterActive");
+            custom.gameObject.SetActive(false);
         }
 
         /// <summary>Child 0 the label, 2 the lock image, 3 the coming-soon label (StartGamePanel.Start).</summary>
