@@ -38,7 +38,7 @@ namespace Player
                 return false;
             }
 
-            world = GridMap.GetWorldPositionOfTile(x, y);
+            world = GridMap.GetWorldPositionOfTileCenter(x, y);
             return true;
         }
     }

@@ -138,16 +138,17 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        private void CollectInChildren<T>(List<T> result, bool includeInactive)
+        // The object searched from is always searched; below it, inactive children are skipped.
+        private void CollectInChildren<T>(List<T> result, bool includeInactive, bool self = true)
         {
-            if (_destroyed || (!includeInactive && !activeInHierarchy))
+            if (_destroyed || (!self && !includeInactive && !_activeSelf))
             {
                 return;
             }
             result.AddRange(_components.Where(c => !c._destroyed).OfType<T>());
             foreach (var child in _transform._children.ToList())
             {
-                child._gameObject.CollectInChildren(result, includeInactive);
+                child._gameObject.CollectInChildren(result, includeInactive, false);
             }
         }
 
