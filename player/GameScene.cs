@@ -381,7 +381,15 @@ namespace Player
             navigation.bgActive = false;
             Kit.Set(navigation, "_selectables", new List<Selectable> { Kit.Get<Button>(hud, "nextDayButton") });
 
-            Panel<CardPickPanel>(canvas, "CardPickPanel");
+            // The pick panel shows over the map with the HUD: three choice views, clicked to take.
+            var pick = Panel<CardPickPanel>(canvas, "CardPickPanel");
+            Kit.Set(pick, "choices", Enumerable.Range(1, 3).Select(i =>
+            {
+                var choice = Kit.New<UICard>("Choice" + i, pick.panel.transform);
+                choice.gameObject.AddComponent<Button>();
+                Prefabs.Fill(choice);
+                return choice;
+            }).ToArray());
 
             var handle = Panel<DisasterHandlePanel>(canvas, "DisasterHandlePanel");
             foreach (var field in new[] { "officerButton", "resourceButton" })
@@ -405,7 +413,27 @@ namespace Player
             Kit.Set(over, "cardUnlockInfo", Prefabs.Get<CardUnlockInfo>("CardUnlockInfo"));
             Kit.Set(over, "iconUnlockInfo", Prefabs.Get<IconUnlockInfo>("IconUnlockInfo"));
             Kit.Set(over, "_leaderboardPanel", MenuScene.Leaderboard(canvas));
-            Prefabs.Fill(over, over.panel.transform);
+            var results = over.panel.transform;
+            // The reason, unlock and score-submit groups stay hidden until SetScores or
+            // CheckForUnlocks turn them on.
+            var reasons = Kit.WireObj(over, "reasonPanel", results);
+            Kit.Text(over, "reasonsHeader", "", reasons.transform);
+            Kit.Text(over, "reasonsText", "", reasons.transform);
+            var unlocks = Kit.WireObj(over, "unlocksPanel", results);
+            Kit.Text(over, "unlocksHeader", "", unlocks.transform);
+            Kit.Set(over, "unlocksParent", Kit.Obj("UnlocksParent", unlocks.transform).transform);
+            var submit = Kit.WireObj(over, "scoreSubmitPanel", results);
+            Kit.Text(over, "submitHighScore", "", submit.transform);
+            Kit.Set(over, "submitButton", Button(submit.transform, "SubmitButton", over, "SubmitScore").gameObject);
+            foreach (var group in new[] { reasons, unlocks, submit })
+            {
+                group.SetActive(false);
+            }
+
+            over.firstSelectedObject = Button(results, "MainMenu", pause, "MainMenu").gameObject;
+            Button(results, "Restart", pause, "Restart");
+            Button(results, "Leaderboard", over, "SwitchActive");
+            Prefabs.Fill(over, results);
 
             var coin = Kit.New<CoinFlipPanel>("CoinFlipPanel", uiCamera.transform);
             var coinObject = Kit.WireObj(coin, "coin");

@@ -1,0 +1,104 @@
+using System.Linq;
+using CardSystem;
+using CityEventSystem;
+using Enums;
+using Managers;
+using UI.UIPanels.UpgradePanel;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Issue 5, job 2: the pick panel offers a few choices, and a click takes one.</summary>
+    public class PickTests
+    {
+        private static readonly string[] NewRun =
+        {
+            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town", "click PlayButton",
+            "wait 3",
+        };
+
+        private const string Choice = "Canvas/CardPickPanel/Panel/Choice";
+
+        [Fact]
+        public void DayTwoCardPickIsTakenByClickIntoTheHand()
+        {
+            PlayerHarness.Play(NewRun);
+            var hand = HandManager.Instance;
+            var output = PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 1", "screen" });
+            Assert.Equal(2, RunManager.Instance.ActiveTurn);
+            foreach (var i in new[] { 1, 2, 3 })
+            {
+                Assert.Contains($"[{Choice}{i}]", output);
+            }
+
+            // The hand and the day's end wait for the pick.
+            Assert.False(hand.Active);
+            Assert.Contains("[Canvas/PlayerUI/Days/NextDayButton x]", output);
+            var name = output.Replace("\r", "").Split('\n')
+                .First(l => l.StartsWith(Choice + "2/CardName: ")).Split(": ")[1];
+            var count = hand.CardCount;
+
+            output = PlayerHarness.Continue(new[] { "click Choice2", "wait 1", "screen" });
+            Assert.Equal(count + 1, hand.CardCount);
+            Assert.Equal(name, hand.Hand.Last().GetName());
+            Assert.DoesNotContain("CardPickPanel", output);
+            Assert.True(hand.Active);
+            Assert.DoesNotContain("exception:", output);
+        }
+
+        [Fact]
+        public void FestivalAndUpgradeRefPicksRemoveThePickedItem()
+        {
+            PlayerHarness.Play(NewRun);
+            var events = CityEventsManager.Instance;
+            var festivals = events.Festivals.Where(f => !f.customEvent && !events.ActiveEvents.Contains(f)).ToList();
+            var offered = festivals.ToList();
+            CardPickPanel.Instance.GetPick(ref festivals, false);
+            var output = PlayerHarness.Continue(new[] { "screen", "click Choice2", "wait 1" });
+            Assert.Contains($"{Choice}2/CardName: {offered[1].Name}", output);
+            Assert.DoesNotContain(offered[1], festivals);
+            Assert.Equal(offered.Count - 1, festivals.Count);
+            Assert.Contains(offered[1], events.ActiveEvents);
+
+            var upgrades = UpgradeManager.Instance;
+            var free = upgrades.AllUpgrades.Where(u => u.Set == CardSet.B).ToList();
+            var shown = free.ToList();
+            CardPickPanel.Instance.GetPick(ref free, false);
+            output += PlayerHarness.Continue(new[] { "screen", "click Choice1", "wait 1" });
+            Assert.Contains($"{Choice}1/CardName: {shown[0].Name}", output);
+            Assert.DoesNotContain(shown[0], free);
+            Assert.Equal(shown.Count - 1, free.Count);
+            Assert.Contains(shown[0], upgrades.ActiveUpgrades);
+            Assert.True(CardPickPanel.Instance.ActionEnabled);
+            Assert.DoesNotContain("exception:", output);
+        }
+
+        [Fact]
+        public void PicksThatArriveTogetherAreShownOneAfterTheOther()
+        {
+            PlayerHarness.Play(NewRun);
+            var deck = DeckManager.Instance;
+            var hand = HandManager.Instance;
+            var cards = deck.AllCards.Where(c => c.CardType() == CardType.Building && !c.sticky).Take(3).ToList();
+            var quests = deck.questCardsPool.Take(3).ToList();
+            CardPickPanel.Instance.GetPick(cards);
+            CardPickPanel.Instance.GetQuestPick(quests);
+
+            // The card pick shows first; the quest pick waits until it is taken.
+            var output = PlayerHarness.Continue(new[] { "screen" });
+            Assert.Contains($"{Choice}1/CardName: {cards[0].cardName}", output);
+            output = PlayerHarness.Continue(new[] { "click Choice1", "wait 1", "screen" });
+            Assert.Equal(cards[0].id, hand.Hand.Last().GetId());
+            Assert.Contains($"{Choice}3/CardName: {quests[2].cardName}", output);
+            Assert.False(CardPickPanel.Instance.ActionEnabled);
+
+            // The quest goes into the hand and leaves the quest pool; then the panel closes.
+            output += PlayerHarness.Continue(new[] { "click Choice3", "wait 1", "screen" });
+            Assert.Equal(quests[2].id, hand.Hand.Last().GetId());
+            Assert.DoesNotContain(deck.questCardsPool, q => q.id == quests[2].id);
+            Assert.True(CardPickPanel.Instance.ActionEnabled);
+            Assert.True(hand.Active);
+            Assert.DoesNotContain("exception:", output);
+        }
+    }
+}
