@@ -406,6 +406,8 @@ namespace Player
             var end = Panel<EndGameScreenPanel>(canvas, "EndGameScreenPanel");
             Kit.Set(end, "ends", new[] { "E", "I", "T" }.Select(s => Assets.Load<EndScreenText>("game/ends/" + s)).ToList());
             Prefabs.Fill(end, end.panel.transform);
+            // The run goes on after the win screen until a normal game over.
+            end.firstSelectedObject = Button(end.panel.transform, "Continue", ui, "OnEscapeKey").gameObject;
             Kit.Set(run, "winInfoPanel", end);
 
             var over = Panel<GameOverPanel>(canvas, "GameOverPanel");

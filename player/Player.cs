@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -295,8 +296,14 @@ namespace Player
                 ExecuteEvents.Execute(_hovered, Pointer(), ExecuteEvents.pointerExitHandler);
             }
 
+            if (_hovered != null)
+            {
+                MouseMessage(_hovered, "OnMouseExit");
+            }
+
             _hovered = target;
             GraphicRaycaster.Hovered = target;
+            MouseMessage(target, "OnMouseEnter");
             var handler = ExecuteEvents.GetEventHandler<IPointerEnterHandler>(target);
             if (handler != null)
             {
@@ -319,13 +326,44 @@ namespace Player
                 ExecuteEvents.Execute(up, Pointer(), ExecuteEvents.pointerUpHandler);
             }
 
+            // Scripts on 3D objects (card slots, the coin, the mayor button) hear the mouse as
+            // OnMouseDown, as the engine sends it to the collider under the pointer.
             var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            if (click == null)
+            if (!MouseMessage(target, "OnMouseDown") && click == null)
             {
                 throw new PlayerError(target.name + " takes no click");
             }
 
-            ExecuteEvents.Execute(click, Pointer(), ExecuteEvents.pointerClickHandler);
+            if (click != null)
+            {
+                ExecuteEvents.Execute(click, Pointer(), ExecuteEvents.pointerClickHandler);
+            }
+        }
+
+        private static bool MouseMessage(GameObject target, string message)
+        {
+            var sent = false;
+            foreach (var behaviour in target.GetComponents<MonoBehaviour>())
+            {
+                var method = behaviour.GetType().GetMethod(message,
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+                if (method == null || !behaviour.isActiveAndEnabled)
+                {
+                    continue;
+                }
+
+                sent = true;
+                try
+                {
+                    method.Invoke(behaviour, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Engine.ReportException(e.InnerException);
+                }
+            }
+
+            return sent;
         }
 
         private static void Set(GameObject target, string value)

@@ -28,11 +28,7 @@ namespace Tests
             {
                 if (!CoinFlipPanel.Instance.ActionEnabled)
                 {
-                    // The coin is a collider outside the map, which the player cannot click yet: raise
-                    // the handler's click as OnMouseDown would.
-                    var handler = Object.FindObjectsOfType<FlipCoinButtonHandler>().Single();
-                    handler.onClick.Invoke();
-                    output += PlayerHarness.Continue(new[] { "wait 3" });
+                    output += PlayerHarness.Continue(new[] { "click CoinButton", "wait 3" });
                     continue;
                 }
 
