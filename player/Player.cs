@@ -419,10 +419,13 @@ namespace Player
             }
 
             Engine.MousePosition = camera.WorldToScreenPoint(world);
+            Engine.Frame();
             if (click)
             {
+                // The left button is bound to MapInputs.LeftClick: pressed and released over the tile.
                 Engine.MouseLeftPressedFrame = Time.frameCount + 1;
                 Engine.Frame();
+                Key("MapInputs.LeftClick", null);
                 Engine.MouseLeftReleasedFrame = Time.frameCount + 1;
             }
         }
