@@ -235,9 +235,7 @@ namespace Player
             switch (name)
             {
                 case "Road":
-                    // A road joins the roads; a building stands by a road (below).
                     structure.structureType = StructureType.Road;
-                    structure.requiredNeighbors = StructureType.Road;
                     structure.rotatable = false;
                     foreach (var arm in new[] { "down", "left", "right", "up", "middle" })
                     {
@@ -252,7 +250,6 @@ namespace Player
                     break;
                 default:
                     structure.structureType = StructureType.Building;
-                    structure.requiredNeighbors = StructureType.Road;
                     // The ghost shown while placing, and the fire that Fire shows on a burning one.
                     // Both stay active: MapManager.Awake finds their mesh and particles with
                     // GetComponentInChildren, which skips inactive objects.

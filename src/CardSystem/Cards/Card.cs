@@ -145,7 +145,8 @@ namespace CardSystem.Cards
 
                         break;
                     case PlayRequirementsType.CountOfResourceOwned:
-                        if (ResourceManager.Instance.Resources < playReq.resource)
+                        // As ResourceManager.HaveResource: every resource must reach the requirement.
+                        if (!(ResourceManager.Instance.Resources >= playReq.resource))
                         {
                             return false;
                         }
