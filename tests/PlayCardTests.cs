@@ -4,7 +4,6 @@ using CardSystem.Cards;
 using Classes;
 using GridSystem;
 using Managers;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
