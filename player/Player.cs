@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using GridSystem;
+using GridSystem.Structures;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -174,6 +176,23 @@ namespace Player
             {
                 Print(root);
             }
+
+            // The map, a line a row from y = 0: the first letter of the structure on a tile (small
+            // for trees and rocks), else + - s for a positive environment, negative environment or
+            // safety bonus, else '.'.
+            var map = MapManager.Instance ? MapManager.Instance.GridMap : null;
+            for (var y = 0; map != null && y < map.Height; y++)
+            {
+                var row = Enumerable.Range(0, map.Width).Select(x => map.Map[x, y]).Select(tile =>
+                    tile.GetStructure() ? Letter(tile.GetStructure()) : tile.Bonuses.Count == 0 ? '.' : "+-s"[(int)tile.Bonuses[0].Type]);
+                Console.WriteLine($"Map/{y}: {string.Concat(row)}");
+            }
+        }
+
+        private static char Letter(Structure structure)
+        {
+            var letter = structure.name[0];
+            return structure.structureType == Enums.StructureType.None ? char.ToLower(letter) : letter;
         }
 
         private static void Print(Transform t)

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using AnimScripts;
 using CardSystem;
 using CardSystem.Cards;
 using Environment;
@@ -258,6 +259,16 @@ namespace Player
                     silhouette.AddComponent<MeshRenderer>();
                     Kit.New<ParticleSystem>("Particles", Kit.WireObj(structure, "fire").transform);
                     break;
+            }
+
+            if (name == "Monument")
+            {
+                // The end-game building: its stages show as the end-game action cards are played.
+                var stages = prefab.AddComponent<EndGameStructureHandler>();
+                Kit.Set(stages, "level1", new[] { Kit.Obj("Level1", prefab.transform, false) });
+                Kit.Set(stages, "level2", new[] { Kit.Obj("Level2", prefab.transform, false) });
+                Kit.Set(stages, "animator", prefab.AddComponent<Animator>());
+                Kit.Set(stages, "finalAnimationName", "Final");
             }
 
             return prefab;

@@ -1,12 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
+using UI;
 
 namespace Tests
 {
     /// <summary>Starts the player in-process on a fresh data folder and gives it typed commands.</summary>
     public static class PlayerHarness
     {
-        public static Player.Player Player { get; private set; }
+        public static Player.Player Player { get; set; }
 
         public static string Play(params string[] commands)
         {
@@ -42,6 +44,50 @@ namespace Tests
             }
 
             return output.ToString();
+        }
+
+        /// <summary>Commands that type each line into the developer console, after its "str__".</summary>
+        public static string[] TypeInConsole(params string[] lines)
+        {
+            return new[] { "key UIControls.Quote", "type InputField str__", "key DevConsole.Enter" }
+                .Concat(lines.SelectMany(l => new[] { "type InputField " + l, "key DevConsole.Enter" }))
+                .Append("key UIControls.Quote").ToArray();
+        }
+
+        /// <summary>A click on the card slot that holds the card.</summary>
+        public static string Click(CardSystem.Cards.Card card)
+        {
+            return "click " + global::Player.Player.PathOf(card.transform.parent);
+        }
+
+        /// <summary>
+        /// Takes waiting picks by their first choice and settles waiting coin flips, so the hand is
+        /// free again.
+        /// </summary>
+        public static string Settle()
+        {
+            var output = "";
+            for (var i = 0; i < 10 && !CardSystem.HandManager.Instance.Active; i++)
+            {
+                if (!CoinFlipPanel.Instance.ActionEnabled)
+                {
+                    output += PlayerHarness.Continue(new[] { "click CoinButton", "wait 3" });
+                    continue;
+                }
+
+                var screen = PlayerHarness.Continue(new[] { "screen" });
+                var choice = screen.Replace("\r", "").Split('\n')
+                    .FirstOrDefault(l => l.StartsWith("[") && l.Contains("CardPickPanel/") && !l.EndsWith(" x]"));
+                output += choice == null ? PlayerHarness.Continue(new[] { "wait 1" })
+                    : PlayerHarness.Continue(new[] { "click " + choice.Trim('[', ']'), "wait 1" });
+            }
+
+            return output;
+        }
+
+        public static string EndDay()
+        {
+            return PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 3" }) + Settle();
         }
     }
 }

@@ -1,8 +1,6 @@
 using System.Linq;
 using Classes;
 using Managers;
-using UI;
-using UI.UIPanels.UpgradePanel;
 using UnityEngine;
 using Xunit;
 
@@ -17,41 +15,11 @@ namespace Tests
             "wait 3",
         };
 
-        /// <summary>
-        /// Takes waiting picks by their first choice and settles waiting coin flips, so the hand is
-        /// free again.
-        /// </summary>
-        private static string Settle()
-        {
-            var output = "";
-            for (var i = 0; i < 10 && !CardSystem.HandManager.Instance.Active; i++)
-            {
-                if (!CoinFlipPanel.Instance.ActionEnabled)
-                {
-                    output += PlayerHarness.Continue(new[] { "click CoinButton", "wait 3" });
-                    continue;
-                }
-
-                var screen = PlayerHarness.Continue(new[] { "screen" });
-                var choice = screen.Replace("\r", "").Split('\n')
-                    .FirstOrDefault(l => l.StartsWith("[") && l.Contains("CardPickPanel/") && !l.EndsWith(" x]"));
-                output += choice == null ? PlayerHarness.Continue(new[] { "wait 1" })
-                    : PlayerHarness.Continue(new[] { "click " + choice.Trim('[', ']'), "wait 1" });
-            }
-
-            return output;
-        }
-
-        private static string EndDay()
-        {
-            return PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 3" }) + Settle();
-        }
-
         [Fact]
         public void RedAlertsUpToTheLimitEndTheRunWithItsScoresAndTheMenuShowsTheHighScore()
         {
             Random.InitState(5);
-            var output = PlayerHarness.Play(NewRun) + Settle() + EndDay();
+            var output = PlayerHarness.Play(NewRun) + PlayerHarness.Settle() + PlayerHarness.EndDay();
             var run = RunManager.Instance;
             var game = System.GameManager.Instance;
             Assert.Equal(2, run.ActiveTurn);
@@ -60,7 +28,7 @@ namespace Tests
             // A town that grew to 40 people on too little water, electricity and environment.
             var resources = ResourceManager.Instance;
             resources.AddPopulation(40);
-            output += Settle();
+            output += PlayerHarness.Settle();
             var r = resources.Resources;
             resources.SpendResource(new CityResources(r.water + 2, r.electricity + 2, r.environment + 2));
             var alerts = AlertManager.Instance;
@@ -105,7 +73,7 @@ namespace Tests
         public void AModeWithAMaxDayEndsThereWithoutFailing()
         {
             Random.InitState(5);
-            var output = PlayerHarness.Play(NewRun) + Settle();
+            var output = PlayerHarness.Play(NewRun) + PlayerHarness.Settle();
             var run = RunManager.Instance;
             Assert.True(RunManager.gameMode.maxDayActive);
             Assert.Equal(30, RunManager.gameMode.maxDay);
@@ -118,7 +86,7 @@ namespace Tests
 
             for (var day = 1; day < 30; day++)
             {
-                output += EndDay();
+                output += PlayerHarness.EndDay();
                 Assert.True(day + 1 == run.ActiveTurn, $"day {run.ActiveTurn}, alerts {AlertManager.Instance.RedAlertCount}");
             }
 
