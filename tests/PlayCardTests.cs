@@ -51,6 +51,13 @@ namespace Tests
             PlayerHarness.Continue(new[] { "click HandParent/CardSlot(Clone)#1", at });
             Assert.Contains(second, hand.Hand);
             Assert.Equal(money, resources.Money);
+
+            // On a tree it is built over, for one environment more.
+            var tree = map.GetAllTiles().First(t => t.GetStructure()?.name == "Tree(Clone)");
+            cityResources = resources.Resources;
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(second), $"tile {tree.Coordinate.x} {tree.Coordinate.y}" });
+            Assert.Equal("House(Clone)", tree.GetStructure()?.name);
+            Assert.Equal(cityResources + house.GetResource() - new CityResources(0, 0, 1), resources.Resources);
         }
 
         [Fact]
