@@ -221,6 +221,8 @@ namespace Player
 
             if (go.TryGetComponent(out Toggle toggle)) return $"{path}: {(toggle.isOn ? "on" : "off")}";
             if (go.TryGetComponent(out Slider slider)) return $"{path}: {slider.value.ToString(CultureInfo.InvariantCulture)}";
+            // The coin: clicked to flip, with the side its animator last played.
+            if (go.TryGetComponent(out UI.FlipCoinButtonHandler _)) return $"[{path}] {go.transform.parent.GetComponent<Animator>().CurrentState}";
             if (go.TryGetComponent(out Button button)) return button.interactable ? $"[{path}]" : $"[{path} x]";
             if (go.TryGetComponent(out TMP_Text text) && text.enabled && !string.IsNullOrWhiteSpace(text.text))
             {

@@ -1,0 +1,45 @@
+using System.Linq;
+using CardSystem;
+using Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Issue 7, job 2: coin-flip cards.</summary>
+    public class CoinFlipTests
+    {
+        [Fact]
+        public void CoinFlipCardRunsTheSideTheCoinShowsAndIsDestroyedOnTheSideItsDestroyTypeNames()
+        {
+            Random.InitState(3);
+            PlayerHarness.Play("click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town",
+                "click PlayButton", "wait 3");
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("add money 20"));
+            var resources = ResourceManager.Instance;
+            var sides = new System.Collections.Generic.HashSet<string>();
+            for (var i = 0; i < 8 && sides.Count < 2; i++)
+            {
+                PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 2600"));
+                var gamble = HandManager.Instance.Hand.First(c => c.GetId() == 2600);
+                var (money, before) = (resources.Money, resources.Resources);
+                var output = PlayerHarness.Continue(new[] { PlayerHarness.Click(gamble), "wait 1", "click CoinButton", "screen" });
+                var side = output.Contains("CoinButton] Coin-Heads") ? "heads" : output.Contains("CoinButton] Coin-Tails") ? "tails" : null;
+                Assert.NotNull(side);
+                Assert.False(HandManager.Instance.Active);
+                PlayerHarness.Continue(new[] { "wait 3" });
+                sides.Add(side);
+
+                // Heads: 3 money and back to the discard pile; tails: a resource less and destroyed.
+                Assert.Equal(side == "heads" ? money + 2 : money - 1, resources.Money);
+                var lost = before - resources.Resources;
+                Assert.Equal(side == "heads" ? 0 : 1, lost.water + lost.electricity + lost.environment + lost.safety);
+                Assert.Equal(side == "heads", DeckManager.Instance.DiscardPile.Contains(gamble));
+                Assert.DoesNotContain(gamble, HandManager.Instance.Hand);
+                Assert.True(HandManager.Instance.Active);
+            }
+
+            Assert.Equal(2, sides.Count);
+        }
+    }
+}
