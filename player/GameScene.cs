@@ -65,7 +65,7 @@ namespace Player
             var hud = Hud(canvas.transform, run);
             var map = Map(canvas.transform, uiCamera);
             Cards(canvas.transform, uiCamera, hud);
-            Perks(uiCamera);
+            Perks(canvas.transform, uiCamera);
             Panels(canvas.transform, run, hud, uiCamera);
             Environment(map);
 
@@ -252,7 +252,7 @@ namespace Player
             Prefabs.Fill(hand);
         }
 
-        private static void Perks(Camera uiCamera)
+        private static void Perks(Transform canvas, Camera uiCamera)
         {
             var perks = Kit.New<MayorPerkManager>("MayorPerkManager");
             foreach (var (field, file) in new[] { ("def", "Default"), ("road", "Road"), ("sup", "Support"),
@@ -266,6 +266,20 @@ namespace Player
             button.gameObject.AddComponent<BoxCollider>();
             button.transform.localPosition = new Vector3(0f, -2.5f, 10f);
             Prefabs.Fill(button);
+
+            // The sandbox perk's card library: a card view of each kind, pooled in its cards panel.
+            // A card view acts on the pointer press; its Button lets the player's click reach it.
+            var library = Panel<CardLibraryPanel>(canvas, "CardLibraryPanel");
+            Kit.WireObj(library, "cardsPanel", library.panel.transform);
+            foreach (var field in new[] { "action", "building", "road" })
+            {
+                var card = Kit.Prefab(Kit.FieldName(field)).AddComponent<UICard>();
+                card.gameObject.AddComponent<Button>();
+                Prefabs.Fill(card);
+                Kit.Set(library, field, card);
+            }
+
+            Prefabs.Fill(library, library.panel.transform);
         }
 
         /// <summary>PlayerUI: each rule's panel (money, resources, alerts …) holds that rule's texts.</summary>
@@ -309,8 +323,8 @@ namespace Player
                 return light;
             }).ToArray();
 
+            // Left active: each set's score group shows when QuestManager's set is unlocked.
             var scores = Kit.WireObj(ui, "questScoresPanel");
-            scores.SetActive(false);
             foreach (var (group, name) in new[] { ("eduScores", "edu"), ("indScores", "ind"), ("tourScores", "tour") })
             {
                 var panel = Kit.WireObj(ui, group, scores.transform);
@@ -325,6 +339,7 @@ namespace Player
             Kit.WireObj(ui, "nextTroubleIcon", trouble).SetActive(false);
             Kit.Set(ui, "troubleMeterSeparators", Enumerable.Range(0, 15)
                 .Select(_ => Kit.New<Image>("Separator", trouble).gameObject).ToArray());
+            CityEvents(root);
 
             var deck = Group(ui, "deckPanels", "Deck");
             Kit.Text(ui, "deckInfo", "", deck);
@@ -336,6 +351,9 @@ namespace Player
             var stars = Kit.WireObj(ui, "starsParent");
             ui.stars = Enumerable.Range(0, 5).Select(_ => Kit.New<Image>("Star", stars.transform)).ToArray();
             Kit.WireObj(ui, "starParticleParent", stars.transform);
+            // Hovering the stars shows the star quest, its progress and its reward.
+            stars.AddComponent<StarQuestInfoUI>();
+            Tooltips(canvas);
             foreach (var field in new[] { "ele", "water", "safety", "env", "edu" })
             {
                 Kit.Set(ui, field, new[] { Kit.Clip(Kit.FieldName(field) + "Gain"), Kit.Clip(Kit.FieldName(field) + "Lose") });
@@ -345,6 +363,46 @@ namespace Player
             Kit.Set(ui, "loseColor", Color.red);
             Prefabs.Fill(ui);
             return ui;
+        }
+
+        /// <summary>
+        /// The HUD's icon rows: upgrades and festivals, then disasters. An icon shows its event's
+        /// countdown; a solvable disaster's icon opens DisasterHandlePanel when clicked.
+        /// </summary>
+        private static void CityEvents(Transform hud)
+        {
+            var panel = Kit.New<CityEventsPanel>("CityEventsPanel", hud);
+            foreach (var (field, count) in new[] { ("icons", 20), ("disasterIcons", 10) })
+            {
+                var icons = Enumerable.Range(0, count).Select(_ =>
+                {
+                    var icon = Kit.New<CityEventUI>(Kit.FieldName(field).TrimEnd('s'), panel.transform);
+                    Prefabs.Fill(icon);
+                    icon.gameObject.SetActive(false);
+                    return icon;
+                }).ToArray();
+                Kit.Set(panel, field, icons);
+            }
+        }
+
+        /// <summary>The hover tooltips: a text box and a card box for the object under the pointer.</summary>
+        private static void Tooltips(Transform canvas)
+        {
+            var tooltips = Kit.New<PointerInfoController>("PointerInfoController", canvas);
+            tooltips.graphicRaycaster = canvas.gameObject.AddComponent<GraphicRaycaster>();
+            tooltips.eventSystem = UnityEngine.EventSystems.EventSystem.current;
+            var text = Kit.Wire<PointerInfoBox>(tooltips, "pointerInfoBox");
+            Kit.Text(text, "contextField");
+            Prefabs.Fill(text);
+            var cards = Kit.Wire<PointerCardInfoBox>(tooltips, "pointerCardInfoBox");
+            foreach (var field in new[] { "buildings", "actions", "roads" })
+            {
+                var card = Kit.New<UICard>(Kit.FieldName(field), cards.transform);
+                Prefabs.Fill(card);
+                Kit.Set(cards, field, new[] { card });
+            }
+
+            Prefabs.Fill(cards);
         }
 
         /// <summary>One panel object for a rule, listed in PlayerUI's array field of that rule.</summary>

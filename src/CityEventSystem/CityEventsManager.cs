@@ -283,6 +283,7 @@ namespace CityEventSystem
                 new SitBestMedicine(smileIsBestMed),
                 new EducationDay(educationDay),
                 new IndustryDay(industryDay),
+                new TourismDay(tourismDay),
                 new FeebleAwareness(feebleAwareness),
                 new Oktoberfest(oktoberfest),
                 new MayorDay(mayorDay),

@@ -33,10 +33,10 @@ namespace PerkSystem
         [SerializeField] private ScriptableObjects.PerkInfo sandboxPerk;
 
         /// <summary>
-        /// A fresh list on each call, and it leaves out SandboxPerk.
+        /// A fresh list on each call.
         /// </summary>
         public List<MayorPerk> Perks => new List<MayorPerk>()
-            { DefaultPerk, RoadPerk, SupportPerk, BureaucraticPerk };
+            { DefaultPerk, RoadPerk, SupportPerk, BureaucraticPerk, SandboxPerk };
 
         private int _additionalCost = 0;
 
@@ -121,8 +121,7 @@ namespace PerkSystem
         public void Load(SaveSystem.DataTypes.MayorPerkData data)
         {
             _additionalCost = data.additionalCost;
-            // Searches Perks, which lacks SandboxPerk, so a sandbox id or an unknown id makes
-            // First throw.
+            // An unknown id makes First throw.
             ActivePerk = Perks.First(p => p.Id == data.id);
         }
 

@@ -1,7 +1,6 @@
 using CardSystem;
 using Classes;
 using Managers;
-using SaveSystem.DataTypes;
 using ScriptableObjects.CityEvents;
 
 namespace CityEventSystem.Festivals
@@ -21,15 +20,6 @@ namespace CityEventSystem.Festivals
             {
                 HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(2043), true);
             }
-        }
-        
-        /// <summary>
-        /// Loading calls OnStart again, so the three cards are added once more.
-        /// </summary>
-        public override void Load(EventData data)
-        {
-            base.Load(data);
-            OnStart();
         }
     }
 }
