@@ -254,7 +254,10 @@ namespace Player
                 argument = Convert(arg, method.GetParameters()[0].ParameterType);
             }
 
-            unityEvent.AddPersistentListener(type, null, methodName, argument);
+            // "target": "prefab:Name" is the object an instance method runs on, as a card asset's
+            // event targets a component on a prefab asset.
+            var target = call.TryGetProperty("target", out var targetName) ? Reference(targetName.GetString(), type) : null;
+            unityEvent.AddPersistentListener(type, target, methodName, argument);
         }
     }
 }

@@ -334,7 +334,8 @@ namespace Player
             }
 
             var trouble = Group(ui, "troubleMeterPanels", "TroubleMeter");
-            Kit.Wire<Image>(ui, "troubleMeter", trouble);
+            // The meter's fill shows the troubles so far: none at the start.
+            Kit.Wire<Image>(ui, "troubleMeter", trouble).fillAmount = 0f;
             Kit.WireObj(ui, "troubleIndicator", trouble);
             Kit.WireObj(ui, "nextTroubleIcon", trouble).SetActive(false);
             Kit.Set(ui, "troubleMeterSeparators", Enumerable.Range(0, 15)
@@ -342,9 +343,23 @@ namespace Player
             CityEvents(root);
 
             var deck = Group(ui, "deckPanels", "Deck");
-            Kit.Text(ui, "deckInfo", "", deck);
-            Kit.Text(ui, "discardInfo", "", deck);
+            foreach (var (type, info, file) in new[] { (typeof(DeckButton), "deckInfo", "Deck"), (typeof(PileButton), "discardInfo", "Pile") })
+            {
+                var button = Kit.Obj(type.Name, deck).AddComponent(type);
+                Kit.Set(button, "text", Assets.Load<TitleAndText>("hud/" + file));
+                Kit.Text(ui, info, "", button.transform);
+            }
+
             Kit.Text(ui, "drawCardCountInfo", "", deck);
+            // Hovering a count shows what it is.
+            foreach (var (field, file) in new[] { ("turnText", "Day"), ("moneyText", "Money"), ("officerText", "Officers"),
+                         ("populationText", "Population"), ("waterText", "Water"), ("eleText", "Electricity"),
+                         ("envText", "Environment"), ("safetyText", "Safety") })
+            {
+                var info = Kit.Get<TMP_Text>(ui, field).gameObject.AddComponent<BasicInfoUI>();
+                Kit.Set(info, "text", Assets.Load<TitleAndText>("hud/" + file));
+            }
+
             var enlarge = Group(ui, "enlargePanels", "Enlarge");
             Kit.Text(ui, "mapEnlargeCount", "", enlarge);
 
@@ -431,13 +446,44 @@ namespace Player
             restart.gameObject.SetActive(false);
             Kit.Set(pause, "restart", restart);
             Button(content, "MainMenu", pause, "MainMenu");
+            Button(content, "StorePage", pause, "StorePage");
+            // UIManager's link openers are static: no scene event reaches them, so these buttons
+            // stand in for their missing callers.
+            foreach (var (name, method) in new[] { ("Feedback", "OpenLinkTree"), ("Wiki", "OpenWiki") })
+            {
+                Kit.New<Button>(name, content).onClick.AddPersistentListener(typeof(UIManager), null, method, null);
+            }
+
             Button(content, "Quit", pause, "Quit");
             ui.pauseMenu = pause;
+            // The pause menu's settings, and the controls help they open; Back (as Escape) goes
+            // to the panel each was opened from.
+            var controls = MenuScene.Controls(canvas);
+            var settings = MenuScene.Settings(canvas, pause, controls);
+            settings.basePanel = pause;
+            Button(content, "Settings", pause, "OpenPanel", settings);
+            foreach (var panel in new UIPanel[] { settings, controls })
+            {
+                Kit.OnClick(MenuScene.NewButton(panel.panel.transform, "Back", "back"), ui, "OnEscapeKey");
+            }
 
             var navigation = Panel<PlayerUINavigationPanel>(canvas, "PlayerUINavigationPanel");
             navigation.dontHidePlayerUI = true;
             navigation.bgActive = false;
-            Kit.Set(navigation, "_selectables", new List<Selectable> { Kit.Get<Button>(hud, "nextDayButton") });
+            Kit.Set(navigation, "_selectables", new List<Selectable> { Kit.Get<Button>(hud, "nextDayButton") }
+                .Concat(hud.GetComponentsInChildren<Selectable>().Where(s => s is not UnityEngine.UI.Button)).ToList());
+
+            // The deck and pile buttons show their cards here, a pooled card view of each kind.
+            var inspect = Panel<DeckInspectPanel>(canvas, "DeckInspectPanel");
+            Kit.WireObj(inspect, "cardsPanel", inspect.panel.transform);
+            foreach (var field in new[] { "action", "building", "road" })
+            {
+                var view = Kit.Prefab(Kit.FieldName(field)).AddComponent<UICard>();
+                Prefabs.Fill(view);
+                Kit.Set(inspect, field, view);
+            }
+
+            Prefabs.Fill(inspect, inspect.panel.transform);
 
             // The pick panel shows over the map with the HUD: three choice views, clicked to take.
             var pick = Panel<CardPickPanel>(canvas, "CardPickPanel");

@@ -196,7 +196,9 @@ namespace Player
             var content = panel.panel.transform;
             var languages = System.Enum.GetNames(typeof(Enums.Language)).Where(l => l != "Other").ToList();
             Dropdown(panel, "languageDropdown", languages);
-            Dropdown(panel, "qualityDropdown", new List<string> { "Low", "Medium", "High" });
+            // The quality names come from the TextTable; the languages keep their own names.
+            var quality = Dropdown(panel, "qualityDropdown", new List<string> { "Low", "Medium", "High" });
+            quality.gameObject.AddComponent<LocalizeDropdown>().Ids = new List<string> { "quality_low", "quality_medium", "quality_high" };
             foreach (var field in new[] { "volume", "sfx", "music", "mouseSens" })
             {
                 var slider = Particle<SettingsSlider>(panel, field);
@@ -238,12 +240,13 @@ namespace Player
             return particle;
         }
 
-        private static void Dropdown(SettingsPanel panel, string field, List<string> options)
+        private static TMP_Dropdown Dropdown(SettingsPanel panel, string field, List<string> options)
         {
             var particle = Particle<SettingsDropdown>(panel, field);
             var dropdown = particle.gameObject.AddComponent<TMP_Dropdown>();
             dropdown.AddOptions(options);
             Kit.Set(particle, "dropdown", dropdown);
+            return dropdown;
         }
 
         /// <summary>A leaderboard panel over every mode (menu, and GameOverPanel's). No back button.</summary>

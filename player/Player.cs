@@ -229,7 +229,23 @@ namespace Player
                 return $"{path}: {text.text.Replace("\n", " / ")}";
             }
 
+            // An image shows a state by its fill (the trouble meter) or its tint (red alerts, stars).
+            if (go.TryGetComponent(out Image image) && image.enabled && image.color.a > 0f)
+            {
+                if (image.fillAmount < 1f) return $"{path}: fill {image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)}";
+                if (image.color != Color.white) return $"{path}: {Tint(image.color)}";
+            }
+
             return null;
+        }
+
+        private static string Tint(Color color)
+        {
+            var names = new Dictionary<Color, string>
+            {
+                [Color.gray] = "gray", [Color.yellow] = "yellow", [Color.green] = "green", [Color.red] = "red", [Color.black] = "black"
+            };
+            return names.TryGetValue(color, out var name) ? name : color.ToString();
         }
 
         // ---- finding objects ----

@@ -8,6 +8,7 @@ using CardSystem;
 using CardSystem.Cards;
 using Environment;
 using Enums;
+using Events;
 using GridSystem.Structures;
 using Props;
 using TMPro;
@@ -25,7 +26,7 @@ namespace Player
         public static readonly string[] Structures =
         {
             "TownHall", "CityHall", "Capitol", "Road", "Tree", "Rock",
-            "House", "Block", "Plant", "Park", "Tower", "Monument"
+            "House", "Block", "Plant", "Park", "Tower", "Monument", "Tesla"
         };
 
         /// <summary>MapManager.mainStructures: one more main building per MainBuilding unlock.</summary>
@@ -45,6 +46,13 @@ namespace Player
             Assets.RegisterPrefab("CardSlot", CardSlot);
             Assets.RegisterPrefab("DiscardToDeckCard", () => Plain("DiscardToDeckCard"));
             Assets.RegisterPrefab("RedAlertLock", () => Plain("RedAlertLock"));
+            // The target of the cards' calls to CustomEvents' instance methods.
+            Assets.RegisterPrefab("CustomEvents", () =>
+            {
+                var prefab = Kit.Prefab("CustomEvents");
+                prefab.AddComponent<CustomEvents>();
+                return prefab;
+            });
 
             foreach (var name in Structures)
             {
@@ -259,6 +267,12 @@ namespace Player
                     silhouette.AddComponent<MeshRenderer>();
                     Kit.New<ParticleSystem>("Particles", Kit.WireObj(structure, "fire").transform);
                     break;
+            }
+
+            if (name == "Tesla")
+            {
+                // CustomEvents.GetEleForEachTeslaCoil counts the placed buildings with this id.
+                structure.customId = "tesla";
             }
 
             if (name == "Monument")

@@ -15,11 +15,7 @@ namespace Tests
     /// <summary>Issue 8, jobs 1-3: the trouble meter and troubles, disasters, festivals.</summary>
     public class CityEventTests
     {
-        private static readonly string[] NewRun =
-        {
-            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town", "click PlayButton",
-            "wait 3",
-        };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         private const string Icons = "Canvas/PlayerUI/CityEventsPanel/";
 

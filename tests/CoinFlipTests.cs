@@ -13,8 +13,7 @@ namespace Tests
         public void CoinFlipCardRunsTheSideTheCoinShowsAndIsDestroyedOnTheSideItsDestroyTypeNames()
         {
             Random.InitState(3);
-            PlayerHarness.Play("click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town",
-                "click PlayButton", "wait 3");
+            PlayerHarness.Play(PlayerHarness.NewRun);
             PlayerHarness.Continue(PlayerHarness.TypeInConsole("add money 20"));
             var resources = ResourceManager.Instance;
             var sides = new System.Collections.Generic.HashSet<string>();

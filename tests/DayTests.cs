@@ -15,11 +15,7 @@ namespace Tests
     /// <summary>Issue 5, jobs 1 and 3: ending the day, the day's draw, autosave and continue.</summary>
     public class DayTests
     {
-        private static readonly string[] NewRun =
-        {
-            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town", "click PlayButton",
-            "wait 3",
-        };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         private const string NextDayButton = "Canvas/PlayerUI/Days/NextDayButton";
 

@@ -13,8 +13,7 @@ namespace Tests
     /// <summary>Issue 8, jobs 4 and 5: star quests, and card-set unlocks with their upkeep.</summary>
     public class GoalTests
     {
-        private static readonly string[] NewRun = { "click Play", "click ButtonsParent/ModeButton(Clone)#2",
-            "type TextField Town", "click PlayButton", "wait 3" };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         private static bool InHand(int id) => HandManager.Instance.Hand.Any(c => c.GetId() == id);
 

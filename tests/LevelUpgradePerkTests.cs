@@ -16,7 +16,7 @@ namespace Tests
         /// <summary>A new run in the mode of that button (2 short, 6 sandbox), then more commands.</summary>
         private static string[] NewRun(int mode, params string[] then)
         {
-            return new[] { "click Play", $"click ButtonsParent/ModeButton(Clone)#{mode}", "type TextField Town",
+            return new[] { "click Settings", "set Tutorial off", "click Back", "click Play", $"click ButtonsParent/ModeButton(Clone)#{mode}", "type TextField Town",
                 "click PlayButton", "wait 3" }.Concat(then).ToArray();
         }
 
@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void PopulationRaisesTheLevelAndThePickedUpgradeWorksFromTheNextDay()
         {
-            UnityEngine.Random.InitState(1);
+            UnityEngine.Random.InitState(2);
             PlayerHarness.Play(NewRun(2));
             var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("add pop 25").Append("screen").ToArray());
             Assert.Contains("Level/LevelText: Lv. 2", output);

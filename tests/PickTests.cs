@@ -11,11 +11,7 @@ namespace Tests
     /// <summary>Issue 5, job 2: the pick panel offers a few choices, and a click takes one.</summary>
     public class PickTests
     {
-        private static readonly string[] NewRun =
-        {
-            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town", "click PlayButton",
-            "wait 3",
-        };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         private const string Choice = "Canvas/CardPickPanel/Panel/Choice";
 

@@ -16,11 +16,7 @@ namespace Tests
     /// <summary>Issue 6: cards played from the hand through the player.</summary>
     public class PlayCardTests
     {
-        private static readonly string[] NewRun =
-        {
-            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Springfield",
-            "click PlayButton", "wait 3"
-        };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         [Fact]
         public void BuildingCardIsPlacedOnAFreeTileAndRefusedOnAnOccupiedOne()
@@ -193,7 +189,7 @@ namespace Tests
         [Fact]
         public void QuestCardCountsDownEachDayAndRaisesARedAlertWhenItRunsOut()
         {
-            Random.InitState(5);
+            Random.InitState(6);
             PlayerHarness.Play(NewRun);
             PlayerHarness.Settle();
             PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 4054"));
@@ -249,8 +245,7 @@ namespace Tests
             // The mode opens once an industry end game is won.
             PlayerHarness.Play();
             PlayerPrefs.SetInt("ind", 1);
-            PlayerHarness.Continue(new[] { "click Play", "click ButtonsParent/ModeButton(Clone)#3", "type TextField Town",
-                "click PlayButton", "wait 3" }, restart: true);
+            PlayerHarness.Continue(NewRun.Select(c => c.Replace("#2", "#3")).ToArray(), restart: true);
             PlayerHarness.Continue(PlayerHarness.TypeInConsole("add money 50"));
             var mapManager = MapManager.Instance;
             var map = mapManager.GridMap;
@@ -258,7 +253,7 @@ namespace Tests
 
             // Houses go on free tiles; the play that fills the 40th of 100 tiles grows the map.
             var filled = 0;
-            while (mapManager.GridMap == map)
+            for (var i = 0; i < 60 && mapManager.GridMap == map; i++)
             {
                 filled = map.GetAllTiles().Count(t => t.Filled);
                 PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 1001"));

@@ -10,6 +10,13 @@ namespace Tests
     {
         public static Player.Player Player { get; set; }
 
+        /// <summary>A new run of the Short mode with tutorials off (their panels hold the day's end).</summary>
+        public static readonly string[] NewRun =
+        {
+            "click Settings", "set Tutorial off", "click Back", "click Play", "click ButtonsParent/ModeButton(Clone)#2",
+            "type TextField Town", "click PlayButton", "wait 3"
+        };
+
         public static string Play(params string[] commands)
         {
             TestSetup.FreshDataFolder();

@@ -9,16 +9,12 @@ namespace Tests
     /// <summary>Issue 5, jobs 4 and 5: red alerts and the loss, the max-day end, the results.</summary>
     public class RunEndTests
     {
-        private static readonly string[] NewRun =
-        {
-            "click Play", "click ButtonsParent/ModeButton(Clone)#2", "type TextField Town", "click PlayButton",
-            "wait 3",
-        };
+        private static readonly string[] NewRun = PlayerHarness.NewRun;
 
         [Fact]
         public void RedAlertsUpToTheLimitEndTheRunWithItsScoresAndTheMenuShowsTheHighScore()
         {
-            Random.InitState(5);
+            Random.InitState(7);
             var output = PlayerHarness.Play(NewRun) + PlayerHarness.Settle() + PlayerHarness.EndDay();
             var run = RunManager.Instance;
             var game = System.GameManager.Instance;

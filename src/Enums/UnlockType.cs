@@ -5,15 +5,15 @@ namespace Enums
         Card,
         CardToDeck,
         CardToHand,
+        Festival,
+        Upgrade,
         Deck,
         DeskObject,
-        Festival,
         GameMode,
         MainBuilding,
         SetUnlock,
         StartingOfficer,
         StartingProject,
-        StartingResource,
-        Upgrade
+        StartingResource
     }
 }

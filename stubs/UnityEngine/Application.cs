@@ -55,7 +55,11 @@ namespace UnityEngine
 
         public static bool isEditor => false;
 
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        // The machine's language: SYSTEM_LANGUAGE names a SystemLanguage value (default English).
+        public static SystemLanguage systemLanguage =>
+            Enum.TryParse(System.Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), out SystemLanguage language)
+                ? language
+                : SystemLanguage.English;
 
         public static void OpenURL(string url) => Console.Out.WriteLine("log: open " + url);
 
@@ -105,7 +109,8 @@ namespace UnityEngine
         public static int height { get; private set; } = 1080;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        // The display's own resolution, whatever size the window has.
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 
         public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate = 0)
         {
