@@ -216,6 +216,13 @@ namespace Player
             var value = current ?? (type.GetConstructor(Type.EmptyTypes) != null || type.IsValueType
                 ? Activator.CreateInstance(type)
                 : RuntimeHelpers.GetUninitializedObject(type));
+            // The serializer never leaves a string null: a language an entry lacks reads "".
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                         .Where(f => f.FieldType == typeof(string) && f.GetValue(value) == null))
+            {
+                field.SetValue(value, "");
+            }
+
             Fill(value, json);
             return value;
         }
