@@ -53,10 +53,10 @@ namespace Tests
             Assert.Equal(new[] { sticky }, hand.Hand);
             Assert.Equal(5, deck.DiscardPile.Count);
 
-            // Look Back takes the two oldest cards of the pile; Rebuild a building card.
-            var oldest = deck.DiscardPile.Take(2).ToList();
+            // Look Back takes two cards of the pile; Rebuild a building card.
+            var discarded = deck.DiscardPile;
             Play(2409);
-            Assert.All(oldest, c => Assert.Contains(c, hand.Hand));
+            Assert.Equal(2, discarded.Count(c => hand.Hand.Contains(c)));
             var buildings = deck.DiscardPile.Count(c => c is BuildingCard);
             Play(2413);
             Assert.Equal(buildings - 1, deck.DiscardPile.Count(c => c is BuildingCard));

@@ -79,7 +79,7 @@ namespace Events
 		public static void DrawRandomCardsFromDiscardPile(int count) {
 			for (int i = 0; i < count; i++)
 			{
-				DeckManager.Instance.DrawCardFromDiscardPile();
+				DeckManager.Instance.DrawCardFromDiscardPile(true);
 			}
 		}
 		
