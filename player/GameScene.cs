@@ -267,19 +267,28 @@ namespace Player
             button.transform.localPosition = new Vector3(0f, -2.5f, 10f);
             Prefabs.Fill(button);
 
-            // The sandbox perk's card library: a card view of each kind, pooled in its cards panel.
-            // A card view acts on the pointer press; its Button lets the player's click reach it.
-            var library = Panel<CardLibraryPanel>(canvas, "CardLibraryPanel");
-            Kit.WireObj(library, "cardsPanel", library.panel.transform);
+            // The sandbox perk's card library. Its card views act on the pointer press; a Button
+            // lets the player's click reach them.
+            CardViews(Panel<CardLibraryPanel>(canvas, "CardLibraryPanel"), clickable: true);
+        }
+
+        /// <summary>A panel that shows cards: its cards panel and a pooled card view of each kind.</summary>
+        private static void CardViews(UIPanel panel, bool clickable = false)
+        {
+            Kit.WireObj(panel, "cardsPanel", panel.panel.transform);
             foreach (var field in new[] { "action", "building", "road" })
             {
-                var card = Kit.Prefab(Kit.FieldName(field)).AddComponent<UICard>();
-                card.gameObject.AddComponent<Button>();
-                Prefabs.Fill(card);
-                Kit.Set(library, field, card);
+                var view = Kit.Prefab(Kit.FieldName(field)).AddComponent<UICard>();
+                if (clickable)
+                {
+                    view.gameObject.AddComponent<Button>();
+                }
+
+                Prefabs.Fill(view);
+                Kit.Set(panel, field, view);
             }
 
-            Prefabs.Fill(library, library.panel.transform);
+            Prefabs.Fill(panel, panel.panel.transform);
         }
 
         /// <summary>PlayerUI: each rule's panel (money, resources, alerts …) holds that rule's texts.</summary>
@@ -473,17 +482,8 @@ namespace Player
             Kit.Set(navigation, "_selectables", new List<Selectable> { Kit.Get<Button>(hud, "nextDayButton") }
                 .Concat(hud.GetComponentsInChildren<Selectable>().Where(s => s is not UnityEngine.UI.Button)).ToList());
 
-            // The deck and pile buttons show their cards here, a pooled card view of each kind.
-            var inspect = Panel<DeckInspectPanel>(canvas, "DeckInspectPanel");
-            Kit.WireObj(inspect, "cardsPanel", inspect.panel.transform);
-            foreach (var field in new[] { "action", "building", "road" })
-            {
-                var view = Kit.Prefab(Kit.FieldName(field)).AddComponent<UICard>();
-                Prefabs.Fill(view);
-                Kit.Set(inspect, field, view);
-            }
-
-            Prefabs.Fill(inspect, inspect.panel.transform);
+            // The deck and pile buttons show their cards here.
+            CardViews(Panel<DeckInspectPanel>(canvas, "DeckInspectPanel"));
 
             // The pick panel shows over the map with the HUD: three choice views, clicked to take.
             var pick = Panel<CardPickPanel>(canvas, "CardPickPanel");

@@ -239,14 +239,12 @@ namespace Player
             return null;
         }
 
-        private static string Tint(Color color)
+        private static readonly Dictionary<Color, string> TintNames = new()
         {
-            var names = new Dictionary<Color, string>
-            {
-                [Color.gray] = "gray", [Color.yellow] = "yellow", [Color.green] = "green", [Color.red] = "red", [Color.black] = "black"
-            };
-            return names.TryGetValue(color, out var name) ? name : color.ToString();
-        }
+            [Color.gray] = "gray", [Color.yellow] = "yellow", [Color.green] = "green", [Color.red] = "red", [Color.black] = "black"
+        };
+
+        private static string Tint(Color color) => TintNames.TryGetValue(color, out var name) ? name : color.ToString();
 
         // ---- finding objects ----
 
