@@ -18,6 +18,7 @@ using ScriptableObjects;
 using ScriptableObjects.CardInfos;
 using ScriptableObjects.CityEvents;
 using StandIn;
+using Steamworks.NET;
 using TMPro;
 using UI;
 using UI.UIPanels;
@@ -61,6 +62,7 @@ namespace Player
             Kit.Set(events, "firePrefab", Assets.Prefab("FireEffect"));
             Infos(Kit.New<TutorialManager>("TutorialManager"), "game/tutorials");
             Kit.New<SandboxSaver>("SandboxSaver");
+            Kit.New<AchievementsController>("AchievementsController");
 
             var hud = Hud(canvas.transform, run);
             var map = Map(canvas.transform, uiCamera);

@@ -157,6 +157,7 @@ namespace Tests
             Assert.Contains("log: open https://store.steampowered.com/app/2198070/", output);
             Assert.Contains("log: open https://links.example/game_page", output);
             Assert.Contains("log: overlay wiki.example", output);
+            Assert.True(Steamworks.SteamUserStats.GetAchievement("ach15", out var feedback) && feedback);
 
             Run("click Quit");
             Assert.True(PlayerHarness.Player.Ended);

@@ -237,6 +237,7 @@ namespace Tests
             Assert.Equal(education + 5 + 3 * 3, ResourceManager.Instance.Scores.education);
             Assert.Contains("Canvas/EndGameScreenPanel/Panel/Header: Lift Off", output);
             Assert.Equal(1, PlayerPrefs.GetInt("edu"));
+            Assert.True(Steamworks.SteamUserStats.GetAchievement("ach16", out var rocket) && rocket);
         }
 
         [Fact]
