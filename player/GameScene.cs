@@ -393,12 +393,13 @@ namespace Player
 
         /// <summary>
         /// The HUD's icon rows: upgrades and festivals, then disasters. An icon shows its event's
-        /// countdown; a solvable disaster's icon opens DisasterHandlePanel when clicked.
+        /// countdown; a solvable disaster's icon opens DisasterHandlePanel when clicked. There are
+        /// slots for every upgrade, festival and trouble at once, and for every disaster.
         /// </summary>
         private static void CityEvents(Transform hud)
         {
             var panel = Kit.New<CityEventsPanel>("CityEventsPanel", hud);
-            foreach (var (field, count) in new[] { ("icons", 20), ("disasterIcons", 10) })
+            foreach (var (field, count) in new[] { ("icons", 110), ("disasterIcons", 40) })
             {
                 var icons = Enumerable.Range(0, count).Select(_ =>
                 {
