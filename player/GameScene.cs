@@ -137,11 +137,13 @@ namespace Player
             var pov = Kit.Wire<Camera>(controller, "povCamera");
             pov.gameObject.SetActive(false);
             // Completion speeds of 100 reach the target within a frame, so the view settles at once.
+            // A held key pans 24 units (three tiles) and turns 90 degrees a second; keyboard zoom
+            // (a percentage) crosses the whole range in a second.
             var values = new Dictionary<string, float>
             {
-                ["moveSpeed"] = 1f, ["moveCompletionSpeed"] = 100f, ["verticalRotateSpeed"] = 1f,
-                ["rotateCompletionSpeed"] = 100f, ["defVerticalAngle"] = 45f, ["zoomSpeed"] = 0.1f,
-                ["zoomCompletionSpeed"] = 100f, ["keyboardZoomSpeed"] = 0.1f, ["cameraDistanceMultiplier"] = 10f,
+                ["moveSpeed"] = 20f, ["moveCompletionSpeed"] = 100f, ["verticalRotateSpeed"] = 90f,
+                ["rotateCompletionSpeed"] = 100f, ["defVerticalAngle"] = 45f, ["zoomSpeed"] = 1f,
+                ["zoomCompletionSpeed"] = 100f, ["keyboardZoomSpeed"] = 100f, ["cameraDistanceMultiplier"] = 10f,
                 ["maxZoomMultiplier"] = 5f, ["horizontalRotateSpeed"] = 20f, ["minAngle"] = 20f,
                 ["maxAngle"] = 80f, ["defHorizontalAngle"] = 50f
             };
@@ -417,7 +419,9 @@ namespace Player
         {
             var tooltips = Kit.New<PointerInfoController>("PointerInfoController", canvas);
             tooltips.graphicRaycaster = canvas.gameObject.AddComponent<GraphicRaycaster>();
-            tooltips.eventSystem = UnityEngine.EventSystems.EventSystem.current;
+            // The scene's own EventSystem (made with the persistent managers): EventSystem.current
+            // is still empty while the scene is being built.
+            tooltips.eventSystem = Object.FindObjectsOfType<UnityEngine.EventSystems.EventSystem>().Single();
             var text = Kit.Wire<PointerInfoBox>(tooltips, "pointerInfoBox");
             Kit.Text(text, "contextField");
             Prefabs.Fill(text);
@@ -447,7 +451,13 @@ namespace Player
             Kit.Set(ui, "uiCam", uiCamera);
             Kit.Set(ui, "playerUI", hud.gameObject);
             Kit.WireObj(ui, "background", canvas).SetActive(false);
-            Kit.Set(ui, "uiGamepadButtons", new List<UIGamepadButton>());
+            // The gamepad glyphs: ending the day, the HUD navigation and the hand's two ends.
+            Kit.Set(ui, "uiGamepadButtons", new[]
+            {
+                (Kit.Get<Button>(hud, "nextDayButton").transform, "UIControls.Enter"),
+                (hud.transform, "UIControls.PlayerUINavigationKey"),
+                (uiCamera.transform, "GamepadInputs.Left"), (uiCamera.transform, "GamepadInputs.Right")
+            }.Select(g => MenuScene.Glyph(g.Item1, g.Item2)).ToList());
 
             var pause = Panel<PausePanel>(canvas, "PausePanel");
             var content = pause.panel.transform;

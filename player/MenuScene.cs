@@ -65,8 +65,7 @@ namespace Player
             {
                 var button = Kit.Wire<Button>(menu, field, main.panel.transform);
                 Dress(button, id);
-                glyphs.Add(Kit.New<UIGamepadButton>("UiGamepadButtons", button.transform));
-                glyphs[^1].gameObject.AddComponent<Image>();
+                glyphs.Add(Glyph(button.transform, "MainMenuWorldCanvas." + Kit.FieldName(field)));
             }
 
             Kit.Set(menu, "uiGamepadButtons", glyphs);
@@ -85,6 +84,14 @@ namespace Player
             Back(menu, credits, main);
             Back(menu, leaderboard, main);
             Back(menu, controls, settings);
+        }
+
+        /// <summary>A gamepad glyph: its sprite is named after the key it stands for.</summary>
+        public static UIGamepadButton Glyph(Transform parent, string key)
+        {
+            var glyph = Kit.New<UIGamepadButton>("UiGamepadButtons", parent);
+            glyph.gameObject.AddComponent<Image>().sprite = Kit.Sprite(key);
+            return glyph;
         }
 
         /// <summary>A text whose LocalizeUI takes it from the TextTable.</summary>

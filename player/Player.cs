@@ -22,6 +22,7 @@ namespace Player
     {
         private const float CommandTime = 0.5f;
         private GameObject _hovered;
+        private List<InputAction> _held = new();
 
         public bool Ended { get; private set; }
 
@@ -70,6 +71,9 @@ namespace Player
                 Engine.RunFor(CommandTime);
             }
 
+            _held.ForEach(a => a.StandInRelease());
+            _held.Clear();
+
             Ended = Engine.QuitRequested;
             return !Ended;
         }
@@ -99,7 +103,7 @@ namespace Player
                     Set(Find(Arg(args, 0)), Arg(args, 1));
                     break;
                 case "key":
-                    Key(Arg(args, 0), args.Length > 1 ? args[1] : null);
+                    _held = Key(Arg(args, 0), args.Length > 1 ? args[1] : null);
                     break;
                 case "tile":
                 case "point":
@@ -219,8 +223,15 @@ namespace Player
                 return $"{path}: {dropdown.value} {option}";
             }
 
+            if (go.TryGetComponent(out UI.UIParticles.UIGamepadButton _)) return $"{path}: glyph {go.GetComponent<Image>().sprite.name}";
             if (go.TryGetComponent(out Toggle toggle)) return $"{path}: {(toggle.isOn ? "on" : "off")}";
             if (go.TryGetComponent(out Slider slider)) return $"{path}: {slider.value.ToString(CultureInfo.InvariantCulture)}";
+            // A camera: where it stands and its rotation (Euler angles in degrees).
+            if (go.TryGetComponent(out Camera camera) && camera.enabled)
+            {
+                return $"{path}: position {Xyz(go.transform.position)} rotation {Xyz(go.transform.eulerAngles)}";
+            }
+
             // The coin: clicked to flip, with the side its animator last played.
             if (go.TryGetComponent(out UI.FlipCoinButtonHandler _)) return $"[{path}] {go.transform.parent.GetComponent<Animator>().CurrentState}";
             if (go.TryGetComponent(out Button button)) return button.interactable ? $"[{path}]" : $"[{path} x]";
@@ -237,6 +248,13 @@ namespace Player
             }
 
             return null;
+        }
+
+        private static string Xyz(Vector3 v)
+        {
+            // Adding 0 turns a rounded -0 into 0.
+            var parts = new[] { v.x, v.y, v.z }.Select(f => (MathF.Round(f, 1) + 0f).ToString(CultureInfo.InvariantCulture));
+            return "(" + string.Join(", ", parts) + ")";
         }
 
         private static readonly Dictionary<Color, string> TintNames = new()
@@ -421,7 +439,11 @@ namespace Player
             }
         }
 
-        private static void Key(string name, string value)
+        /// <summary>
+        /// Raises the action on every live PlayerControls. A key with a value (a stick, WASD, the
+        /// mouse or wheel) is held at it for the command's time; these held actions are returned.
+        /// </summary>
+        private static List<InputAction> Key(string name, string value)
         {
             object parsed = null;
             if (value != null)
@@ -441,8 +463,17 @@ namespace Player
 
             foreach (var action in actions)
             {
-                action.StandInRaise(parsed);
+                if (parsed == null)
+                {
+                    action.StandInRaise(null);
+                }
+                else
+                {
+                    action.StandInPress(parsed);
+                }
             }
+
+            return parsed == null ? new List<InputAction>() : actions;
         }
 
         private static void Tile(float x, float y, bool click)

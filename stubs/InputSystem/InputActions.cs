@@ -82,13 +82,16 @@ namespace UnityEngine.InputSystem
             InputSystem.EnabledActions.Add(this);
         }
 
+        // Disabling an action in progress (a held key) cancels it.
         public void Disable()
         {
             if (!enabled)
                 return;
             enabled = false;
-            phase = InputActionPhase.Disabled;
             InputSystem.EnabledActions.Remove(this);
+            if (phase is InputActionPhase.Started or InputActionPhase.Performed)
+                Fire(canceled, InputActionPhase.Canceled, null);
+            phase = InputActionPhase.Disabled;
         }
 
         // Driver for the player's `key MAP.ACTION [VALUE]`: raises started, performed, then canceled.
@@ -97,15 +100,31 @@ namespace UnityEngine.InputSystem
         // Returns false when the action is not enabled.
         public bool StandInRaise(object value)
         {
+            if (!StandInPress(value))
+                return false;
+            StandInRelease();
+            return true;
+        }
+
+        // A held key: started and performed now; StandInRelease cancels it unless a disable has
+        // already done so.
+        public bool StandInPress(object value)
+        {
             if (!enabled)
                 return false;
             object raised = value ?? 1f;
             Fire(started, InputActionPhase.Started, raised);
             if (enabled)
                 Fire(performed, InputActionPhase.Performed, raised);
-            Fire(canceled, InputActionPhase.Canceled, null);
-            phase = enabled ? InputActionPhase.Waiting : InputActionPhase.Disabled;
             return true;
+        }
+
+        public void StandInRelease()
+        {
+            if (!enabled || phase is not (InputActionPhase.Started or InputActionPhase.Performed))
+                return;
+            Fire(canceled, InputActionPhase.Canceled, null);
+            phase = InputActionPhase.Waiting;
         }
 
         // Each listener on its own: an exception is logged (as the Input System does) and the rest still run.
