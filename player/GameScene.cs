@@ -574,6 +574,64 @@ namespace Player
             Kit.Set(environment, "rareHumans", new List<Human> { Prefabs.Get<Human>("RareHuman") });
             Kit.Set(environment, "bus", Prefabs.Get<Car>("Bus"));
             Prefabs.Fill(environment, desk);
+            DeskProps(environment, desk);
+        }
+
+        /// <summary>
+        /// The desk props the player clicks, each with an Animator and its clip: the mug and pen
+        /// play their animation, the globe turns, the chairs step between two states, the phone
+        /// skips the music and paints its screen, the cookie is bitten in three stages and comes
+        /// back, the snow globe's glass follows the electricity, and the cat shows on half the days.
+        /// </summary>
+        private static void DeskProps(EnvironmentManager environment, Transform desk)
+        {
+            Prop<MainProp>(Kit.Get<GameObject>(environment, "mug"));
+            Prop<MainProp>(Kit.Get<GameObject>(environment, "pen"));
+            Prop<MainPropRotate>(Kit.Get<GameObject>(environment, "globe"));
+            foreach (var chair in Kit.Get<GameObject[]>(environment, "chairs"))
+            {
+                Prop<MainPropDoubleState>(chair, ("StartState", "isState1", "State1"), ("State1", "isState2", "State2"),
+                    ("State2", "isState1", "State1"));
+            }
+
+            var phone = Prop<Phone>(Kit.Get<GameObject>(environment, "phone"));
+            Kit.Wire<Image>(phone, "panel");
+            Kit.Set(phone, "colors", new List<Color> { Color.red, Color.green, Color.cyan, Color.yellow });
+
+            var cookie = Prop<MainPropLinearProgress>(Kit.Get<GameObject>(environment, "cookie"),
+                ("StartState", "isState1", "State1"), ("State1", "isState2", "State2"), ("State2", "isState3", "State3"),
+                ("State3", "isStartState", "StartState"));
+            cookie.particle = Kit.Prefab("Crumbs");
+            cookie.particle.AddComponent<ParticleSystem>();
+            cookie.particleSpawnPoint = Kit.Obj("ParticleSpawnPoint", cookie.transform);
+            cookie.counttime = 5f;
+
+            var snowGlobe = Prop<SnowGlobeProp>(Kit.Obj("SnowGlobe", desk));
+            var glass = Kit.WireObj(snowGlobe, "glass").AddComponent<Animator>();
+            States(glass, ("StartState", "isState1", "State1"), ("StartState", "isState2", "State2"),
+                ("State1", "isState2", "State2"), ("State2", "isState1", "State1"));
+            Prefabs.Fill(snowGlobe);
+
+            Kit.WireObj(Kit.New<CatProp>("CatProp", desk), "cat").SetActive(false);
+        }
+
+        private static T Prop<T>(GameObject prop, params (string from, string parameter, string to)[] transitions)
+            where T : MonoBehaviour
+        {
+            States(prop.AddComponent<Animator>(), transitions);
+            var component = prop.AddComponent<T>();
+            Kit.Set(component, "clip", Kit.Clip(prop.name + "Click"));
+            return component;
+        }
+
+        /// <summary>The Animator's controller: its first state and its bool transitions.</summary>
+        private static void States(Animator animator, params (string from, string parameter, string to)[] transitions)
+        {
+            animator.Play("StartState");
+            foreach (var (from, parameter, to) in transitions)
+            {
+                animator.AddTransition(from, parameter, to);
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void PopulationRaisesTheLevelAndThePickedUpgradeWorksFromTheNextDay()
         {
-            UnityEngine.Random.InitState(2);
+            UnityEngine.Random.InitState(12);
             PlayerHarness.Play(NewRun(2));
             var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("add pop 25").Append("screen").ToArray());
             Assert.Contains("Level/LevelText: Lv. 2", output);

@@ -239,15 +239,42 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode;
         [NonSerialized] private bool _playing;
 
+        // The playback position in seconds; a clip that reaches its end stops, or starts over when looping.
+        [NonSerialized] public float time;
+
         public bool isPlaying => _playing;
 
         public AudioClip LastOneShot { get; private set; }
 
         public float LastOneShotVolume { get; private set; }
 
-        public void Play() => _playing = clip != null;
+        public void Play()
+        {
+            time = 0f;
+            _playing = clip != null;
+        }
 
-        public void Stop() => _playing = false;
+        public void Stop()
+        {
+            time = 0f;
+            _playing = false;
+        }
+
+        // Audio plays on while the game's time is scaled.
+        private void Update()
+        {
+            if (!_playing)
+            {
+                return;
+            }
+
+            time += Time.unscaledDeltaTime * pitch;
+            if (time >= clip.length)
+            {
+                time = loop && clip.length > 0f ? time % clip.length : 0f;
+                _playing = loop && clip.length > 0f;
+            }
+        }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
@@ -271,9 +298,27 @@ namespace UnityEngine
         [NonSerialized] private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         [NonSerialized] private string _state;
 
+        // The controller's transitions: from a state to another once a bool parameter is true,
+        // taken on the animator's update, the first that applies.
+        private List<(string from, string parameter, string to)> _transitions = new List<(string, string, string)>();
+
         public string CurrentState => _state;
 
+        public void AddTransition(string from, string parameter, string to) => _transitions.Add((from, parameter, to));
+
         public void Play(string stateName) => _state = stateName;
+
+        private void Update()
+        {
+            foreach (var (from, parameter, to) in _transitions)
+            {
+                if (_state == from && GetBool(parameter))
+                {
+                    _state = to;
+                    return;
+                }
+            }
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(_state);
 
