@@ -115,9 +115,11 @@ namespace Player
             return panel;
         }
 
+        /// <summary>A button with its hover and click sounds, wired to the method it stands for.</summary>
         private static Button Button(Transform parent, string name, Object target, string method, object arg = null)
         {
             var button = Kit.New<Button>(name, parent);
+            button.gameObject.AddComponent<CustomButton>();
             Kit.OnClick(button, target, method, arg);
             return button;
         }
