@@ -556,17 +556,21 @@ namespace Player
             Prefabs.Fill(coin);
         }
 
-        /// <summary>Desk props around the board, and the walkers that fill the streets.</summary>
+        /// <summary>
+        /// Desk props around the board, the walkers and cars that fill the streets, and the city's
+        /// ambient sound.
+        /// </summary>
         private static void Environment(MapManager map)
         {
             var environment = Kit.New<EnvironmentManager>("EnvironmentManager");
             var desk = Kit.Get<GameObject>(map, "propsParent").transform;
             Kit.Set(environment, "unlockProps", Enumerable.Range(1, 3).Select(i => Kit.Obj("UnlockProp", desk)).ToArray());
             Kit.Set(environment, "chairs", new[] { Kit.Obj("Chair", desk), Kit.Obj("Chair", desk) });
-            // Props go once the map grows past these sizes.
-            foreach (var prop in new[] { "mug", "rocket", "drill", "phone", "cookie", "coin", "pen", "globe", "chairs" })
+            // Props go once the map grows past these sizes, the nearest first.
+            foreach (var (prop, size) in new[] { ("mug", 20), ("phone", 25), ("cookie", 25), ("coin", 30), ("rocket", 35),
+                         ("drill", 35), ("pen", 40), ("globe", 45), ("chairs", 50) })
             {
-                Kit.Set(environment, prop + "SizeLimit", new Vector2Int(30, 30));
+                Kit.Set(environment, prop + "SizeLimit", new Vector2Int(size, size));
             }
 
             Kit.Set(environment, "cars", new List<Car> { Prefabs.Get<Car>("Car") });
@@ -574,6 +578,16 @@ namespace Player
             Kit.Set(environment, "rareHumans", new List<Human> { Prefabs.Get<Human>("RareHuman") });
             Kit.Set(environment, "bus", Prefabs.Get<Car>("Bus"));
             Prefabs.Fill(environment, desk);
+
+            // Quiet in a village; louder as the city levels up.
+            var ambience = Kit.New<AudioSource>("Ambience", environment.transform);
+            ambience.clip = Kit.Clip("CityAmbience", 60f);
+            ambience.loop = true;
+            Kit.Set(ambience.gameObject.AddComponent<EnvironmentAudioSource>(), "levels", new List<EnvSound>
+            {
+                new() { active = false }, new() { active = true, volumeMultiplier = 0.5f },
+                new() { active = true, volumeMultiplier = 0.8f }, new() { active = true, volumeMultiplier = 1f }
+            });
         }
     }
 }

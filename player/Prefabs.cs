@@ -1,4 +1,4 @@
-// Prefab assets of the game scene: cards, card slot, map structures and tiles, popups, walkers.
+// Prefab assets of the game scene: cards, card slot, map structures and tiles, popups, walkers and vehicles.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -269,6 +269,22 @@ namespace Player
                     break;
             }
 
+            if (structure.structureType == StructureType.Building && !MainStructures.Contains(name))
+            {
+                // A part that folds in a moment after the player places the building, with a pitched sound.
+                var part = Kit.Obj("Part", prefab.transform);
+                part.AddComponent<Animator>();
+                var delay = part.AddComponent<BuildingPartDelay>();
+                Kit.Set(delay, "clip", Kit.Clip("FoldIn"));
+                delay.AnimationDelay = 0.2f;
+            }
+
+            if (name == "Plant")
+            {
+                // Its machinery's loop sound, heard at the effects volume.
+                Kit.Set(prefab.AddComponent<AnimLoopSoundHandler>(), "clip", Kit.Clip("PlantLoop"));
+            }
+
             if (name == "Tesla")
             {
                 // CustomEvents.GetEleForEachTeslaCoil counts the placed buildings with this id.
@@ -295,7 +311,8 @@ namespace Player
             Kit.Set(face, "minSpeed", 2f);
             Kit.Set(face, "maxSpeed", 4f);
             Kit.Set(face, "lifetime", 1.5f);
-            Kit.WireObj(face, "sprite").AddComponent<SpriteRenderer>();
+            Kit.WireObj(face, "sprite").AddComponent<SpriteRenderer>().sprite = Kit.Sprite(name);
+            prefab.AddComponent<LookAtCamera>();
             return prefab;
         }
 
@@ -313,12 +330,33 @@ namespace Player
             return prefab;
         }
 
+        /// <summary>
+        /// A walker or a vehicle: the pivot that turns (and hops) with the point-of-view spot on it,
+        /// and its seconds a tile. A vehicle's trigger box and rigidbody let a faster one hop over
+        /// a slower one it runs into.
+        /// </summary>
         private static GameObject Walker<T>(string name) where T : EnvironmentObject
         {
             var prefab = Kit.Prefab(name);
             var walker = prefab.AddComponent<T>();
-            Kit.WireObj(walker, "pivot");
-            walker.camPos = Kit.Obj("CamPos", prefab.transform).transform;
+            var pivot = Kit.WireObj(walker, "pivot");
+            Kit.New<MeshRenderer>("Mesh", pivot.transform);
+            walker.camPos = Kit.Obj("CamPos", pivot.transform).transform;
+            walker.camPos.localPosition = new Vector3(0f, 1.5f, 0f);
+            var (min, max) = name switch { "Car" => (0.5f, 1f), "Bus" => (1f, 1.5f), _ => (2f, 4f) };
+            Kit.Set(walker, "minMoveTime", min);
+            Kit.Set(walker, "maxMoveTime", max);
+            if (walker is Car car)
+            {
+                var box = prefab.AddComponent<BoxCollider>();
+                box.size = name == "Bus" ? new Vector3(2.5f, 3f, 6f) : new Vector3(2f, 1.5f, 3.5f);
+                box.isTrigger = true;
+                prefab.AddComponent<Rigidbody>();
+                car.inCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.8f), new Keyframe(1f, 1f));
+                car.outCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.2f), new Keyframe(1f, 1f));
+                (car.JumpUpAmount, car.JumpUpTime, car.JumpDownTime) = (3f, 0.3f, 0.3f);
+            }
+
             return prefab;
         }
     }

@@ -114,6 +114,7 @@ namespace StandIn
                     Send(b, MessagesOf(b.GetType()).Start);
                 }
             }
+            Physics.SendTriggerEnters();
             foreach (var b in list)
             {
                 if (!b._destroyed && b._started && b._enabledCalled)

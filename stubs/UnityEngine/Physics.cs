@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine physics queries: rays against box colliders (world-space boxes), layers.
+// Stand-in for UnityEngine physics: rays against box colliders (world-space boxes), layers, rigidbodies and trigger enters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using StandIn;
 
 namespace UnityEngine
@@ -52,6 +53,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger;
 
         // The box in the collider's local space.
         internal virtual Bounds LocalBox => new Bounds(Vector3.zero, Vector3.one);
@@ -106,6 +108,12 @@ namespace UnityEngine
         }
     }
 
+    // Never moved by the stand-in (src's tweens move the objects): its presence lets a trigger
+    // overlap send its enter messages.
+    public class Rigidbody : Component
+    {
+    }
+
     public class BoxCollider : Collider
     {
         public Vector3 center = Vector3.zero;
@@ -153,6 +161,51 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
+
+        private static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+
+        // Each frame: OnTriggerEnter(Collider other) on both objects of a pair that starts to
+        // overlap, where one collider is a trigger and one object has a Rigidbody.
+        internal static void SendTriggerEnters()
+        {
+            var colliders = Engine.Colliders.Where(c => c.enabled).ToList();
+            var touching = new HashSet<(Collider, Collider)>();
+            foreach (var a in colliders.Where(c => c.GetComponent<Rigidbody>() != null))
+            {
+                foreach (var b in colliders)
+                {
+                    var pair = a._id < b._id ? (a, b) : (b, a);
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !Overlap(a.bounds, b.bounds) ||
+                        !touching.Add(pair) || _touching.Contains(pair))
+                    {
+                        continue;
+                    }
+                    TriggerEnter(a, b);
+                    TriggerEnter(b, a);
+                }
+            }
+            _touching = touching;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b) =>
+            a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
+
+        private static void TriggerEnter(Collider self, Collider other)
+        {
+            foreach (var behaviour in self.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
+            {
+                var method = behaviour.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                    null, new[] { typeof(Collider) }, null);
+                try
+                {
+                    method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, new object[] { other }, null);
+                }
+                catch (Exception e)
+                {
+                    Engine.ReportException(e);
+                }
+            }
+        }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
 
