@@ -631,8 +631,15 @@ namespace Player
             cookie.particle.AddComponent<ParticleSystem>();
             cookie.particleSpawnPoint = Kit.Obj("ParticleSpawnPoint", cookie.transform);
             cookie.counttime = 5f;
+            // Each bite's animation drops crumbs at the cookie.
+            foreach (var bite in new[] { "State1", "State2", "State3" })
+            {
+                cookie.GetComponent<Animator>().AddEvent(bite, "SpawnParticle");
+            }
 
             var snowGlobe = Prop<SnowGlobeProp>(Kit.Obj("SnowGlobe", desk));
+            // Its click animation lets the snow fall.
+            snowGlobe.GetComponent<Animator>().AddEvent("Prop_Anim", "ParticlePlay");
             var glass = Kit.WireObj(snowGlobe, "glass").AddComponent<Animator>();
             States(glass, ("StartState", "isState1", "State1"), ("StartState", "isState2", "State2"),
                 ("State1", "isState2", "State2"), ("State2", "isState1", "State1"));

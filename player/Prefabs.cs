@@ -271,18 +271,25 @@ namespace Player
 
             if (structure.structureType == StructureType.Building && !MainStructures.Contains(name))
             {
-                // A part that folds in a moment after the player places the building, with a pitched sound.
+                // A part that folds in a moment after the player places the building, with a pitched
+                // sound; its fold-in animation shows the dust.
                 var part = Kit.Obj("Part", prefab.transform);
-                part.AddComponent<Animator>();
+                part.AddComponent<Animator>().AddEvent("Folding-In", "ParticlePlay");
                 var delay = part.AddComponent<BuildingPartDelay>();
                 Kit.Set(delay, "clip", Kit.Clip("FoldIn"));
                 delay.AnimationDelay = 0.2f;
+                delay.dustparticle = Kit.Obj("Dustparticle", part.transform, false);
+                delay.dustparticle.AddComponent<ParticleSystem>();
             }
 
             if (name == "Plant")
             {
-                // Its machinery's loop sound, heard at the effects volume.
-                Kit.Set(prefab.AddComponent<AnimLoopSoundHandler>(), "clip", Kit.Clip("PlantLoop"));
+                // Its machinery's loop sound, heard at the effects volume: the loop animation it starts
+                // in plays it.
+                Kit.Set(prefab.AddComponent<AnimLoopSoundHandler>(), "clip", Kit.Clip("PlantLoop", 5f));
+                var machinery = prefab.AddComponent<Animator>();
+                machinery.Play("Loop");
+                machinery.AddEvent("Loop", "PlayClip");
             }
 
             if (name == "Tesla")

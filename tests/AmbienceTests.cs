@@ -101,9 +101,10 @@ namespace Tests
                 var toCamera = (Camera.main.transform.position - faces[0].transform.position).normalized;
                 Assert.True(Vector3.Dot(faces[0].transform.forward, toCamera) > 0.99f);
 
-                // The house's part folds in with a pitched sound, and its animator rests after 4 s.
+                // The house's part folds in with its dust and a pitched sound, and its animator rests after 4 s.
                 var part = tile.GetStructure().GetComponentInChildren<BuildingPartDelay>().GetComponent<Animator>();
                 Assert.Equal("Folding-In", part.CurrentState);
+                Assert.True(part.GetComponent<BuildingPartDelay>().dustparticle.activeSelf);
                 var source = SoundManager.Instance.GetComponentsInChildren<AudioSource>().Single(s => s.LastOneShot?.name == "FoldIn");
                 Assert.InRange(source.pitch, 0.7f, 3f);
                 PlayerHarness.Continue(new[] { "wait 4" });
@@ -159,6 +160,7 @@ namespace Tests
             var plant = CardSystem.HandManager.Instance.Hand.First(c => c.GetId() == 2003);
             PlayerHarness.Continue(new[] { PlayerHarness.Click(plant), $"tile {at.x} {at.y}", "wait 1" });
             var loop = MapManager.Instance.GridMap.GetTile(at).GetStructure().GetComponent<AudioSource>();
+            Assert.True(loop.isPlaying);
             var sound = SoundManager.Instance;
             Assert.Equal(sound.SfxVolume * sound.Volume, loop.volume, 4);
             // The city's ambience is quiet at level 1 and plays at 0.8 at level 3.

@@ -69,7 +69,11 @@ namespace Tests
             Assert.Equal("State2", State("Cookie"));
             PlayerHarness.Continue(new[] { "click Cookie", "wait 4" });
             Assert.Equal("State3", State("Cookie"));
-            Assert.Equal(3, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "Crumbs(Clone)"));
+            // Crumbs at the pointer on each click, and at the cookie on each bite.
+            var crumbs = Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name == "Crumbs(Clone)").ToList();
+            var cookie = Object.FindObjectsOfType<MainPropLinearProgress>().Single().particleSpawnPoint.transform.position;
+            Assert.Equal(6, crumbs.Count);
+            Assert.Equal(3, crumbs.Count(p => p.transform.position == cookie));
 
             PlayerHarness.Continue(new[] { "wait 1" });
             Assert.Equal("StartState", State("Cookie"));
@@ -78,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AChairCyclesItsTwoStatesAndTheSnowGlobeFollowsNegativeElectricity()
+        public void AChairCyclesItsTwoStatesAndTheSnowGlobeSnowsOnAClickAndFollowsNegativeElectricity()
         {
             PlayerHarness.Play(PlayerHarness.NewRun);
             // A chair steps to State1, State2, then back to State1.
@@ -87,6 +91,10 @@ namespace Tests
                 PlayerHarness.Continue(new[] { "click PropsParent/Chair#1" });
                 Assert.Equal(state, State("MapManager/PropsParent/Chair"));
             }
+
+            PlayerHarness.Continue(new[] { "click SnowGlobe" });
+            Assert.Equal(new[] { 275, 300 }, Object.FindObjectsOfType<SnowGlobeProp>().Single().GetComponentsInChildren<ParticleSystem>()
+                .Select(p => p.EmittedCount));
 
             // The snow globe's glass: State2 while the electricity is below zero.
             Assert.Equal("State1", State("Glass"));

@@ -296,25 +296,48 @@ namespace UnityEngine
     {
         public float speed = 1f;
         [NonSerialized] private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        [NonSerialized] private string _state;
+        // Kept by Instantiate, as _entered is: a prefab given a state starts its clones in it.
+        private string _state;
+        private bool _entered;
 
         // The controller's transitions: from a state to another once a bool parameter is true,
         // taken on the animator's update, the first that applies.
         private List<(string from, string parameter, string to)> _transitions = new List<(string, string, string)>();
 
+        // Stands in for animation events: on the update after the animator enters a state, the methods
+        // named for that state are called on the components of its GameObject, private ones included.
+        private List<(string state, string method)> _events = new List<(string, string)>();
+
         public string CurrentState => _state;
 
         public void AddTransition(string from, string parameter, string to) => _transitions.Add((from, parameter, to));
 
-        public void Play(string stateName) => _state = stateName;
+        public void AddEvent(string state, string method) => _events.Add((state, method));
+
+        public void Play(string stateName)
+        {
+            _state = stateName;
+            _entered = true;
+        }
 
         private void Update()
         {
+            if (_entered)
+            {
+                _entered = false;
+                foreach (var (_, method) in _events.Where(e => e.state == _state))
+                {
+                    foreach (var receiver in GetComponents<MonoBehaviour>())
+                    {
+                        StandIn.Engine.Send(receiver, StandIn.Engine.Find(receiver.GetType(), method));
+                    }
+                }
+            }
             foreach (var (from, parameter, to) in _transitions)
             {
                 if (_state == from && GetBool(parameter))
                 {
-                    _state = to;
+                    Play(to);
                     return;
                 }
             }
