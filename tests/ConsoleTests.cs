@@ -173,6 +173,19 @@ namespace Tests
         }
 
         [Fact]
+        public void EnvironmentCommandsSendCarsWalkersAndARareWalkerAndPovRidesOne()
+        {
+            PlayerHarness.Play(PlayerHarness.NewRun);
+            var environment = EnvironmentManager.Instance;
+            var count = environment.GetAllActiveObjects().Count;
+            var output = Console("car 2", "human 2", "easter", "path", "pov");
+            Assert.DoesNotContain("exception:", output);
+            Assert.Equal(count + 5, environment.GetAllActiveObjects().Count);
+            var pov = Player.Kit.Get<Camera>(CameraController.Instance, "povCamera");
+            Assert.NotNull(pov.transform.parent.GetComponentInParent<Environment.EnvironmentObject>());
+        }
+
+        [Fact]
         public void GameCommandsReachTheSettingsTheTutorialTheCoinTheSaveAndTheScenes()
         {
             PlayerHarness.Play(PlayerHarness.NewRun);
