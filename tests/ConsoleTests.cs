@@ -21,9 +21,6 @@ namespace Tests
 
         private static string Console(params string[] lines) => Run(PlayerHarness.TypeInConsole(lines));
 
-        private static string[] Enter(params string[] lines) =>
-            lines.SelectMany(l => new[] { "type InputField " + l, "key DevConsole.Enter" }).ToArray();
-
         private static string History(string output) =>
             output.Split('\n').Last(l => l.StartsWith("Canvas/DeveloperConsole/Panel/History"));
 
@@ -34,10 +31,10 @@ namespace Tests
             var resources = ResourceManager.Instance;
             var money = resources.Money;
             Run("key UIControls.Quote");
-            Run(Enter("add money 5"));
+            Run(PlayerHarness.Enter("add money 5"));
             Assert.Equal(money, resources.Money);
 
-            var output = Run(Enter("str__", "add money 5", "enlarge 3", "add  money 5", "teleport", "get goal")
+            var output = Run(PlayerHarness.Enter("str__", "add money 5", "enlarge 3", "add  money 5", "teleport", "get goal")
                 .Append("screen").ToArray());
             Assert.Equal(money + 5, resources.Money);
             Assert.Contains("<color=#FF0000>add money 5</color> /  / <color=#00FF00>str__</color> /  / " +

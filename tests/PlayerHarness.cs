@@ -56,9 +56,14 @@ namespace Tests
         /// <summary>Commands that type each line into the developer console, after its "str__".</summary>
         public static string[] TypeInConsole(params string[] lines)
         {
-            return new[] { "key UIControls.Quote", "type InputField str__", "key DevConsole.Enter" }
-                .Concat(lines.SelectMany(l => new[] { "type InputField " + l, "key DevConsole.Enter" }))
+            return new[] { "key UIControls.Quote" }.Concat(Enter(lines.Prepend("str__").ToArray()))
                 .Append("key UIControls.Quote").ToArray();
+        }
+
+        /// <summary>Commands that type and enter each line in the open developer console.</summary>
+        public static string[] Enter(params string[] lines)
+        {
+            return lines.SelectMany(l => new[] { "type InputField " + l, "key DevConsole.Enter" }).ToArray();
         }
 
         /// <summary>A click on the card slot that holds the card.</summary>

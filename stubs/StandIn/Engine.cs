@@ -304,12 +304,12 @@ namespace StandIn
             return m;
         }
 
-        internal static MethodInfo Find(Type type, string name)
+        internal static MethodInfo Find(Type type, string name, params Type[] parameters)
         {
             const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
             {
-                var m = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
+                var m = t.GetMethod(name, flags, null, parameters, null);
                 if (m != null)
                 {
                     return m;
@@ -318,8 +318,9 @@ namespace StandIn
             return null;
         }
 
-        // Calls a message; an IEnumerator result (Start as a coroutine) is started as a coroutine.
-        internal static void Send(Object target, MethodInfo method)
+        // Calls a message with its arguments; an IEnumerator result (Start as a coroutine) is started
+        // as a coroutine.
+        internal static void Send(Object target, MethodInfo method, params object[] args)
         {
             if (method == null)
             {
@@ -327,7 +328,7 @@ namespace StandIn
             }
             try
             {
-                var r = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                var r = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
                 if (r is System.Collections.IEnumerator e && target is MonoBehaviour mb)
                 {
                     mb.StartCoroutine(e);

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using StandIn;
 
 namespace UnityEngine
@@ -194,16 +193,7 @@ namespace UnityEngine
         {
             foreach (var behaviour in self.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
             {
-                var method = behaviour.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                    null, new[] { typeof(Collider) }, null);
-                try
-                {
-                    method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, new object[] { other }, null);
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
+                Engine.Send(behaviour, Engine.Find(behaviour.GetType(), "OnTriggerEnter", typeof(Collider)), other);
             }
         }
 
