@@ -91,10 +91,11 @@ namespace Tests
             output = Run("hover TownName", "screen");
             Assert.DoesNotContain("PointerInfoBox", output);
 
-            // A card whose text names another card shows that card after 1.5 s.
-            var road = HandManager.Instance.Hand.First(c => c is RoadCard);
-            Player.Kit.Get<CardInfo>(road, "cardInfo").description = new LocalizedText("Comes with !c1001.");
-            output = Run("hover " + Player.Player.PathOf(road.transform.parent), "screen");
+            // New House names the House card: its text shows the name, and its box after 1.5 s.
+            Run(PlayerHarness.TypeInConsole("draw 2407"));
+            var newHouse = HandManager.Instance.Hand.Last();
+            output = Run("hover " + Player.Player.PathOf(newHouse.transform.parent), "screen");
+            Assert.Contains("/DescriptionText: Add a <color=#000000>\"House\"</color> to your hand.", output);
             Assert.DoesNotContain("PointerCardInfoBox", output);
             output = Run("wait 1", "screen");
             Assert.Contains("PointerCardInfoBox/Buildings/CardName: House", output);

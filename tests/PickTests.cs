@@ -70,6 +70,31 @@ namespace Tests
         }
 
         [Fact]
+        public void SetUnlocksAndCardPicksNeverOfferTheEndGameCards()
+        {
+            UnityEngine.Random.InitState(1);
+            PlayerHarness.Play(NewRun);
+            var deck = DeckManager.Instance;
+            var endGame = new[] { 4013, 4014, 4033, 4034, 4052, 4053 };
+            var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("unlock e", "unlock i", "unlock t"));
+            for (var i = 0; i < 13; i++)
+            {
+                output += PlayerHarness.Continue(new[] { "screen", "click Choice1", "wait 1" });
+                if (CardPickPanel.Instance.ActionEnabled)
+                {
+                    PlayerHarness.Continue(PlayerHarness.TypeInConsole("get cardpick"));
+                }
+            }
+
+            var shown = output.Replace("\r", "").Split('\n').Where(l => l.StartsWith(Choice) && l.Contains("/CardName: "))
+                .Select(l => l.Split(": ")[1]).ToList();
+            Assert.True(shown.Count > 30);
+            Assert.DoesNotContain(shown, name => endGame.Any(id => deck.FindCardInfo(id).cardName.ToString() == name));
+            Assert.DoesNotContain(deck.Deck.Concat(deck.DiscardPile).Concat(HandManager.Instance.Hand),
+                c => endGame.Contains(c.GetId()));
+        }
+
+        [Fact]
         public void PicksThatArriveTogetherAreShownOneAfterTheOther()
         {
             PlayerHarness.Play(NewRun);

@@ -57,34 +57,43 @@ namespace Tests
         }
 
         [Fact]
-        public void CardsThatCannotBePlayedStayInTheHand()
+        public void CardsWithAnUnmetPlayRequirementStayInTheHandAndPlayOnceItIsMet()
         {
             PlayerHarness.Play(NewRun);
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 4031", "draw 2429", "draw 2413", "draw 2409",
+                "draw 2404", "draw 2420", "draw 2420", "add money 1"));
             var hand = HandManager.Instance;
-            var house = hand.Hand.First(c => c.GetId() == 1001);
-            var info = (ScriptableObjects.CardInfos.CardInfo)typeof(Card).GetField("cardInfo",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(house);
-            var saved = info.playRequirements;
-            // One more water than owned, none of the rest: CountOfResourceOwned is not met.
-            info.playRequirements = new[]
+            // Overtime before any card today, Patrol with no officer, Rebuild and Look Back with an
+            // empty pile, Road Works before a building: each click is refused.
+            var waiting = new[] { 4031, 2429, 2413, 2409, 2404 }.Select(InHand).ToList();
+            foreach (var card in waiting)
             {
-                new PlayRequirements
-                {
-                    type = Enums.PlayRequirementsType.CountOfResourceOwned,
-                    resource = new CityResources(ResourceManager.Instance.Resources.water + 1)
-                }
-            };
-            try
-            {
-                Assert.False(house.Playable());
-                PlayerHarness.Continue(new[] { "click HandParent/CardSlot(Clone)#1" });
-                Assert.False(MapManager.Instance.Active);
-                Assert.Contains(house, hand.Hand);
+                var output = PlayerHarness.Continue(new[] { PlayerHarness.Click(card), "screen" });
+                Assert.Contains(card, hand.Hand);
+                Assert.DoesNotContain("DiscardButton", output);
             }
-            finally
+
+            // Dam takes water from 3 to 1, so the second Dam, which needs 2, stays. The played Dam
+            // meets Overtime and Look Back; Rebuild still wants a building in the pile.
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(2420)) });
+            var dam = InHand(2420);
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(dam) });
+            Assert.Contains(dam, hand.Hand);
+            Assert.True(waiting[0].Playable() && waiting[3].Playable());
+            Assert.False(waiting[1].Playable() || waiting[2].Playable() || waiting[4].Playable());
+
+            // A House placed and discarded meets Rebuild and Road Works; an officer meets Patrol.
+            var tile = MapManager.Instance.GridMap.GetFreeTileAreas(Vector2Int.one).First();
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(1001)), $"tile {tile.x} {tile.y}" });
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("add officer 1"));
+            foreach (var card in waiting.Skip(1))
             {
-                info.playRequirements = saved;
+                PlayerHarness.Continue(new[] { PlayerHarness.Click(card), "wait 1" });
+                Assert.DoesNotContain(card, hand.Hand);
             }
+
+            Assert.Equal(0, ResourceManager.Instance.Officer);
+            Assert.True(waiting[0].Playable());
 
             // A card dearer than the money there is is refused too.
             PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 4013"));
@@ -107,7 +116,15 @@ namespace Tests
             var resources = ResourceManager.Instance;
             var scores = resources.Scores;
 
-            // Overtime waits for one picked card, then the House and Overtime go to the discard pile.
+            // Study Hard destroys the picked Well: it is in no pile afterwards.
+            var well = InHand(2002);
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(4011)), PlayerHarness.Click(well), "click DestroyButton",
+                "wait 2" });
+            Assert.DoesNotContain(well, hand.Hand.Concat(deck.DiscardPile).Concat(deck.Deck));
+            Assert.Equal(scores.education + 2, resources.Scores.education);
+
+            // Overtime, after another card today, waits for one picked card; then the House and
+            // Overtime go to the discard pile.
             var (overtime, house) = (InHand(4031), InHand(1001));
             var output = PlayerHarness.Continue(new[] { PlayerHarness.Click(overtime), "screen" });
             Assert.Contains("[Canvas/DiscardButton x]", output);
@@ -115,13 +132,6 @@ namespace Tests
             Assert.Contains(house, deck.DiscardPile);
             Assert.Contains(overtime, deck.DiscardPile);
             Assert.Equal(scores.industry + 2, resources.Scores.industry);
-
-            // Study Hard destroys the picked Well: it is in no pile afterwards.
-            var well = InHand(2002);
-            PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(4011)), PlayerHarness.Click(well), "click DestroyButton",
-                "wait 2" });
-            Assert.DoesNotContain(well, hand.Hand.Concat(deck.DiscardPile).Concat(deck.Deck));
-            Assert.Equal(scores.education + 2, resources.Scores.education);
 
             // Tour copies a building card only: the Road is not taken, the Park is copied.
             var parks = hand.Hand.Count(c => c.GetId() == 2004);
@@ -141,13 +151,53 @@ namespace Tests
             Assert.Equal(money - 1, resources.Money);
         }
 
+        /// <summary>The first free area of that size whose side touches a road, or touches none.</summary>
+        private static Vector2Int FreeArea(int x, int y, bool besideARoad)
+        {
+            var map = MapManager.Instance.GridMap;
+            return map.GetAllTiles().Select(t => t.Coordinate).First(c =>
+                GridMap.GetTileArea(c, x, y).All(a => map.GetTile(a) is { } tile && tile.GetStructure() == null
+                                                       && tile.CanBuild())
+                && GridMap.GetTileAreaNeighbors(c, x, y, Direction.Down)
+                    .Any(n => map.GetTile(n)?.GetStructure() is Road) == besideARoad);
+        }
+
+        [Fact]
+        public void RoadGoesOnlyBesideARoadSoTheWalkersOfEachHouseFindTheirWay()
+        {
+            PlayerHarness.Play(NewRun);
+            var map = MapManager.Instance.GridMap;
+            var road = InHand(3001);
+            var (away, beside) = (FreeArea(1, 1, false), FreeArea(1, 1, true));
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(road), $"tile {away.x} {away.y}" });
+            Assert.Null(map.GetTile(away).GetStructure());
+            Assert.Contains(road, HandManager.Instance.Hand);
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(road), $"tile {beside.x} {beside.y}" });
+            Assert.IsType<Road>(map.GetTile(beside).GetStructure());
+
+            // A walker or a car comes with each 4 population and takes a path between two roads.
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole(
+                Enumerable.Repeat("draw 1001", 12).Append("add money 20").ToArray()));
+            var output = "";
+            foreach (var house in HandManager.Instance.Hand.Where(c => c.GetId() == 1001).ToList())
+            {
+                var at = map.GetAllTiles().First(t => t.GetStructure() == null && t.CanBuild()).Coordinate;
+                output += PlayerHarness.Continue(new[] { PlayerHarness.Click(house), $"tile {at.x} {at.y}" });
+                Assert.Contains(house, DeckManager.Instance.DiscardPile);
+                // The level up at 20 population opens its pick.
+                output += PlayerHarness.Settle();
+            }
+
+            Assert.DoesNotContain("exception:", output);
+        }
+
         [Fact]
         public void RoadCardBuildsItsRectangleOfRoadsThatJoinTheirNeighbours()
         {
             PlayerHarness.Play(NewRun);
             PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 3003"));
             var map = MapManager.Instance.GridMap;
-            var at = map.GetFreeTileAreas(new Vector2Int(2, 2)).First();
+            var at = FreeArea(2, 2, true);
             PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(3003)), $"tile {at.x} {at.y}" });
 
             var roads = GridMap.GetTileArea(at, 2, 2).Select(c => map.GetTile(c).GetStructure()).ToList();
