@@ -2,9 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using CardSystem;
 using CardSystem.Cards;
-using Classes;
 using Managers;
-using ScriptableObjects.CardInfos;
 using UI.UIPanels;
 using Xunit;
 
