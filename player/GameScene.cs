@@ -305,6 +305,8 @@ namespace Player
             Kit.Text(ui, "townName");
             Kit.Wire<Image>(ui, "modeImage");
             Kit.Text(ui, "voteCounter");
+            // The vote particles fly to the counter, whose target refreshes it.
+            Kit.Wire<ParticleSystem>(run, "voteParticle", root).Reached = ui.IncreaseValue;
 
             var days = Group(ui, "daysPanels", "Days");
             Kit.Text(ui, "turnText", "", days);

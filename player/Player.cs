@@ -244,7 +244,8 @@ namespace Player
             if (go.TryGetComponent(out Image image) && image.enabled && image.color.a > 0f)
             {
                 if (image.fillAmount < 1f) return $"{path}: fill {image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)}";
-                if (image.color != Color.white) return $"{path}: {Tint(image.color)}";
+                // A red alert light shows white when lit, gray when not.
+                if (image.color != Color.white || go.name == "RedAlert") return $"{path}: {Tint(image.color)}";
             }
 
             return null;
@@ -259,7 +260,8 @@ namespace Player
 
         private static readonly Dictionary<Color, string> TintNames = new()
         {
-            [Color.gray] = "gray", [Color.yellow] = "yellow", [Color.green] = "green", [Color.red] = "red", [Color.black] = "black"
+            [Color.white] = "white", [Color.gray] = "gray", [Color.yellow] = "yellow", [Color.green] = "green",
+            [Color.red] = "red", [Color.black] = "black"
         };
 
         private static string Tint(Color color) => TintNames.TryGetValue(color, out var name) ? name : color.ToString();

@@ -84,6 +84,26 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDaysDrawKeepsTheHandLimitSoAContinuedRunHasTheSameHand()
+        {
+            PlayerHarness.Play(NewRun);
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole(Enumerable.Repeat("draw 1001", 5).ToArray()));
+            Assert.Equal(10, HandManager.Instance.CardCount);
+            var pile = DeckManager.Instance.CardCountInPile;
+
+            // Over the limit of 10 the day's draw goes to the discard pile.
+            PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 3" });
+            Assert.Equal(2, RunManager.Instance.ActiveTurn);
+            Assert.Equal(10, HandManager.Instance.CardCount);
+            Assert.Equal(pile + RunManager.Instance.CardDrawCount, DeckManager.Instance.CardCountInPile);
+            var hand = HandManager.Instance.Hand.Select(c => c.GetId()).ToList();
+
+            PlayerHarness.Continue(new[] { "quit" });
+            PlayerHarness.Continue(new[] { "click Play", "wait 3" }, restart: true);
+            Assert.Equal(hand, HandManager.Instance.Hand.Select(c => c.GetId()));
+        }
+
+        [Fact]
         public void AfterARestartPlayContinuesTheSavedDay()
         {
             var output = PlayerHarness.Play(NewRun);

@@ -126,6 +126,14 @@ namespace Tests
             }
 
             Assert.Equal(2, Regex.Matches(output, "RedAlert#\\d: gray").Count);
+            Assert.Contains("RedAlert#1: white", output);
+
+            // A House's votes reach the counter at once.
+            var tile = GridSystem.MapManager.Instance.GridMap.GetAllTiles()
+                .First(t => t.GetStructure() == null && t.CanBuild());
+            output = Run("click HandParent/CardSlot(Clone)#1", $"tile {tile.Coordinate.x} {tile.Coordinate.y}", "screen");
+            Assert.True(RunManager.Instance.Vote > 0);
+            Assert.Contains($"PlayerUI/VoteCounter: {RunManager.Instance.Vote}\n", output.Replace("\r", ""));
             output = PlayerHarness.EndDay() + Run("screen");
             Assert.Contains("Days/TurnText: 2", output);
             Assert.Contains("Deck/DrawCardCountInfo: 1", output);

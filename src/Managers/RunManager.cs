@@ -136,10 +136,10 @@ namespace Managers
                 // as regular and the extra cards as bonus.
                 if (cardDrawCount + _additionalCardDrawCount < 1) return;
 
-                DeckManager.Instance.DrawCard(cardDrawCount, false);
+                DeckManager.Instance.DrawCard(cardDrawCount, false, false);
 
                 if (_additionalCardDrawCount > 0)
-                    DeckManager.Instance.DrawCard(_additionalCardDrawCount, true);
+                    DeckManager.Instance.DrawCard(_additionalCardDrawCount, true, false);
             });
 
             OnTurnStartPermanentEvents.AddListener(StartPickController);

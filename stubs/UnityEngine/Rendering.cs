@@ -187,7 +187,14 @@ namespace UnityEngine
 
         public void Stop() => _playing = false;
 
-        public void Emit(int count) => EmittedCount += count;
+        /// <summary>What the scene's particle target does when the emitted particles reach it.</summary>
+        public Action Reached;
+
+        public void Emit(int count)
+        {
+            EmittedCount += count;
+            Reached?.Invoke();
+        }
 
         public struct ShapeModule
         {
