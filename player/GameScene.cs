@@ -513,6 +513,7 @@ namespace Player
             }).ToArray());
 
             var handle = Panel<DisasterHandlePanel>(canvas, "DisasterHandlePanel");
+            handle.dontHidePlayerUI = true;
             foreach (var field in new[] { "officerButton", "resourceButton" })
             {
                 Kit.New<TMP_Text>("Text", Kit.Wire<Button>(handle, field, handle.panel.transform).transform);

@@ -201,6 +201,8 @@ namespace Player
 
         private static void Print(Transform t)
         {
+            // A camera that is off draws nothing: the hand under the UI camera is not on the screen.
+            if (t.TryGetComponent(out Camera camera) && !camera.enabled) return;
             var line = Describe(t.gameObject);
             if (line != null)
             {

@@ -4,6 +4,7 @@ using CardSystem.Cards;
 using CityEventSystem;
 using CityEventSystem.BadConditions.Disasters;
 using CityEventSystem.Festivals;
+using Classes;
 using GridSystem;
 using Managers;
 using Player;
@@ -77,9 +78,14 @@ namespace Tests
             output = PlayerHarness.Continue(new[] { "click CityEventsPanel/DisasterIcon", "screen" });
             Assert.Contains("DisasterHandlePanel/Panel/Header: Pipe Leak", output);
             Assert.Contains("DisasterHandlePanel/Panel/OfficerButton/Text: <sprite=7>1", output);
-            output += PlayerHarness.Continue(new[] { "click OfficerButton", "screen" });
+            // Paid with a resource of each kind; the HUD stays shown under the panel and shows it.
+            var paid = resources.Resources - CityResources.One;
+            output += PlayerHarness.Continue(new[] { "click ResourceButton", "wait 2", "screen" });
             Assert.False(CityEventsManager.Instance.PipeLeak.Active);
-            Assert.Equal(1, resources.Officer);
+            Assert.Equal(paid, resources.Resources);
+            Assert.Contains($"WaterText: {paid.water}\n", output.Replace("\r", ""));
+            Assert.Contains($"SafetyText: {paid.safety}\n", output.Replace("\r", ""));
+            Assert.DoesNotContain("log: Coroutine", output);
             Assert.DoesNotContain("DisasterIcon", output.Split("OfficerButton/Text")[1]);
             Assert.DoesNotContain("exception:", output);
         }

@@ -4,6 +4,7 @@ using CardSystem;
 using CardSystem.Cards;
 using Managers;
 using UI.UIPanels;
+using UI.UIPanels.UpgradePanel;
 using Xunit;
 
 namespace Tests
@@ -38,6 +39,14 @@ namespace Tests
             output = Run("click Continue", "screen");
             Assert.Null(Active);
             Assert.Contains("Canvas/PlayerUI/Days/TurnText: 1", output);
+            // The UI camera is back with the HUD: the hand shows, and H hides and shows both.
+            Assert.Contains("UICamera/HandParent/", output);
+            output = Run("key UIControls.Hide", "screen");
+            Assert.DoesNotContain("PlayerUI/", output);
+            Assert.DoesNotContain("HandParent/", output);
+            output = Run("key UIControls.Hide", "screen");
+            Assert.Contains("PlayerUI/", output);
+            Assert.Contains("UICamera/HandParent/", output);
             Assert.True(HandManager.Instance.Active);
             Assert.DoesNotContain("exception:", output);
         }
@@ -143,10 +152,15 @@ namespace Tests
         public void AfterAGameOverThePauseMenuOffersRestartNotAbandon()
         {
             PlayerHarness.Play(NewRun);
+            // The day 2 pick is open when the run is abandoned: it closes with the run.
+            Run("key UIControls.Enter", "wait 3");
+            Assert.False(CardPickPanel.Instance.ActionEnabled);
             Run("key MainInputs.Pause", "click AbandonRun", "wait 3");
             Assert.Equal("GameOverPanel", Active);
+            Assert.True(CardPickPanel.Instance.ActionEnabled);
 
             var output = Run("key MainInputs.Escape", "key MainInputs.Pause", "screen");
+            Assert.DoesNotContain("CardPickPanel/", output);
             Assert.Contains("[Canvas/PausePanel/Panel/Restart]", output);
             Assert.DoesNotContain("AbandonRun", output);
 

@@ -207,6 +207,7 @@ namespace Managers
             isActive = false;
             activePanel = null;
             playerUI.gameObject.SetActive(true);
+            uiCam.enabled = true;
             CameraControl.CameraController.Instance.SetActiveControls(true);
             CardSystem.HandManager.Instance.UpdateHandActive();
             EventSystem.current.SetSelectedGameObject(null);

@@ -17,9 +17,9 @@ namespace UI.UIPanels.UpgradePanel
     /// <summary>
     /// Offers "pick one of these" rewards: cards, quests, festivals or upgrades. It shows the first
     /// few choices of a pick and blocks the hand until one is clicked; picks that arrive while one
-    /// is open wait in a queue.
+    /// is open wait in a queue. At the run's end the open pick closes and the waiting ones are dropped.
     /// </summary>
-    public class CardPickPanel : UIPanel, IActionDisabler
+    public class CardPickPanel : UIPanel, IActionDisabler, IGameOverEvent
     {
         /// <summary>
         /// One view per choice shown; each needs a Button on its object.
@@ -50,6 +50,7 @@ namespace UI.UIPanels.UpgradePanel
         private void Start()
         {
             HandManager.Instance.AddHandDisabler(this);
+            RunManager.Instance.AddGameOverListener(this);
             // A pick re-offered by RunManager.Load opens before this runs.
             if (!ActionEnabled) HandManager.Instance.UpdateHandActive();
         }
@@ -109,6 +110,8 @@ namespace UI.UIPanels.UpgradePanel
                 Close();
             }
         }
+
+        public void OnGameOver() => ClearQueue();
 
         public override void OnOpen()
         {
