@@ -169,6 +169,39 @@ namespace Tests
             Assert.Contains("<color=#FF0000>map_mode build 1</color>", History(output));
         }
 
+        private static string At(Tile tile) => $"tile {tile.Coordinate.x} {tile.Coordinate.y}";
+
+        [Fact]
+        public void MapModeBuildBuildsTheStructureWhereClickedOnAFreeTileOnly()
+        {
+            PlayerHarness.Play(PlayerHarness.NewRun);
+            var map = MapManager.Instance;
+            var tile = map.GridMap.GetAllTiles().First(t => t.GetStructure() == null && t.CanBuild());
+            var output = Console("map_mode build 2006") + Run(At(tile));
+            var built = tile.GetStructure();
+            Assert.Equal(DeckManager.Instance.FindStructure(2006).name + "(Clone)", built?.name);
+
+            // On the tile it now fills nothing more is built.
+            var count = map.PlacedBuildings.Count;
+            output += Run(At(tile));
+            Assert.Same(built, tile.GetStructure());
+            Assert.Equal(count, map.PlacedBuildings.Count);
+            Assert.DoesNotContain("exception:", output);
+        }
+
+        [Fact]
+        public void MapModeDestroyRemovesAnyStructureAndLeavesAnEmptyTileAlone()
+        {
+            PlayerHarness.Play(PlayerHarness.NewRun);
+            var map = MapManager.Instance.GridMap;
+            var road = map.GetAllTiles().First(t => t.GetStructure() is GridSystem.Structures.Road);
+            var empty = map.GetAllTiles().First(t => t.GetStructure() == null);
+            var output = Console("map_mode destroy") + Run(At(road), "wait 2", At(empty), "wait 1");
+            Assert.Null(road.GetStructure());
+            Assert.Null(empty.GetStructure());
+            Assert.DoesNotContain("exception:", output);
+        }
+
         [Fact]
         public void EnvironmentCommandsSendCarsWalkersAndARareWalkerAndPovRidesOne()
         {

@@ -562,7 +562,8 @@ namespace GridSystem.GridStates
 
             // A card with a required bonus needs at least one footprint tile that carries a bonus
             // of that type.
-            if (DeckManager.Instance.CustomReqsActive && _activeBuildingCard.reqBonus != Enums.TileBonusType.None)
+            if (DeckManager.Instance.CustomReqsActive && _activeBuildingCard != null &&
+                _activeBuildingCard.reqBonus != Enums.TileBonusType.None)
             {
                 if (!gridTileList.Any(t => t.Bonuses.Any(b => b.Type == _activeBuildingCard.reqBonus)))
                     return false;
@@ -721,7 +722,7 @@ namespace GridSystem.GridStates
             {
                 // The bonus panel is shown only for population cards on a valid placement, and it
                 // is raised by the structure's uiHeightMultiplier.
-                switch (_activeBuildingCard.GetPopulation() > 0)
+                switch (_activeBuildingCard != null && _activeBuildingCard.GetPopulation() > 0)
                 {
                     case true:
                     {

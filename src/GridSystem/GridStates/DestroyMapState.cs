@@ -18,8 +18,8 @@ namespace GridSystem.GridStates
         private readonly MeshRenderer _highlightMesh;
 
         /// <summary>
-        /// When set, CanDestroy accepts any non-null tile, skipping the placed-building and road
-        /// checks; it is cleared whenever this state ends or resets.
+        /// When set, CanDestroy accepts any tile with a structure, skipping the placed-building and
+        /// road checks; it is cleared whenever this state ends or resets.
         /// </summary>
         public static bool systemDestroy;
         private readonly Material _material;
@@ -165,7 +165,7 @@ namespace GridSystem.GridStates
         }
 
         private static bool CanDestroy(Tile tile) {
-            if (tile == null) return false;
+            if (tile == null || tile.GetStructure() == null) return false;
             
             if (systemDestroy) return true;
 
