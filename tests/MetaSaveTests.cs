@@ -28,19 +28,19 @@ namespace Tests
             var output = PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 13", "screen" });
             Assert.DoesNotContain("exception:", output);
             var xp = ProgressionManager.Instance.Xp;
-            Assert.InRange(xp, 350, 499);
+            Assert.InRange(xp, 400, 449);
             Assert.Contains($"ScoreText: Total score: {xp} /", output);
-            // Each unlock up to the city hall shows once, in the order of its xp; the next is level 8.
+            // Each unlock up to Relief Fund shows once, in the order of its xp; the next is level 10.
             var headers = output.Split('\n').Where(l => l.Contains("UnlocksParent/") && l.Contains("/Header: "))
                 .Select(l => l.Split("/Header: ")[1].Trim()).ToArray();
             Assert.Equal(new[]
             {
                 "A Fire Station in the starting hand.", "A plant on the desk.", "One more officer at the start.",
                 "Clean Water in the upgrade picks.", "Rock Concert in the festival picks.", "Custom mode.",
-                "A city hall in the town centre.",
+                "Booster Pack in the upgrade picks.", "A city hall in the town centre.", "Relief Fund in the upgrade picks.",
             }, headers);
             Assert.Contains("IconUnlockInfo(Clone)#3/Desc: Custom", output);
-            Assert.Contains("GameOverPanel/Panel/NextLevel: 8", output);
+            Assert.Contains("GameOverPanel/Panel/NextLevel: 10", output);
 
             PlayerHarness.Continue(new[] { "click GameOverPanel/Panel/MainMenu", "wait 3" });
             output = PlayerHarness.Continue(new[] { "click Play", "screen" }, restart: true);
@@ -56,6 +56,19 @@ namespace Tests
             Assert.Equal(new[] { true, false, false }, props.Select(p => p.activeSelf));
             Assert.Contains(UpgradeManager.Instance.GetData().freeUpgrades, u => u.id == 16);
             Assert.Contains(CityEventsManager.Instance.GetData().freeFestivals, f => f.id == 31);
+        }
+
+        [Fact]
+        public void SavedXpPastEveryUnlockPutsEachSetAUpgradeInTheRunsPoolAndShowsEachDeskProp()
+        {
+            PlayerHarness.Play();
+            SerializeManager<AllData>.Save("save", new AllData { metaData = new MetaData { xp = 4200 } });
+            PlayerHarness.Continue(NewRun, restart: true);
+            var upgrades = UpgradeManager.Instance;
+            Assert.All(upgrades.AllUpgrades.Where(u => u.Set == Enums.CardSet.A),
+                u => Assert.Contains(upgrades.GetData().freeUpgrades, f => f.id == u.Id));
+            var props = Player.Kit.Get<UnityEngine.GameObject[]>(EnvironmentManager.Instance, "unlockProps");
+            Assert.All(props, p => Assert.True(p.activeSelf));
         }
 
         [Fact]
