@@ -112,6 +112,20 @@ namespace Tests
             Assert.Contains(FirstDay, PlayerHarness.Continue(RunToTutorial(), restart: true));
         }
 
+        [Fact]
+        public void InGermanTheModesTheHandAndTheHudTooltipsShowNoMissingOrEmptyText()
+        {
+            var output = PlayerHarness.Play("click Settings", "set LanguageDropdown 2", "set Tutorial off", "click Back",
+                "click Play", "screen");
+            Assert.Equal(8, output.Split('\n').Count(l => l.Contains("ModeButton(Clone)") && l.Contains("/Text: ")));
+            Assert.Contains("ModeButton(Clone)#1/Text: Klassisch", output);
+            output += PlayerHarness.Continue(Run(new string[0], "screen", "hover WaterText", "screen").Skip(1).ToArray());
+            Assert.All(CardSystem.HandManager.Instance.Hand, c => Assert.False(string.IsNullOrEmpty(c.GetName())));
+            Assert.Contains("BuildingCard(Clone)/NameText: Haus", output);
+            Assert.Contains("PointerInfoBox/ContextField: <size=20><b>Wasser</b></size>", output);
+            Assert.DoesNotContain("UI_MISSING_", output);
+        }
+
         [Theory]
         [InlineData("German", Enums.Language.German, "Spielen")]
         [InlineData("Japanese", Enums.Language.English, "Play")]
