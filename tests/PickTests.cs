@@ -95,6 +95,26 @@ namespace Tests
         }
 
         [Fact]
+        public void TradeSchoolIsInThePicksPoolOnlyOnceEducationIsUnlockedAndThenSpendsIt()
+        {
+            PlayerHarness.Play(NewRun);
+            var deck = DeckManager.Instance;
+            // The pool of the card picks: the active sets' cards.
+            Assert.DoesNotContain(deck.FindCards(RunManager.Instance.ActiveSets), c => c.id == 2423);
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("unlock e"));
+            PlayerHarness.Settle();
+            Assert.Contains(deck.FindCards(RunManager.Instance.ActiveSets), c => c.id == 2423);
+
+            // Played with education 2 it leaves education 1 and lights no alert.
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 2423", "add edu 2", "add money 1"));
+            var alerts = AlertManager.Instance.RedAlertCount;
+            var school = HandManager.Instance.Hand.Last(c => c.GetId() == 2423);
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(school), "wait 1" });
+            Assert.Equal(1, ResourceManager.Instance.Scores.education);
+            Assert.Equal(alerts, AlertManager.Instance.RedAlertCount);
+        }
+
+        [Fact]
         public void PicksThatArriveTogetherAreShownOneAfterTheOther()
         {
             PlayerHarness.Play(NewRun);
