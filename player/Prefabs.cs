@@ -245,7 +245,8 @@ namespace Player
             {
                 case "Road":
                     structure.structureType = StructureType.Road;
-                    // A road goes only next to a road, so every road stays joined to the main building's ring.
+                    // A road goes only next to a road, so every road stays joined to the main
+                    // building's ring.
                     structure.requiredNeighbors = StructureType.Road;
                     structure.rotatable = false;
                     foreach (var arm in new[] { "down", "left", "right", "up", "middle" })

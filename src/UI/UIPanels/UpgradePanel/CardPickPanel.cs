@@ -17,7 +17,8 @@ namespace UI.UIPanels.UpgradePanel
     /// <summary>
     /// Offers "pick one of these" rewards: cards, quests, festivals or upgrades. It shows the first
     /// few choices of a pick and blocks the hand until one is clicked; picks that arrive while one
-    /// is open wait in a queue. At the run's end the open pick closes and the waiting ones are dropped.
+    /// is open wait in a queue. At the run's end the open pick closes and the waiting ones are
+    /// dropped.
     /// </summary>
     public class CardPickPanel : UIPanel, IActionDisabler, IGameOverEvent
     {
