@@ -228,8 +228,8 @@ namespace Player
             if (go.TryGetComponent(out UI.UIParticles.UIGamepadButton _)) return $"{path}: glyph {go.GetComponent<Image>().sprite.name}";
             if (go.TryGetComponent(out Toggle toggle)) return $"{path}: {(toggle.isOn ? "on" : "off")}";
             if (go.TryGetComponent(out Slider slider)) return $"{path}: {slider.value.ToString(CultureInfo.InvariantCulture)}";
-            // A camera: where it stands and its rotation (Euler angles in degrees).
-            if (go.TryGetComponent(out Camera camera) && camera.enabled)
+            // A camera (Print skips one that is off): where it stands and its rotation (Euler angles in degrees).
+            if (go.TryGetComponent(out Camera _))
             {
                 return $"{path}: position {Xyz(go.transform.position)} rotation {Xyz(go.transform.eulerAngles)}";
             }
