@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDaysDrawKeepsTheHandLimitSoAContinuedRunHasTheSameHand()
+        public void TheDaysDrawKeepsTheHandLimitSoAContinuedRunHasTheSameCards()
         {
             PlayerHarness.Play(NewRun);
             PlayerHarness.Continue(PlayerHarness.TypeInConsole(Enumerable.Repeat("draw 1001", 5).ToArray()));
@@ -97,10 +97,14 @@ namespace Tests
             Assert.Equal(10, HandManager.Instance.CardCount);
             Assert.Equal(pile + RunManager.Instance.CardDrawCount, DeckManager.Instance.CardCountInPile);
             var hand = HandManager.Instance.Hand.Select(c => c.GetId()).ToList();
+            var deck = DeckManager.Instance.CardCountInDeck;
 
+            // The run was saved while the cards over the limit were still moving to the pile.
             PlayerHarness.Continue(new[] { "quit" });
             PlayerHarness.Continue(new[] { "click Play", "wait 3" }, restart: true);
             Assert.Equal(hand, HandManager.Instance.Hand.Select(c => c.GetId()));
+            Assert.Equal(deck, DeckManager.Instance.CardCountInDeck);
+            Assert.Equal(pile + RunManager.Instance.CardDrawCount, DeckManager.Instance.CardCountInPile);
         }
 
         [Fact]

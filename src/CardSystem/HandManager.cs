@@ -159,6 +159,7 @@ namespace CardSystem
         private const float CardZDistance = 0.04f;
         private readonly List<Card> _cardAddQueue = new List<Card>();
         private readonly List<Card> _cardTransferQueue = new List<Card>();
+        private Card _transferringCard;
 
         public void AddHandChangedListener(IHandChangedEvent handChangedEvent)
         {
@@ -556,6 +557,7 @@ namespace CardSystem
                 return;
             }
             _readyToTransferCard = false;
+            _transferringCard = card;
             card.UpdateCardUI();
             if (_freeSlots.Count < 1)
             {
@@ -572,10 +574,11 @@ namespace CardSystem
             slot.transform.DOLocalMoveX(-16.21f, xTransferAnimTime).SetEase(xTransferCurve);
             slot.transform.DOLocalMoveY(-0.07f, yTransferAnimTime).SetEase(yTransferCurve);
             // The card enters the discard pile only when the tween completes. Until then it is in
-            // neither the hand nor the pile, and GetData saves it as part of discardQueue.
+            // neither the hand nor the pile, and GetData saves it as _transferringCard in discardQueue.
             slot.transform.DOLocalMoveZ(33f, zTransferAnimTime).SetEase(zTransferCurve).OnComplete(() =>
             {
                 _readyToTransferCard = true;
+                _transferringCard = null;
                 DeckManager.Instance.AddCardToDiscardPile(card);
                 slot.gameObject.SetActive(false);
                 _freeSlots.Enqueue(slot);
@@ -908,7 +911,7 @@ namespace CardSystem
 
         /// <summary>
         /// Saves the hand, the cards still waiting to be drawn, and the cards still moving to the
-        /// pile. A card mid-discard is in none of these lists, so it is not saved.
+        /// pile, the one in its move first.
         /// </summary>
         public HandData GetData()
         {
@@ -921,6 +924,11 @@ namespace CardSystem
             foreach (var card in _cardAddQueue)
             {
                 data.addQueue.Add(new CardData() { id = card.GetId(), countdown = card is QuestCard questCard ? questCard.GetCountdown() : 0 });
+            }
+
+            if (_transferringCard != null)
+            {
+                data.discardQueue.Add(new CardData() { id = _transferringCard.GetId() });
             }
 
             foreach (var card in _cardTransferQueue)
