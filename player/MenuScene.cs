@@ -39,8 +39,8 @@ namespace Player
             Kit.Set(menu, "highScoreText", Assets.Load<TitleAndText>("menu/HighScore"));
             var tips = Assets.LoadAll<TitleAndText>("menu/tips");
             Kit.Set(menu, "tips", tips);
-            // The scene's placeholder tip; Play() puts a random one there.
-            Kit.Text(menu, "tipsText", tips[0].text.ToString());
+            // Left empty: Play() puts a random tip there, in the language chosen by then.
+            Kit.Text(menu, "tipsText");
 
             var main = Panel<BasicPanel>(root, "MainPanel", "menu_title");
             menu.mainPanel = main;
@@ -187,9 +187,7 @@ namespace Player
             Kit.New<TMP_Text>("Text", prefab.transform);
             Kit.New<Image>("Image", prefab.transform);
             Kit.New<Image>("Lock", prefab.transform);
-            var soon = Kit.New<TMP_Text>("ComingSoon", prefab.transform);
-            soon.text = "Coming soon";
-            soon.gameObject.SetActive(false);
+            Label(prefab.transform, "ComingSoon", "coming_soon").gameObject.SetActive(false);
             return prefab;
         }
 

@@ -14,12 +14,11 @@ namespace Tests
         private static string Active => Menu.activePanel.name;
 
         [Fact]
-        public void LaunchShowsTheMenuWithVersionTipAndMusic()
+        public void LaunchShowsTheMenuWithVersionAndMusic()
         {
             var output = PlayerHarness.Play("screen");
 
             Assert.Contains("MainMenuManager/Version: v" + Application.version, output);
-            Assert.Contains("MainMenuManager/TipsText: ", output);
             Assert.DoesNotContain("HighScore", output);
             Assert.DoesNotContain("exception:", output);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "saves", "save.stratera")));

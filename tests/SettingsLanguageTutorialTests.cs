@@ -127,16 +127,19 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("German", Enums.Language.German, "Spielen")]
-        [InlineData("Japanese", Enums.Language.English, "Play")]
-        public void FirstStartTakesTheSystemLanguageOnlyOnce(string system, Enums.Language expected, string play)
+        [InlineData("German", Enums.Language.German, "Spielen", "Demnächst")]
+        [InlineData("Japanese", Enums.Language.English, "Play", "Coming soon")]
+        public void FirstStartTakesTheSystemLanguageOnlyOnce(string system, Enums.Language expected, string play, string soon)
         {
             System.Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", system);
             try
             {
-                var output = PlayerHarness.Play("screen");
+                var output = PlayerHarness.Play("screen", "click Play", "screen", "click Back");
                 Assert.Equal(expected, SettingsManager.Instance.Language);
                 Assert.Contains("MainPanel/Panel/Play/Text: " + play, output);
+                // The mode list's label in that language; the tip is left for Play to pick.
+                Assert.Equal(2, output.Split('\n').Count(l => l.EndsWith("/ComingSoon: " + soon)));
+                Assert.DoesNotContain("TipsText", output);
 
                 // After the first start the stored choice wins over the system language.
                 PlayerHarness.Continue(new[] { "click Settings", "set LanguageDropdown 0" });

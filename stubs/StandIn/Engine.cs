@@ -234,11 +234,12 @@ namespace StandIn
             return 0;
         }
 
-        // Depth-first from the roots in creation order; live scene objects only.
-        internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive)
+        // Depth-first from the roots in creation order; scene objects, and prefab assets if asked.
+        internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive, bool includeAssets = false)
         {
             var result = new List<GameObject>();
-            foreach (var root in Roots)
+            var roots = includeAssets ? _objects.Where(g => !g._destroyed && g._transform._parent == null).ToList() : Roots;
+            foreach (var root in roots)
             {
                 Collect(root, result, includeInactive);
             }
@@ -258,9 +259,9 @@ namespace StandIn
             }
         }
 
-        internal static IEnumerable<T> FindAll<T>(bool includeInactive) where T : Object
+        internal static IEnumerable<T> FindAll<T>(bool includeInactive, bool includeAssets = false) where T : Object
         {
-            foreach (var go in AllGameObjects(includeInactive))
+            foreach (var go in AllGameObjects(includeInactive, includeAssets))
             {
                 if (go is T g)
                 {

@@ -77,7 +77,8 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // Includes inactive scene objects; prefab assets are left out (their Awake never ran).
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.FindAll<T>(true).ToArray();
+        // Includes inactive scene objects and prefab assets, so what is made from a prefab later
+        // carries what was done to it.
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.FindAll<T>(true, true).ToArray();
     }
 }
