@@ -69,6 +69,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AStarQuestMetAtItsStartIsNamedInItsPopupBeforeTheNextQuest()
+        {
+            // 20 population from day 1: runs until one whose day-10 quest is the population one.
+            var output = "";
+            for (var seed = 1; seed < 20 && (seed == 1 || GoalManager.Instance.CurrentLevel < 2); seed++)
+            {
+                Random.InitState(seed);
+                PlayerHarness.Play(NewRun);
+                Console("add pop 20");
+                PlayerHarness.Settle();
+                while (RunManager.Instance.ActiveTurn < 9)
+                {
+                    PlayerHarness.EndDay();
+                }
+
+                output = PlayerHarness.Continue(new[] { "key UIControls.Enter", "wait 3", "screen" });
+            }
+
+            var popups = output.Split('\n').Where(l => l.Contains("StarPopupWithButton") && l.Contains("/Context: "))
+                .Select(l => l.Substring(l.IndexOf("/Context: ") + 10).Trim());
+            Assert.Equal(new[] { "Reach 20 population.", GoalManager.Instance.ActiveGoal.Description.ToString() }, popups);
+        }
+
+        [Fact]
         public void UnlockingASetAddsItsCardsAndEventsAndQuestManagerChargesItsUpkeep()
         {
             Random.InitState(2);

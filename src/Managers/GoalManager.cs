@@ -111,9 +111,9 @@ namespace Managers
 			// PickRandom as is.
 			var goal = _goals.Where(g => g.Star == CurrentLevel).ToList().PickRandom();
 			ActiveGoal = goal;
+			MessageManager.Instance.ShowButtonStarMessage(newQuestReadyText.title, ActiveGoal.Description);
 			ActiveGoal.Activate();
 			
-			MessageManager.Instance.ShowButtonStarMessage(newQuestReadyText.title, ActiveGoal.Description);
 			RunManager.OnTurnStartPermanentEvents.RemoveListener(StartStarQuests);
 			GoalDoneEvents();
 		}
@@ -132,9 +132,8 @@ namespace Managers
 			
 			var goal = currentPossibleGoals.PickRandom();
 			ActiveGoal = goal;
-			ActiveGoal.Activate();
-			
 			MessageManager.Instance.ShowButtonStarMessage(newQuestReadyText.title, ActiveGoal.Description);
+			ActiveGoal.Activate();
 			
 			
 		}
@@ -174,8 +173,6 @@ namespace Managers
 			var goal =  _goals.Where(g => g.Star == goalLevel).ToList().PickRandom();
 			ActiveGoal = goal;
 			
-			ActiveGoal.Activate();
-
 			// The popup is shown once per goal object, so a star-6 quest picked again later does
 			// not repeat its message.
 			if (!ActiveGoal.messageShowed)
@@ -183,6 +180,8 @@ namespace Managers
 				ActiveGoal.messageShowed = true;
 				MessageManager.Instance.ShowButtonStarMessage(newQuestReadyText.title, ActiveGoal.Description);
 			}
+
+			ActiveGoal.Activate();
 			
 			GoalDoneEvents();
 		}
