@@ -80,8 +80,11 @@ namespace StandIn
             return go;
         }
 
-        public static IEnumerable<GameObject> Roots =>
-            _objects.Where(g => !g._destroyed && g._transform._parent == null && !g._isAsset).ToList();
+        public static IEnumerable<GameObject> Roots => RootsAndAssets.Where(g => !g._isAsset).ToList();
+
+        // Scene roots and prefab assets.
+        private static List<GameObject> RootsAndAssets =>
+            _objects.Where(g => !g._destroyed && g._transform._parent == null).ToList();
 
         public static void LoadScene(int index) => _pendingLoad = index;
 
@@ -138,7 +141,7 @@ namespace StandIn
         public static void Reset()
         {
             _building = 0;
-            foreach (var go in _objects.Where(g => !g._destroyed && g._transform._parent == null).ToList())
+            foreach (var go in RootsAndAssets)
             {
                 DestroyNow(go);
             }
@@ -238,8 +241,7 @@ namespace StandIn
         internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive, bool includeAssets = false)
         {
             var result = new List<GameObject>();
-            var roots = includeAssets ? _objects.Where(g => !g._destroyed && g._transform._parent == null).ToList() : Roots;
-            foreach (var root in roots)
+            foreach (var root in includeAssets ? RootsAndAssets : Roots)
             {
                 Collect(root, result, includeInactive);
             }
