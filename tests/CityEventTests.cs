@@ -3,6 +3,7 @@ using CardSystem;
 using CardSystem.Cards;
 using CityEventSystem;
 using CityEventSystem.BadConditions.Disasters;
+using CityEventSystem.BadConditions.Troubles;
 using CityEventSystem.Festivals;
 using Classes;
 using GridSystem;
@@ -181,6 +182,26 @@ namespace Tests
             var tourism = ResourceManager.Instance.Scores.tourism;
             PlayerHarness.Continue(new[] { PlayerHarness.Click(HandManager.Instance.Hand.Last()), $"tile {at.x} {at.y}" });
             Assert.Equal(tourism + 3 + 1, ResourceManager.Instance.Scores.tourism);
+        }
+
+        [Fact]
+        public void MarkedUpOnAnEmptyHandAndAFestivalRunningWhenItsSetIsUnlocked()
+        {
+            PlayerHarness.Play(NewRun);
+            var events = CityEventsManager.Instance;
+            var markedUp = Kit.Get<System.Collections.Generic.List<Trouble>>(events, "_troubles").OfType<MarkedUp>().Single();
+            Kit.Set(events, "<NextTrouble>k__BackingField", markedUp);
+            var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("discard all", "event trouble").Append("screen").ToArray());
+            Assert.Contains("WarningPopup(Clone)/Header: " + markedUp.Name, output);
+            Assert.DoesNotContain("exception:", output);
+
+            // A festival of a set that is still locked, running when the set is unlocked.
+            var festival = events.Festivals.First(f => f.Set == Enums.CardSet.E && !f.customEvent);
+            events.StartEvent(festival, 2);
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("unlock e"));
+            Assert.DoesNotContain(events.GetData().freeFestivals, f => f.id == festival.Id);
+            events.EndEvent(festival);
+            Assert.Single(events.GetData().freeFestivals, f => f.id == festival.Id);
         }
     }
 }

@@ -40,5 +40,22 @@ namespace Tests
 
             Assert.Equal(2, sides.Count);
         }
+
+        [Fact]
+        public void SpringCleanOnTailsDiscardsTheCardsThatAreNotQuestsAndKeepsTheQuest()
+        {
+            PlayerHarness.Play(PlayerHarness.NewRun);
+            var output = "";
+            for (var i = 0; i < 10 && !output.Contains("CoinButton] Coin-Tails"); i++)
+            {
+                PlayerHarness.Continue(PlayerHarness.TypeInConsole("discard all", "draw 2102", "draw 1001", "draw 2403"));
+                var springClean = HandManager.Instance.Hand.Last();
+                output = PlayerHarness.Continue(new[] { PlayerHarness.Click(springClean), "wait 1", "click CoinButton", "screen", "wait 3" });
+            }
+
+            Assert.Contains("CoinButton] Coin-Tails", output);
+            Assert.Equal(new[] { 2102 }, HandManager.Instance.Hand.Select(c => c.GetId()));
+            Assert.DoesNotContain("exception:", output);
+        }
     }
 }

@@ -145,5 +145,17 @@ namespace Tests
             Assert.Contains(HandManager.Instance.Hand,
                 c => c.GetCardType() == CardType.EndGameBuilding && c.GetCardSet() == CardSet.T);
         }
+
+        [Fact]
+        public void TheSetQuestIsMetAtOnceWhenASetWasUnlockedBeforeIt()
+        {
+            PlayerHarness.Play(NewRun);
+            Console("unlock t");
+            PlayerHarness.Settle();
+            var goals = GoalManager.Instance;
+            goals.Load(new GoalData { level = 4, id = 601 });
+            Assert.Equal(5, goals.CurrentLevel);
+            Assert.True(InHand(2038));
+        }
     }
 }

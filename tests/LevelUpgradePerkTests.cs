@@ -131,5 +131,20 @@ namespace Tests
             PlayerHarness.Continue(new[] { "click MayorButton", "wait 1" });
             Assert.Equal(count + 2, hand.CardCount);
         }
+
+        [Fact]
+        public void PreparedStillLeavesAtItsBlockAfterAContinue()
+        {
+            PlayerHarness.Play(NewRun(2));
+            UpgradeManager.Instance.GainUpgrade(UpgradeManager.Instance.AllUpgrades.OfType<Prepared>().Single());
+            PlayerHarness.EndDay();
+            PlayerHarness.Continue(new[] { "quit" });
+            PlayerHarness.Continue(new[] { "click Play", "wait 3" }, restart: true);
+            PlayerHarness.Settle();
+            Assert.Contains(UpgradeManager.Instance.ActiveUpgrades, u => u is Prepared);
+            var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("event pipe").Append("screen").ToArray());
+            Assert.Contains("Context: A disaster was blocked.", output);
+            Assert.DoesNotContain(UpgradeManager.Instance.ActiveUpgrades, u => u is Prepared);
+        }
     }
 }

@@ -183,5 +183,16 @@ namespace Tests
             Run("click Quit");
             Assert.True(PlayerHarness.Player.Ended);
         }
+
+        [Fact]
+        public void ACardOrPerkNameInATextKeepsALongerIdWithTheSameStartWhole()
+        {
+            PlayerHarness.Play(NewRun);
+            DeckManager.Instance.FindCardInfo(1002).id = 10010;
+            PerkSystem.MayorPerkManager.Instance.SandboxPerk.Info.id = 12;
+            Assert.Equal("<color=#000000>\"House\"</color>, <color=#000000>\"Rubble\"</color>, "
+                         + "<color=#000000>\"Draw\"</color>, <color=#000000>\"Sandbox\"</color>",
+                Classes.StringMethods.HandleNames("!c1001, !c10010, !p1, !p12", UnityEngine.Color.black));
+        }
     }
 }

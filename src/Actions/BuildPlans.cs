@@ -38,7 +38,14 @@ namespace Actions
         public override void Load(EventData data)
         {
             base.Load(data);
+            // The plays so far are kept in stack, matching GetData.
+            _counter = data.stack;
             OnGainUpgrade();
+        }
+
+        public override EventData GetData()
+        {
+            return new EventData { id = Id, stack = _counter };
         }
 
         public string GetInfo()

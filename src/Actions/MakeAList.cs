@@ -25,6 +25,12 @@ namespace Actions
             HandleHand();
         }
 
+        public override void Load(EventData data)
+        {
+            base.Load(data);
+            OnGainUpgrade();
+        }
+
         public void OnHandChanged()
         {
             HandleHand();

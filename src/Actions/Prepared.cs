@@ -3,6 +3,7 @@ using CityEventSystem;
 using Enums;
 using Interfaces;
 using Managers;
+using SaveSystem.DataTypes;
 using ScriptableObjects;
 using UnityEngine.Events;
 
@@ -20,6 +21,13 @@ namespace Actions
         public override void OnGainUpgrade()
         {
             CityEventsManager.Instance.AddBadConditionBlocker();
+            CityEventsManager.Instance.AddBlockEventListener(this);
+        }
+
+        public override void Load(EventData data)
+        {
+            base.Load(data);
+            // The blocker unit itself is saved and restored by CityEventsManager.
             CityEventsManager.Instance.AddBlockEventListener(this);
         }
 

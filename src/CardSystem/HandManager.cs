@@ -682,9 +682,14 @@ namespace CardSystem
             }
             if (card == null)
             {
-                // A null card means discard a random card that is not a quest card. This assumes
-                // at least one such card exists, even though CardCount counts quest cards too.
-                card = Hand.FindCardsExclude(CardType.Quest).PickRandom();
+                // A null card means discard a random card that is not a quest card; a hand of
+                // quest cards alone discards nothing.
+                var cards = Hand.FindCardsExclude(CardType.Quest);
+                if (cards.Count < 1)
+                {
+                    return;
+                }
+                card = cards.PickRandom();
             }
             if (card.Sticky && !card.DiscardableSticky)
             {

@@ -739,12 +739,13 @@ namespace CityEventSystem
         public void OnSetUnlocked(CardSet set)
         {
             // Adds the newly unlocked set to both pools and skips entries already present, so
-            // unlocking the same set twice adds nothing.
+            // unlocking the same set twice adds nothing. A running festival joins the free pool
+            // when it ends.
             foreach (var disaster in Disasters.Where(d => d.Set == set).ToList().Where(d => !_disasters.Contains(d)).ToList())
             {
                 _disasters.Add(disaster);
             }
-            foreach (var festival in Festivals.Where(d => d.Set == set).ToList().Where(f => !_freeFestivals.Contains(f)).ToList())
+            foreach (var festival in Festivals.Where(d => d.Set == set).ToList().Where(f => !_freeFestivals.Contains(f) && !_activeFestivals.Contains(f)).ToList())
             {
                 _freeFestivals.Add(festival);
             }

@@ -151,11 +151,11 @@ namespace Classes
         }
 
         /// <summary>
-        /// Two null operands also return false here.
+        /// Two null operands are equal; a null and a non-null one are not.
         /// </summary>
         public static bool operator ==(CityResources r1, CityResources r2)
         {
-            if (r1 is null || r2 is null) return false;
+            if (r1 is null || r2 is null) return r1 is null && r2 is null;
             if (r1.water != r2.water) return false;
             if (r1.electricity != r2.electricity) return false;
             if (r1.safety != r2.safety) return false;
@@ -164,17 +164,16 @@ namespace Classes
         }
 
         /// <summary>
-        /// True only when every field differs, so != is not the negation of ==; (1,2,0,0) !=
-        /// (1,3,0,0) is false.
+        /// The negation of ==: true when any field differs; (1,2,0,0) != (1,3,0,0) is true.
         /// </summary>
         public static bool operator !=(CityResources r1, CityResources r2)
         { 
-            if (r1 is null || r2 is null) return false;
-            if (r1.water == r2.water) return false;
-                 if (r1.electricity == r2.electricity) return false;
-                 if (r1.safety == r2.safety) return false;
-                 if (r1.environment == r2.environment) return false;
-                 return  true;      
+            if (r1 is null || r2 is null) return !(r1 is null && r2 is null);
+            if (r1.water != r2.water) return true;
+                 if (r1.electricity != r2.electricity) return true;
+                 if (r1.safety != r2.safety) return true;
+                 if (r1.environment != r2.environment) return true;
+                 return  false;      
         }
 
         /// <summary>

@@ -114,10 +114,10 @@ namespace Classes
                 // Convert.ToInt32 throw an OverflowException.
                 var id = Convert.ToInt32(m.Groups[1].ToString());
                 var name = DeckManager.Instance.FindCardInfo(id).cardName.ToString();
-                // Replace swaps every occurrence of the match text, not just this one, so a
-                // repeated id is already handled on its first match. Because "!c1" is also a
-                // prefix of "!c12", a lower id replaced first corrupts the longer reference.
-                text = text.Replace(m.Value, SetColorToText($"\"{name}\"", color));
+                // Every occurrence of the match text is swapped, not just this one, so a repeated
+                // id is already handled on its first match. The digit lookahead keeps "!c1" from
+                // taking the front of "!c12".
+                text = Regex.Replace(text, m.Value + @"(?!\d)", _ => SetColorToText($"\"{name}\"", color));
 
             }
 
@@ -136,7 +136,7 @@ namespace Classes
             {
                 var id = Convert.ToInt32(m.Groups[1].ToString());
                 var name = MayorPerkManager.Instance.Perks.First(p => p.Info.id == id).Info.title;
-                text = text.Replace(m.Value, SetColorToText($"\"{name}\"", color));
+                text = Regex.Replace(text, m.Value + @"(?!\d)", _ => SetColorToText($"\"{name}\"", color));
 
             }
 

@@ -167,6 +167,7 @@ namespace CardSystem.HandStates
             if (_selectedSlots.Contains(slot))
             {
                 _selectedSlots.Remove(slot);
+                UpdateButton();
             }
         }
 

@@ -29,6 +29,8 @@ namespace CityEventSystem.CityGoals
 		public override void Activate()
 		{
 			RunManager.Instance.AddSetUnlockListener(this);
+			// Checks at once, since a set may already have been unlocked before activation.
+			GoalManager.Instance.Control();
 		}
 
 		public override void Disable()

@@ -6,7 +6,7 @@ namespace ScriptableObjects.CardInfos
     /// <summary>
     /// Quest building with a countdown; the countdown is saved per card in CardData.
     /// </summary>
-    [CreateAssetMenu(fileName = "BuildingCardInfo", menuName = "ScriptableObjects/CardInfo/QuestCardInfo", order = 3)]
+    [CreateAssetMenu(fileName = "QuestCardInfo", menuName = "ScriptableObjects/CardInfo/QuestCardInfo", order = 3)]
     public class QuestCardInfo : QBuildingCardInfo
     {
         public int countdown;

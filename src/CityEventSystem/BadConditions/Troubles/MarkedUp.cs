@@ -18,7 +18,9 @@ namespace CityEventSystem.BadConditions.Troubles
 
 		public override void OnStart()
 		{
-			// Assumes the hand is not empty.
+			// An empty hand has no card to mark up.
+			if (HandManager.Instance.CardCount < 1)
+				return;
 			Card card = HandManager.Instance.Hand.PickRandom();
 			
 			card.ChangeCostBy(1, 0, CardColor.Blue);
