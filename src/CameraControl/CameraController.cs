@@ -57,6 +57,11 @@ namespace CameraControl
 
         private Vector2 _minPos, _maxPos;
         private Vector2 _moveInput;
+        /// <summary>
+        /// The held keyboard inputs (this one, _keyRotateInput and _keyZoomInput) are kept per
+        /// second; the handlers scale them by the deltaTime of the frame they are applied in.
+        /// </summary>
+        private Vector2 _keyMoveInput;
         private Vector3 _newPosition;
         private Vector3 _defaultPosition;
         /// <summary>
@@ -80,6 +85,7 @@ namespace CameraControl
         [SerializeField] private float defVerticalAngle;
 
         private float _rotateInput;
+        private float _keyRotateInput;
         private Quaternion _newRotation;
         private Quaternion _defaultRotation;
         #endregion
@@ -93,6 +99,7 @@ namespace CameraControl
         [SerializeField] private float keyboardZoomSpeed = 100f;
 
         private float _zoomInput;
+        private float _keyZoomInput;
         private float _cameraDistance;
         private float _maxZoom;
 
@@ -157,10 +164,8 @@ namespace CameraControl
 
         private void OnMoveInput(InputAction.CallbackContext context)
         {
-            // Scaled by the deltaTime of the frame the event arrived in, not the frame it is used
-            // in.
-            _moveInput.x = context.ReadValue<Vector2>().x * Time.deltaTime;
-            _moveInput.y = context.ReadValue<Vector2>().y * Time.deltaTime;
+            _keyMoveInput.x = context.ReadValue<Vector2>().x;
+            _keyMoveInput.y = context.ReadValue<Vector2>().y;
         }
 
         private void OnDpadMoveInput(InputAction.CallbackContext context)
@@ -188,7 +193,7 @@ namespace CameraControl
 
         private void OnRotateInput(InputAction.CallbackContext context)
         {
-            _rotateInput = context.ReadValue<float>() * Time.deltaTime; 
+            _keyRotateInput = context.ReadValue<float>();
         }
 
         private void OnMouseRotateInput(InputAction.CallbackContext context)
@@ -205,7 +210,7 @@ namespace CameraControl
         private void OnZoomInput(InputAction.CallbackContext context)
         {
             // keyboardZoomSpeed is a percentage: the default of 100 leaves the input unchanged.
-            _zoomInput = context.ReadValue<float>() * Time.deltaTime * keyboardZoomSpeed / 100;
+            _keyZoomInput = context.ReadValue<float>() * keyboardZoomSpeed / 100;
         }
         private void OnMouseZoomInput(InputAction.CallbackContext context)
         {
@@ -423,7 +428,8 @@ namespace CameraControl
             // The 0.2 offset keeps panning possible at zoom 0; at full zoom-out, speed is 1.2
             // times moveSpeed.
             float distanceMultiplier = _newZoom + 0.2f;
-            _newPosition -= (t.forward * _moveInput.y + t.right * _moveInput.x) * (moveSpeed * distanceMultiplier);
+            var moveInput = _moveInput + _keyMoveInput * Time.deltaTime;
+            _newPosition -= (t.forward * moveInput.y + t.right * moveInput.x) * (moveSpeed * distanceMultiplier);
             float xPos = Mathf.Clamp(_newPosition.x, _minPos.x, _maxPos.x);
             float yPos = Mathf.Clamp(_newPosition.z, _minPos.y, _maxPos.y);
             // Clamped to the map rectangle, with the height fixed at 0.
@@ -435,7 +441,7 @@ namespace CameraControl
         private void RotationHandler()
         {
             // The rotation target builds up without limit; the lerp below eases toward it.
-            _newRotation *= Quaternion.Euler(Vector3.up * (_rotateInput * verticalRotateSpeed));
+            _newRotation *= Quaternion.Euler(Vector3.up * ((_rotateInput + _keyRotateInput * Time.deltaTime) * verticalRotateSpeed));
 
             transform.rotation =
                 Quaternion.Lerp(transform.rotation, _newRotation, rotateCompletionSpeed * Time.deltaTime);
@@ -445,7 +451,7 @@ namespace CameraControl
         {
             // _newZoom is kept in 0..1. At 1 the camera sits at originalTransform; at 0 it moves
             // _maxZoom forward.
-            _newZoom += _zoomInput * zoomSpeed;
+            _newZoom += (_zoomInput + _keyZoomInput * Time.deltaTime) * zoomSpeed;
             _newZoom = Mathf.Clamp(_newZoom, 0f, 1f);
             var cameraTransform = originalTransform;
             var p = cameraTransform.position;
