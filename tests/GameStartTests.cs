@@ -32,6 +32,8 @@ namespace Tests
             var grid = MapManager.Instance.GridMap;
             Assert.Equal(mode.mapRule.startingSize, grid.GetMapSize());
             Assert.Contains(grid.GetAllTiles(), t => t.Filled);
+            // The generator's search for free areas finds every free tile.
+            Assert.Equal(grid.GetAllTiles().Count(t => !t.Filled), grid.GetFreeTileAreas(UnityEngine.Vector2Int.one).Count);
 
             // The hand is dealt by HandStartRule and the deck holds the starting deck.
             Assert.Equal(new[] { 1001, 1001, 2002, 2004, 3001 },

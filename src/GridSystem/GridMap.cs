@@ -89,8 +89,11 @@ namespace GridSystem {
                 areas.Add(value);
                 foreach (var vector2Int in area) {
                     emptyMap.Remove(vector2Int);
-                    i++;
                 }
+
+                // The origin, at i, was removed and the rest of the block lies after it, so the
+                // next cell to test has moved down to i.
+                i--;
             }
 
             return areas;

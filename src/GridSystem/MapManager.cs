@@ -818,7 +818,7 @@ namespace GridSystem
                     if (freeTileAreas.Count < 1)
                         break;
 
-                    var position = freeTileAreas[Random.Range(0, freeTileAreas.Count - 1)];
+                    var position = freeTileAreas[Random.Range(0, freeTileAreas.Count)];
                     BuildState.Build(position, generatingStructure.structure, direction, true);
                 }
             }
