@@ -237,6 +237,23 @@ namespace Tests
         }
 
         [Fact]
+        public void BulldozerOnTheGamepadKeepsItsTileWhenOnlyRoadsArePlaced()
+        {
+            PlayerHarness.Play(NewRun);
+            PlayerHarness.Continue(PlayerHarness.TypeInConsole("draw 3003", "draw 2038"));
+            var at = FreeArea(2, 2, true);
+            PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(3003)), $"tile {at.x} {at.y}", "key GamepadInputs.GamepadAnyKey" });
+            var map = MapManager.Instance;
+            var start = map.GetActiveCoordinate();
+
+            // The placed roads cannot be demolished, so the cursor has no building to go to.
+            var output = PlayerHarness.Continue(new[] { PlayerHarness.Click(InHand(2038)),
+                "key MapInputs.TileNavigation 1,0", "key MapInputs.TileNavigation 0,1" });
+            Assert.DoesNotContain("exception:", output);
+            Assert.Equal(start, map.GetActiveCoordinate());
+        }
+
+        [Fact]
         public void QuestCardCountsDownEachDayAndRaisesARedAlertWhenItRunsOut()
         {
             Random.InitState(6);

@@ -319,11 +319,10 @@ namespace GridSystem
             switch (_activeState.MapNavigationType)
             {
                 case MapNavigationType.Building:
-                    // This throws if no placed building sits at the returned coordinate. That
-                    // includes the case where the returned coordinate is the active one and no
-                    // building is there.
-                    var keyPressedStructure = PlacedBuildings.First(b => FindNearestStructureOnDirection(value) == b.BaseTile.Coordinate);
-                    if (keyPressedStructure.BaseTile.Coordinate == _activeCoordinate)
+                    // No placed building sits at the returned coordinate when it is the active one
+                    // and no building is there; the selection then stays.
+                    var keyPressedStructure = PlacedBuildings.FirstOrDefault(b => FindNearestStructureOnDirection(value) == b.BaseTile.Coordinate);
+                    if (keyPressedStructure == null || keyPressedStructure.BaseTile.Coordinate == _activeCoordinate)
                         return;
 
                     _activeCoordinate = keyPressedStructure.BaseTile.Coordinate;
@@ -468,8 +467,8 @@ namespace GridSystem
                 return;
 
             // In gamepad mode with building navigation, the cursor jumps to the first selectable
-            // building. This throws if none matches.
-            if (_activeState.MapNavigationType == MapNavigationType.Building && PlacedBuildings.Count > 1)
+            // building, when there is one.
+            if (_activeState.MapNavigationType == MapNavigationType.Building && PlacedBuildings.Any(b => _activeState.BuildingSelectCondition(b)))
             {
                 _activeCoordinate = PlacedBuildings.First(b => _activeState.BuildingSelectCondition(b)).BaseTile
                     .Coordinate;
