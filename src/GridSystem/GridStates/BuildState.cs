@@ -107,6 +107,7 @@ namespace GridSystem.GridStates
         {
             HideOldGhosts();
             ActiveBuilding = null;
+            _ghost = null;
             _ghostMesh = null;
         }
         private void HideOldGhosts()
@@ -117,6 +118,7 @@ namespace GridSystem.GridStates
                 if (child == _ghostParent.transform)
                     continue;
                 child.gameObject.SetActive(false);
+                Object.Destroy(child.gameObject);
             }
         }
 
