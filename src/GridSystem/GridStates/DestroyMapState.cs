@@ -87,12 +87,12 @@ namespace GridSystem.GridStates
             int size = baseTile.Structure.size.x * baseTile.Structure.size.y;
             if (MapManager.Instance.PlacedBuildings.Contains(structure)) MapManager.Instance.PlacedBuildings.Remove(structure);
 
-            // The prefab is picked by footprint area: 4 or more uses 2x2, 3 uses 2x1, anything
-            // smaller uses 1x1.
+            // The prefab is picked by footprint area: 4 or more uses 2x2, 2 or 3 uses 2x1, 1 uses
+            // 1x1.
             GameObject shredder =
                 size >= 4
                     ? _shredder2X2
-                    : (size >= 3 ? _shredder2X1 : _shredder1X1);
+                    : (size >= 2 ? _shredder2X1 : _shredder1X1);
             
             SoundManager.Instance.PlayClip(SoundManager.Instance.shredder);
             // The shredder spawns only after the one-second squash finishes, at the building's
