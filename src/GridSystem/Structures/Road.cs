@@ -39,6 +39,8 @@ namespace GridSystem.Structures
                 var animator = s.GetComponent<Animator>();
                 if (structure != null && structure.structureType is Enums.StructureType.Road)
                 {
+                    // An arm shown again gets its animator back, so it appears with its animation.
+                    if (!s.activeSelf) animator.enabled = true;
                     s.SetActive(true);
                     isRoad = true;
                     // Animator is switched off two seconds later so the arm's animation stops
