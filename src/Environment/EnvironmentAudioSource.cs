@@ -29,7 +29,7 @@ namespace Environment
             OnLevelUp();
         }
         
-        private void OnDisable()
+        private void OnDestroy()
         {
             SoundManager.Instance.RemoveVolumeChangedListener(this);
         }
