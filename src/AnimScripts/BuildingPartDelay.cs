@@ -37,9 +37,9 @@ namespace AnimScripts
 
         private void Start()
         {
-            // Start overwrites the serialized animator with the one on this object, which may be
-            // null.
-            partAnimator = GetComponent<Animator>();
+            // Without an animator set in the inspector, the one on this object is used.
+            if (partAnimator == null)
+                partAnimator = GetComponent<Animator>();
         }
 
         private void Awake()
