@@ -196,7 +196,8 @@ namespace Tests
             var map = MapManager.Instance.GridMap;
             var road = map.GetAllTiles().First(t => t.GetStructure() is GridSystem.Structures.Road);
             var empty = map.GetAllTiles().First(t => t.GetStructure() == null);
-            var output = Console("map_mode destroy") + Run(At(road), "wait 2", At(empty), "wait 1");
+            // The console's destroy mode is left again, as its switch is kept for the session.
+            var output = Console("map_mode destroy") + Run(At(road), "wait 2", At(empty), "wait 1") + Console("map_mode default");
             Assert.Null(road.GetStructure());
             Assert.Null(empty.GetStructure());
             Assert.DoesNotContain("exception:", output);

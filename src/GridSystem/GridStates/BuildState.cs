@@ -112,7 +112,7 @@ namespace GridSystem.GridStates
         }
         private void HideOldGhosts()
         {
-            var parentsChildren = _ghostParent.GetComponentsInChildren<Transform>();
+            var parentsChildren = _ghostParent.GetComponentsInChildren<Transform>(true);
             foreach (var child in parentsChildren)
             {
                 if (child == _ghostParent.transform)
