@@ -60,6 +60,10 @@ namespace Tests
             Assert.Null(save.runData);
             Assert.Equal(xp + score, save.metaData.xp);
 
+            // A message after the end still shows in the message area.
+            output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("event trouble").Append("screen").ToArray());
+            Assert.Contains("Canvas/MessagesParent/WarningPopup(Clone)/Header: ", output);
+
             output = PlayerHarness.Continue(new[] { "click MainMenu", "wait 3", "screen" });
             Assert.Contains($"HighScore: High score / {score}", output);
             Assert.DoesNotContain("exception:", output);

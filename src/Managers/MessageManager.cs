@@ -74,9 +74,7 @@ namespace Managers
 
 		private void DestroyAllMessages()
 		{
-			// GetComponentsInChildren includes messagesParent itself, so its own GameObject is
-			// destroyed too.
-			foreach (var child in messagesParent.GetComponentsInChildren<Transform>())
+			foreach (Transform child in messagesParent)
 			{
 				Destroy(child.gameObject);
 			}
