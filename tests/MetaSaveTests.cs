@@ -72,6 +72,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ARunThatEndsAtTheLastUnlocksXpShowsAFullBar()
+        {
+            PlayerHarness.Play();
+            SerializeManager<AllData>.Save("save", new AllData { metaData = new MetaData { xp = 4199 } });
+            PlayerHarness.Continue(NewRun, restart: true);
+            // Resources under zero score nothing, so the run adds no xp and the bar steps to 4200.
+            var output = PlayerHarness.Continue(PlayerHarness.TypeInConsole("spend water 99")
+                .Concat(new[] { "key MainInputs.Pause", "click AbandonRun", "wait 2", "screen" }).ToArray());
+            Assert.Contains("GameOverPanel/Panel/ScoreText: Total score: 0 /", output);
+            Assert.Contains("Canvas/GameOverPanel/Panel/ProgressBar: 1", output.Split('\n'));
+        }
+
+        [Fact]
         public void TheConsoleSaveBringsTheRunBackAndADamagedSaveStartsFresh()
         {
             UnityEngine.Random.InitState(2);

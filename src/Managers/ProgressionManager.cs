@@ -106,8 +106,9 @@ namespace Managers
             var next = GetProgressionUnlock(xp);
 
             // Fraction of the way from the last threshold to the next. With thresholds 10 and 25
-            // and xp 16, this gives (16-10)/(25-10) = 0.4.
-            return (xp - last) * 1f / (next.xp - last);
+            // and xp 16, this gives (16-10)/(25-10) = 0.4. From the final threshold on, the bar is
+            // full.
+            return next.xp == last ? 1f : (xp - last) * 1f / (next.xp - last);
         }
 
         public int MaxLevel()
