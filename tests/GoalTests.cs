@@ -145,5 +145,26 @@ namespace Tests
             Assert.Contains(HandManager.Instance.Hand,
                 c => c.GetCardType() == CardType.EndGameBuilding && c.GetCardSet() == CardSet.T);
         }
+
+        [Fact]
+        public void AfterTheFifthStarASavedRunKeepsItsFinishedQuestDone()
+        {
+            Random.InitState(3);
+            PlayerHarness.Play(NewRun);
+            var goals = GoalManager.Instance;
+            goals.Load(new GoalData { level = 5, id = 501 });
+            // Star 5 gives an end-game building of an unlocked set.
+            Console("unlock t", "add pop 150");
+            PlayerHarness.Settle();
+            Assert.Equal(6, goals.CurrentLevel);
+            PlayerHarness.EndDay();
+
+            // Loaded again, the met population quest is not started and met a second time.
+            PlayerHarness.Continue(new[] { "quit" });
+            PlayerHarness.Continue(new[] { "click Play", "wait 3" }, restart: true);
+            PlayerHarness.Settle();
+            Assert.Equal(2, RunManager.Instance.ActiveTurn);
+            Assert.Equal(6, GoalManager.Instance.CurrentLevel);
+        }
     }
 }

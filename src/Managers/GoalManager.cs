@@ -120,11 +120,12 @@ namespace Managers
 
 		public void ChangeGoal()
 		{
-			if (ActiveGoal == null) return;
+			// After the fifth reward the finished goal stays disabled and is not rerolled.
+			if (ActiveGoal == null || CurrentLevel > 5) return;
 			
 			// Rerolls only among other goals of the same star; with a single candidate the active
 			// goal is kept unchanged.
-			var currentPossibleGoals = _goals.Where(g => g.Star == CurrentLevel && g.Id != ActiveGoal.Id).ToList();
+			var currentPossibleGoals = _goals.Where(g => g.Star == ActiveGoal.Star && g.Id != ActiveGoal.Id).ToList();
 			
 			if (currentPossibleGoals.Count < 1) return;
 			
@@ -320,7 +321,8 @@ namespace Managers
 			// First throws if the saved id matches no goal built from infos.
 			ActiveGoal = _goals.First(g => g.Id == data.id);
 			ActiveGoal.Load(data.value);
-			ActiveGoal.Activate();
+			// After the fifth reward the saved goal is the finished one and stays disabled.
+			if (CurrentLevel <= 5) ActiveGoal.Activate();
 		}
 		
 		public void OnDataNull()
