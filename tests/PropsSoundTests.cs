@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ATrackEndsAndTheNextPlaysAndACardPlayIsHeardAtMasterTimesEffectsVolume()
+        public void ATrackEndsAndTheNextPlaysAndACardPlayAndItsFoldInAreHeardAtMasterTimesEffectsVolume()
         {
             PlayerHarness.Play(PlayerHarness.NewRun);
             var track = Music.clip;
@@ -59,6 +59,12 @@ namespace Tests
             Assert.Equal("PlayCard", Effects.LastOneShot.name);
             Assert.Equal(0.8f * 0.5f, Effects.LastOneShotVolume, 4);
             Assert.Equal(0.8f * 0.5f, Music.volume, 4);
+
+            // The house's part folds in with a pitched sound from the pooled sources.
+            PlayerHarness.Continue(new[] { "wait 1" });
+            var foldIn = SoundManager.Instance.GetComponentsInChildren<AudioSource>(true)
+                .Single(s => s.LastOneShot != null && s.LastOneShot.name == "FoldIn");
+            Assert.Equal(0.8f * 0.5f, foldIn.volume * foldIn.LastOneShotVolume, 4);
         }
 
         [Fact]

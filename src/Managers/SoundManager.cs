@@ -136,12 +136,11 @@ namespace Managers
             source.gameObject.SetActive(true);
             source.volume = Volume * SfxVolume * volumeMultiplier;
             source.pitch = pitch;
-            // The volume is applied twice, once on source.volume and again as the one-shot scale,
-            // so the heard level is the square, e.g. 0.2 gives 0.04.
-            source.PlayOneShot(clip, Volume * SfxVolume * volumeMultiplier);
-            // Returns the source to the pool 0.1 s after the clip ends. Pitch changes playback
-            // length, so a pitch below 1 can be cut off.
-            StartCoroutine(SetPool(source, clip.length + 0.1f));
+            // The volume is already on source.volume, so the one-shot plays at full scale.
+            source.PlayOneShot(clip, 1f);
+            // Returns the source to the pool 0.1 s after the clip ends; a pitch below 1 plays the
+            // clip for longer.
+            StartCoroutine(SetPool(source, clip.length / pitch + 0.1f));
         }
 
         private IEnumerator SetPool(AudioSource source, float time)
