@@ -138,12 +138,12 @@ namespace Managers
         {
             if (!RedAlertsActive) return;
             
-            // Does nothing when no slot carries this type.
-            if (RedAlerts.All(r => r.Type != type)) return;
+            // Does nothing when no lit slot carries this type.
+            if (RedAlerts.All(r => !r.Lit || r.Type != type)) return;
             
-            // Only the first slot of the type is turned off, so one call clears one None alert at
-            // a time.
-            RedAlerts.First(r => r.Type == type).TurnOff();
+            // Only the first lit slot of the type is turned off, so one call clears one None alert
+            // at a time.
+            RedAlerts.First(r => r.Lit && r.Type == type).TurnOff();
 
             RedAlertEvents(false);
         }

@@ -211,14 +211,14 @@ namespace Managers
         }
 
         /// <summary>
-        /// A timed bonus: day is how many turn ends it lasts. Values below 1 are ignored entirely,
-        /// and the value is not added.
+        /// A timed bonus: day is how many turn ends it lasts. Days below 1 are ignored entirely,
+        /// and the value is not added. Each point of the value counts down as its own entry.
         /// </summary>
         public void ChangeMaxMoneyBy(int value, int day)
         {
             if (!MoneyActive) return;
             if (day < 1) return;
-            BonusMoneyCounter.Add(day);
+            for (var i = 0; i < value; i++) BonusMoneyCounter.Add(day);
             _maxMoneyAddition += value;
             UpdateMaxMoney();
         }
@@ -324,9 +324,8 @@ namespace Managers
             // into slot j is checked next.
             for (int i = BonusMoneyCounter.Count, j = 0; j < i; j++)
             {
-                // Each entry counts the turns left. A bonus at 1 expires this turn and takes back
-                // one point of max money. This assumes each timed bonus was added with a value of
-                // 1.
+                // Each entry counts the turns left of one point of a timed bonus. An entry at 1
+                // expires this turn and takes back its point of max money.
                 if (BonusMoneyCounter[j] < 2)
                 {
                     ChangeMaxMoneyBy(-1);
