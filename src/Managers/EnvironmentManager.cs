@@ -19,6 +19,7 @@ namespace Managers
 
         private readonly List<Human> _activeHumans = new();
         private readonly List<Car> _activeCars = new();
+        private readonly HashSet<Human> _rareHumans = new();
         
         [SerializeField] private GameObject[] unlockProps;
         #region MapEnlargeObjectLimits
@@ -142,6 +143,7 @@ namespace Managers
             human.MoveNextTile();
 
             _activeHumans.Add(human);
+            _rareHumans.Add(human);
         }
         public void SetToPool(Car car)
         {
@@ -150,12 +152,12 @@ namespace Managers
             _activeCars.Remove(car);
         }
         /// <summary>
-        /// Every human goes back to the regular pool, including those taken from the rare pool.
+        /// A human goes back to the pool it was taken from.
         /// </summary>
         public void SetToPool(Human human)
         {
             human.gameObject.SetActive(false);
-            _humanPool.Set(human);
+            (_rareHumans.Remove(human) ? _rareHumanPool : _humanPool).Set(human);
             _activeHumans.Remove(human);
         }
 

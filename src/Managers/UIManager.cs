@@ -124,11 +124,12 @@ namespace Managers
 
         public override void ClosePanel(UIPanel uiPanel, bool pageTransition = false)
         {
-            // Instant panels skip OnClose; only the animated path calls it when the outro
+            // Instant panels close at once; the animated path calls OnClose when the outro
             // finishes.
             if (uiPanel.instantOpen)
             {
                 uiPanel.panel.SetActive(false);
+                uiPanel.OnClose();
             }
             else
             {
