@@ -51,6 +51,23 @@ namespace Tests
         }
 
         [Fact]
+        public void PerformanceModeIsTheLowQualityAndShowsItsStateAfterARestart()
+        {
+            var output = PlayerHarness.Play("click Settings", "set PerformanceMode on", "screen");
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
+            Assert.Contains("SettingsPanel/Panel/QualityDropdown: 0 Low", output);
+
+            output = PlayerHarness.Continue(new[] { "click Settings", "screen" }, restart: true);
+            Assert.Contains("SettingsPanel/Panel/PerformanceMode: on", output);
+            output = PlayerHarness.Continue(new[] { "set PerformanceMode off", "screen" });
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.Contains("SettingsPanel/Panel/QualityDropdown: 2 High", output);
+            // Picking the low quality in the dropdown turns the toggle on with it.
+            output = PlayerHarness.Continue(new[] { "set QualityDropdown 0", "screen" });
+            Assert.Contains("SettingsPanel/Panel/PerformanceMode: on", output);
+        }
+
+        [Fact]
         public void LanguageSwitchRelocalizesTheMenuAndSurvivesARestart()
         {
             var output = PlayerHarness.Play("click Settings", "set LanguageDropdown 2", "screen");

@@ -56,7 +56,7 @@ namespace UI.UIPanels
             volume.SetValue(_tempVolume);
             tutorial.SetValue(_tempTutorial);
             mouseSens.SetValue(_tempSens);
-            // The performance toggle is never given a value here and has no listener in Awake.
+            performanceMode.SetValue(_tempPerformance);
             windowedMode.SetValue(_tempWindowed);
         }
 
@@ -129,6 +129,18 @@ namespace UI.UIPanels
             {
                 _tempQuality = qualityDropdown.GetSelected();
                 SettingsManager.Instance.SetGraphicQuality(_tempQuality);
+                performanceMode.SetValue(_tempQuality == 0);
+            });
+
+            performanceMode.ValueChanged.AddListener(delegate
+            {
+                _tempPerformance = performanceMode.GetValue();
+                // Performance mode is quality level 0; turning it off goes back to the default
+                // level 2.
+                if (_tempPerformance != (QualitySettings.GetQualityLevel() == 0))
+                {
+                    qualityDropdown.SetSelected(_tempPerformance ? 0 : 2);
+                }
             });
         }
     }
