@@ -100,7 +100,8 @@ namespace UI.UIPanels {
                 return;
             // Scrolls so the gamepad-selected card's row is in view, e.g. row 2 puts the panel at
             // the start position plus two row heights.
-            if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.TryGetComponent(out UICard uiCard)) {
+            GameObject selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            if (selected != null && selected.TryGetComponent(out UICard uiCard)) {
                 if (_uiCards.Contains(uiCard)) {
                     int line = _lines[_uiCards.IndexOf(uiCard)];
                     Vector3 pos = cardsPanel.transform.localPosition;
