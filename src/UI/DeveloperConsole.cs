@@ -333,9 +333,10 @@ namespace UI
                     {
                         case "reset":
                         {
-                            // File.Delete does not throw when the file is missing, so a reset also
-                            // works before any save exists.
-                            File.Delete(Application.persistentDataPath + "/saves/save.stratera");
+                            // A missing file or saves folder is skipped, so a reset also works
+                            // before any save exists.
+                            if (File.Exists(Application.persistentDataPath + "/saves/save.stratera"))
+                                File.Delete(Application.persistentDataPath + "/saves/save.stratera");
                             GameManager.Instance.Reset();
                             return true;
                         }

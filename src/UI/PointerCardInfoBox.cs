@@ -121,8 +121,10 @@ namespace UI
             int up = pointerPos.y > Screen.height/2f ? -1 : 1;
             
             // Offsets by half the box size because the position is the box's centre, so an edge
-            // touches the pointer.
-            box.position = new(pointerPos.x + left * boxSize.x / 2f, pointerPos.y + up * boxSize.y / 2f);
+            // touches the pointer; the size is in canvas units, scaled to the screen height
+            // against a 1080 base.
+            float ratio = Screen.height / 1080f;
+            box.position = new(pointerPos.x + left * boxSize.x / 2f * ratio, pointerPos.y + up * boxSize.y / 2f * ratio);
         }
     }
 }

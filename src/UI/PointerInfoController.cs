@@ -26,12 +26,11 @@ namespace UI
 
         private void Start()
         {
-            // Registered in Start and removed in OnDisable, so re-enabling without a new Start
-            // leaves it unregistered.
+            // Registered in Start and removed at destroy, so it stays registered while disabled.
             InputManager.Instance.AddInputModuleChangedEvent(this);
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
             InputManager.Instance.RemoveInputModuleChangedEvent(this);
         }

@@ -442,8 +442,8 @@ namespace UI.UIPanels
 
         private void UpdateRedAlerts()
         {
-            // When every alert is lit, all active meters loop a pulse and spin their core.
-            // Otherwise tweens are killed and the meters reset to a scale of 0.4.
+            // Each call kills the meters' tweens and resets them to a scale of 0.4; when every alert
+            // is lit, all active meters then loop a pulse and spin their core afresh.
             var allLit = AlertManager.Instance.RedAlerts.All(a => a.Lit);
             for (var i = 0; i < redAlerts.Length; i++)
             {
@@ -467,6 +467,15 @@ namespace UI.UIPanels
                         .SetActive(AlertManager.Instance.PermanentRedAlertCount > i);
                 meter.color = AlertManager.Instance.RedAlertCount > i ? Color.white : Color.gray;
 
+                meterTranform.DOKill();
+                core.transform.DOKill();
+
+                meterTranform.localScale = Vector3.one * .4f;
+                meterTranform.rotation = Quaternion.identity;
+                core.transform.rotation = Quaternion.identity;
+                core.transform.localScale = Vector3.one;
+                core.SetActive(false);
+
                 if (allLit)
                 {
                     meterTranform
@@ -482,15 +491,6 @@ namespace UI.UIPanels
                         .SetLoops(-1);
                     continue;
                 }
-
-                meterTranform.DOKill();
-                core.transform.DOKill();
-
-                meterTranform.localScale = Vector3.one * .4f;
-                meterTranform.rotation = Quaternion.identity;
-                core.transform.rotation = Quaternion.identity;
-                core.transform.localScale = Vector3.one;
-                core.SetActive(false);
             }
         }
 

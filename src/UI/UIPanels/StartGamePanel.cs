@@ -82,10 +82,9 @@ namespace UI.UIPanels
                 Transform lockImage = modeBtn.transform.GetChild(2);
                 lockImage.transform.position = new Vector3(lockImage.transform.position.x + randomPositionRange,
                     lockImage.transform.position.y + randomPositionRange, 0);
-                // rotation.z is a quaternion component, not an angle in degrees, so this adds the
-                // random angle to a small number rather than to the current tilt.
+                // Adds the random angle to the lock image's current tilt, in degrees.
                 lockImage.transform.rotation = Quaternion.Euler(0, 0,
-                    lockImage.transform.rotation.z + randomAngleRange);
+                    lockImage.transform.eulerAngles.z + randomAngleRange);
 
 
                 modeBtn.SetMode(mode);

@@ -82,6 +82,7 @@ namespace UI.UIParticles
         public void Initialize(BaseEvent myEvent)
         {
             _event = myEvent;
+            _solvable = false;
             if (myEvent is Disaster disaster)
             {
                 iconImage.sprite = disaster.Icon;
