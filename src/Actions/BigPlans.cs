@@ -5,7 +5,6 @@ using Enums;
 using Interfaces;
 using ScriptableObjects;
 using SaveSystem.DataTypes;
-using UnityEngine.Events;
 
 namespace Actions
 {
@@ -33,12 +32,12 @@ namespace Actions
             // qualify.
             if (card.GetCost() <= 5 || currentTurn == _turn) return;
             _turn = currentTurn;
-            foreach (var item in HandManager.Instance.Hand)
+            foreach (var handCard in HandManager.Instance.Hand)
             {
-                item.ChangeCostBy(-1);
+                handCard.ChangeCostBy(-1);
                 // Each discount is undone by a turn-end callback, e.g. a cost 4 card goes to 3 now
                 // and back to 4 at turn end.
-                Managers.RunManager.OnTurnEndEvents.AddListener((UnityAction) (() => item.ChangeCostBy(1)));
+                Managers.RunManager.OnTurnEndEvents.AddListener(() => handCard.ChangeCostBy(1));
             }
 
             Notify();

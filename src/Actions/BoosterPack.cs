@@ -15,10 +15,10 @@ namespace Actions
 
         public override void OnGainUpgrade()
         {
-            var cardManager = DeckManager.Instance;
+            var deckManager = DeckManager.Instance;
             for (int i = 0; i < 2; i++)
             {
-                cardManager.GenerateCardInHand(1003, 1);
+                deckManager.GenerateCardInHand(1003, 1);
             }
         }
     }

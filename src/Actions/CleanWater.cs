@@ -3,7 +3,6 @@ using Interfaces;
 using Managers;
 using ScriptableObjects;
 using SaveSystem.DataTypes;
-using UnityEngine.Events;
 
 namespace Actions
 {
@@ -22,7 +21,7 @@ namespace Actions
         public override void OnGainUpgrade()
         {
             ResourceManager.Instance.AddScoreChangedListener(this);
-            RunManager.OnTurnEndPermanentEvents.AddListener((UnityAction) (() => _doneToday = false));
+            RunManager.OnTurnEndPermanentEvents.AddListener(() => _doneToday = false);
         }
 
         public void OnQuestScoreChanged(QuestScores scores)

@@ -28,10 +28,10 @@ namespace Actions
 
         private void OnDayStart()
         {
-            var cardManager = HandManager.Instance;
-            var card = cardManager.FindMostExpensiveCard(false);
+            var handManager = HandManager.Instance;
+            var card = handManager.FindMostExpensiveCard(false);
             // An empty hand yields no card; the draw and the money loss still happen.
-            if (card != null) cardManager.DiscardCard(card, false);
+            if (card != null) handManager.DiscardCard(card, false);
             DeckManager.Instance.DrawCard(true, true);
             Managers.ResourceManager.Instance.SpendMoney(1);
         }

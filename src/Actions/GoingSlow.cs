@@ -29,9 +29,9 @@ namespace Actions
         public bool Playable(Card card, bool notifyEnable)
         {
             // A count of 0, 1 or 2 still allows a play, so the fourth play in a turn is refused.
-            var flag = _count <= 2;
-            if (!flag && notifyEnable) Notify();
-            return flag;
+            var canPlay = _count <= 2;
+            if (!canPlay && notifyEnable) Notify();
+            return canPlay;
         }
 
         public void OnCardPlay(Card card)

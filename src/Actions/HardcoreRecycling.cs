@@ -23,10 +23,10 @@ namespace Actions
 
         public void OnCardDestroy(CardSystem.Cards.Card card)
         {
-            var unityEvent = new UnityEvent();
-            unityEvent.AddListener(DrawCard);
+            var onHeads = new UnityEvent();
+            onHeads.AddListener(DrawCard);
             // Notify fires on every destroy, whatever the coin shows; the draw waits for the flip.
-            CoinFlipPanel.Instance.SpinCoin(unityEvent, new UnityEvent());
+            CoinFlipPanel.Instance.SpinCoin(onHeads, new UnityEvent());
             Notify();
         }
 

@@ -33,8 +33,7 @@ namespace Actions
             var possibilities = HandManager.Instance.Hand.Where(c => c.GetCost() > 0).ToList();
             // With no such card, the press does nothing.
             if (possibilities.Count < 1) return;
-            var c = possibilities.PickRandom();
-            c.ChangeCostBy(-1);
+            possibilities.PickRandom().ChangeCostBy(-1);
         }
 
         public override void Load(EventData data)

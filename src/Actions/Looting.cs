@@ -30,8 +30,7 @@ namespace Actions
             AlertManager.Instance.GainRedAlert(RedAlertType.None, RedAlertReason.Pick);
             var handManager = HandManager.Instance;
             handManager.AddCardGainListener(this);
-            var hand = handManager.Hand;
-            foreach (var card in hand)
+            foreach (var card in handManager.Hand)
             {
                 HandleCard(card);
             }
@@ -56,8 +55,7 @@ namespace Actions
             base.Load(data);
             var handManager = HandManager.Instance;
             handManager.AddCardGainListener(this);
-            var hand = handManager.Hand;
-            foreach (var card in hand)
+            foreach (var card in handManager.Hand)
             {
                 HandleCard(card);
             }

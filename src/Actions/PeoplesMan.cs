@@ -25,8 +25,7 @@ namespace Actions
         {
             var handManager = HandManager.Instance;
             handManager.AddCardGainListener(this);
-            var hand = handManager.Hand;
-            foreach (var card in hand)
+            foreach (var card in handManager.Hand)
             {
                 HandleCard(card);
             }

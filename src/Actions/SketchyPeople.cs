@@ -32,13 +32,12 @@ namespace Actions
         {
             if (card is BuildingCard buildingCard && buildingCard.GetPopulation() > 0)
             {
-                UnityEvent onTail = new UnityEvent();
                 UnityEvent onHeads = new UnityEvent();
-                onHeads.AddListener(delegate { ResourceManager.Instance.SpendResource(CityResources.Safety); });
+                UnityEvent onTails = new UnityEvent();
+                onTails.AddListener(delegate { ResourceManager.Instance.SpendResource(CityResources.Safety); });
 
-                // onTail is passed first and onHeads second; only onHeads spends Safety, so which
-                // face costs Safety follows SpinCoin's parameter order.
-                CoinFlipPanel.Instance.SpinCoin(onTail, onHeads);
+                // Only tails spends Safety.
+                CoinFlipPanel.Instance.SpinCoin(onHeads, onTails);
                 Notify();
             }
         }
