@@ -68,12 +68,12 @@ namespace Events
 		}
 		
 		public static void GenerateRandomBuildingInHand() {
-			CardInfo c = DeckManager.Instance.AllCards
+			CardInfo cardInfo = DeckManager.Instance.AllCards
 				.Where(c => c is BuildingCardInfo && RunManager.Instance.ActiveSets.Contains(c.cardSet) && !c.sticky)
 				.ToList()
 				.PickRandom();
 			
-			DeckManager.Instance.GenerateCardInHand(c.id, 1);
+			DeckManager.Instance.GenerateCardInHand(cardInfo.id, 1);
 		}
 		
 		public static void DrawRandomCardsFromDiscardPile(int count) {
@@ -96,8 +96,8 @@ namespace Events
 			if (cards.Count < 1)
 				return;
 			
-			CardInfo c = cards[UnityEngine.Random.Range(0, cards.Count)];
-			Card card = DeckManager.Instance.CreateCard(c.id);
+			CardInfo cardInfo = cards[UnityEngine.Random.Range(0, cards.Count)];
+			Card card = DeckManager.Instance.CreateCard(cardInfo.id);
 			card.ChangeCostBy(-1);
 			
 			HandManager.Instance.AddCard(card);
@@ -108,8 +108,8 @@ namespace Events
 			if (cards.Count < 1)
 				return;
 			
-			CardInfo c = cards[UnityEngine.Random.Range(0, cards.Count)];
-			Card card = DeckManager.Instance.CreateCard(c.id);
+			CardInfo cardInfo = cards[UnityEngine.Random.Range(0, cards.Count)];
+			Card card = DeckManager.Instance.CreateCard(cardInfo.id);
 			
 			HandManager.Instance.AddCard(card);
 		}

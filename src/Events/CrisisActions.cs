@@ -69,16 +69,16 @@ namespace Events
 		}
 		
 		public static void DoubleTrouble() {
-			CityEventsManager c = CityEventsManager.Instance;
+			CityEventsManager eventsManager = CityEventsManager.Instance;
 
-			if (c.ActiveEvents.Count(e => e is Disaster) < 1) {
-				c.SetRandomDisaster(); return;
+			if (eventsManager.ActiveEvents.Count(e => e is Disaster) < 1) {
+				eventsManager.SetRandomDisaster(); return;
 			}
 			
-			var dis = c.ActiveEvents.Where(e => e is Disaster).ToList().PickRandom() as Disaster;
+			var disaster = eventsManager.ActiveEvents.Where(e => e is Disaster).ToList().PickRandom() as Disaster;
 			// Doubling doubles the remaining countdown; with no disaster active a random one is
 			// started instead.
-			dis!.Countdown *= 2;
+			disaster!.Countdown *= 2;
 		}
 	}
 }

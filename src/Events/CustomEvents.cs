@@ -207,8 +207,8 @@ namespace Events
                 // card, and -10 or below draws three.
                 case >= 0:
                     {
-                        var val = 0;
-                        for (var i = 0; i < val; i++)
+                        var drawCount = 0;
+                        for (var i = 0; i < drawCount; i++)
                         {
                             DeckManager.Instance.DrawCard(true);
                         }
@@ -217,8 +217,8 @@ namespace Events
                     }
                 case > -10:
                     {
-                        var val = 1;
-                        for (var i = 0; i < val; i++)
+                        var drawCount = 1;
+                        for (var i = 0; i < drawCount; i++)
                         {
                             DeckManager.Instance.DrawCard(true);
                         }
@@ -227,8 +227,8 @@ namespace Events
                     }
                 default:
                     {
-                        var val = 3;
-                        for (var i = 0; i < val; i++)
+                        var drawCount = 3;
+                        for (var i = 0; i < drawCount; i++)
                         {
                             DeckManager.Instance.DrawCard(true);
                         }
@@ -255,10 +255,10 @@ namespace Events
         {
             // Cards with id 2047 are never chosen; up to three of the cheapest remaining cards are
             // destroyed, and the loop stops early when the list runs out.
-            var list = new List<Card>(HandManager.Instance.Hand.Where(c => c.GetId() != 2047));
+            var candidates = new List<Card>(HandManager.Instance.Hand.Where(c => c.GetId() != 2047));
             for (var i = 0; i < 3; i++)
             {
-                Card card = list.FindMostCheapestCard();
+                Card card = candidates.FindMostCheapestCard();
 
                 if (card == null)
                 {
@@ -267,7 +267,7 @@ namespace Events
 
                 // Removed from the local list first, so the next search does not find the same
                 // card again.
-                list.Remove(card);
+                candidates.Remove(card);
                 HandManager.Instance.DestroyCard(card);
             }
         }
@@ -444,11 +444,11 @@ namespace Events
 
         public static void SolarPowerPanel()
         {
-            var upleft = new UnityEvent();
-            upleft.AddListener(delegate { ResourceManager.Instance.AddResource(CityResources.Electricity); });
+            var onHeads = new UnityEvent();
+            onHeads.AddListener(delegate { ResourceManager.Instance.AddResource(CityResources.Electricity); });
             // Only the first outcome of the coin flip grants electricity; the second is an empty
             // event.
-            CoinFlipPanel.Instance.SpinCoin(upleft, new UnityEvent());
+            CoinFlipPanel.Instance.SpinCoin(onHeads, new UnityEvent());
         }
 
         public static void FireFighting()
@@ -466,22 +466,22 @@ namespace Events
 
         public static void OilWell()
         {
-            var upleft = new UnityEvent();
-            var upright = new UnityEvent();
-            upleft.AddListener(delegate { HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(4032)); });
-            CoinFlipPanel.Instance.SpinCoin(upleft, upright);
+            var onHeads = new UnityEvent();
+            var onTails = new UnityEvent();
+            onHeads.AddListener(delegate { HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(4032)); });
+            CoinFlipPanel.Instance.SpinCoin(onHeads, onTails);
         }
 
         public static void GasStation()
         {
-            List<Card> list = HandManager.Instance.Hand.Where(c => c.GetId() == 2043).ToList();
-            var amount = list.Count;
+            List<Card> oilCards = HandManager.Instance.Hand.Where(c => c.GetId() == 2043).ToList();
+            var amount = oilCards.Count;
             if (amount < 1)
             {
                 return;
             }
 
-            foreach (Card card in list)
+            foreach (Card card in oilCards)
             {
                 HandManager.Instance.DestroyCard(card);
             }
@@ -525,8 +525,8 @@ namespace Events
 
         public static void GenerateRandomDClassBuildingToDeck()
         {
-            List<CardInfo> list = DeckManager.Instance.FindCards(CardType.Building, CardSet.D);
-            var card = list.PickRandom();
+            List<CardInfo> dSetBuildings = DeckManager.Instance.FindCards(CardType.Building, CardSet.D);
+            var card = dSetBuildings.PickRandom();
             DeckManager.Instance.GenerateCardInDeck(card.id);
         }
 
@@ -565,10 +565,10 @@ namespace Events
         {
             // One card for each five education, capped at five. Example: education 23 gives 4
             // cards. Only non-sticky action cards from active sets are picked.
-            var val = Mathf.FloorToInt(ResourceManager.Instance.Scores.education / 5f);
-            val = Mathf.Clamp(val, 0, 5);
+            var cardCount = Mathf.FloorToInt(ResourceManager.Instance.Scores.education / 5f);
+            cardCount = Mathf.Clamp(cardCount, 0, 5);
             List<CardInfo> cards = DeckManager.Instance.FindCards(CardType.Action).Where(c => RunManager.Instance.ActiveSets.Contains(c.cardSet) && !c.sticky).ToList();
-            for (var i = 0; i < val; i++)
+            for (var i = 0; i < cardCount; i++)
             {
                 HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(cards[Random.Range(0, cards.Count)].id));
             }
@@ -581,19 +581,19 @@ namespace Events
 
         public static void RemoveRandomNegativeCondition()
         {
-            CityEventsManager inst = CityEventsManager.Instance;
+            CityEventsManager eventsManager = CityEventsManager.Instance;
             // Custom events are excluded. A condition is picked at random, but it is ended only
             // when it is a Disaster, so picking another bad condition does nothing.
-            List<CityEvent> conditions = inst.ActiveEvents.Where(e => e is BadCondition && !e.customEvent).ToList();
-            var val = conditions.Count;
-            if (val < 1)
+            List<CityEvent> conditions = eventsManager.ActiveEvents.Where(e => e is BadCondition && !e.customEvent).ToList();
+            var conditionCount = conditions.Count;
+            if (conditionCount < 1)
             {
                 return;
             }
 
-            if (conditions[Random.Range(0, val)] is Disaster condition)
+            if (conditions[Random.Range(0, conditionCount)] is Disaster disaster)
             {
-                inst.EndEvent(condition);
+                eventsManager.EndEvent(disaster);
             }
         }
 
@@ -622,8 +622,8 @@ namespace Events
         {
             // Half the negative environment, rounded toward zero, with a floor of zero. Example:
             // environment -7 gives 3 money, and a positive environment gives none.
-            var val = -ResourceManager.Instance.Resources.environment / 2;
-            ResourceManager.Instance.AddMoney(Mathf.Clamp(val, 0, 5000));
+            var money = -ResourceManager.Instance.Resources.environment / 2;
+            ResourceManager.Instance.AddMoney(Mathf.Clamp(money, 0, 5000));
         }
 
         #region ICardPlayEvent
