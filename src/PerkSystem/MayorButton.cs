@@ -24,16 +24,16 @@ namespace PerkSystem
 
         void Start()
         {
-            float currentCamera = Camera.main.aspect;
+            float aspect = Camera.main.aspect;
             float x;
 
             // Aspect thresholds: below 1.4 uses the 4:3 position, below 1.7 the 16:10 one, and
             // anything else the 16:9 one.
-            if (currentCamera < 1.4f)
+            if (aspect < 1.4f)
             {
                 x = RatioPos4By3;
             }
-            else if (currentCamera < 1.7f)
+            else if (aspect < 1.7f)
             {
                 x = RatioPos16By10;
             }
@@ -42,10 +42,8 @@ namespace PerkSystem
                 x = RatioPos16By9;
             }
 
-            var transform1 = transform;
-            var localPos = transform1.localPosition;
-            localPos = new Vector3(x, localPos.y, localPos.z);
-            transform1.localPosition = localPos;
+            var localPos = transform.localPosition;
+            transform.localPosition = new Vector3(x, localPos.y, localPos.z);
 
             Managers.RunManager.Instance.AddGameOverListener(this);
             Managers.ResourceManager.Instance.AddMoneyChangedListener(this);

@@ -55,9 +55,9 @@ namespace PerkSystem
         private void MayorButtonEvents()
         {
             // Works on a copy so listeners can add or remove themselves during the callback.
-            foreach (var onCardPlayed in new List<IMayorButtonEvent>(_mayorButtonEvents))
+            foreach (var mayorButtonEvent in new List<IMayorButtonEvent>(_mayorButtonEvents))
             {
-                onCardPlayed.OnMayorButton();
+                mayorButtonEvent.OnMayorButton();
             }
         }
 
