@@ -140,8 +140,7 @@ namespace CardSystem
         {
             CheckDeck();
             if (_deck.Count < 1) return;
-            var card = _deck[0];
-            DrawCard(card, additional, ignoreLimit);
+            DrawCard(_deck[0], additional, ignoreLimit);
         }
 
         /// <summary>
@@ -218,7 +217,7 @@ namespace CardSystem
             // the deck at once; the tweens below are visual only and play after the data has
             // already changed.
             var discardPosition = discardPos.position;
-            var position = deckPos.position;
+            var deckPosition = deckPos.position;
             if (_deck.Count > 0) return;
             if (_discardPile.Count < 1)return;
             foreach (var card in _discardPile)
@@ -238,12 +237,12 @@ namespace CardSystem
                 go.transform.localScale = Vector3.zero;
                 go.transform.DOPunchScale(new Vector3(1, 1, 1), randomtime).SetEase(cardScale).SetDelay(delay);
                 go.transform.DORotate(new Vector3(0,0,finalrot), randomtime*0.5f).SetEase(Ease.InBack).SetDelay(delay);
-                go.transform.DOMoveX(position.x+ height, randomtime*.8f).SetDelay(delay);
-                go.transform.DOMoveZ(position.z+ height, randomtime*.8f).SetDelay(delay);
+                go.transform.DOMoveX(deckPosition.x+ height, randomtime*.8f).SetDelay(delay);
+                go.transform.DOMoveZ(deckPosition.z+ height, randomtime*.8f).SetDelay(delay);
                 // The Y move runs for the full randomtime, while X and Z finish at 80% of it. With
                 // a random time of 0.6 s, X and Z land at 0.48 s and Y at 0.6 s, along
                 // cardPosYCurve.
-                go.transform.DOMoveY(position.y+ height, randomtime).SetEase(cardPosYCurve).SetDelay(delay)
+                go.transform.DOMoveY(deckPosition.y+ height, randomtime).SetEase(cardPosYCurve).SetDelay(delay)
                     .OnComplete(() =>
                     {
                         // Rewinding first makes each arrival restart the deck punch from rest, so

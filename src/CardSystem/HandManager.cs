@@ -415,66 +415,65 @@ namespace CardSystem
         internal void SetSelected(CardSlot cardSlot)
         {
             SoundManager.Instance.PlayClip(clickSound, volumeMultiplier);
-            Transform slotTransform = cardSlot.card.gameObject.transform;
-            int num = Hand.IndexOf(cardSlot.card);
+            Transform cardTransform = cardSlot.card.gameObject.transform;
+            int handIndex = Hand.IndexOf(cardSlot.card);
             if (cardSlot.card is ISizeShower sizeShower)
             {
                 sizeShower.ShowSize();
             }
             
-            slotTransform.DOLocalMoveY(selectedHeight, selectAnimTime).SetEase(selectEase);
+            cardTransform.DOLocalMoveY(selectedHeight, selectAnimTime).SetEase(selectEase);
             // Cards later in the hand lift further toward the camera, so a selected card draws
             // above the ones it overlaps. For index 3 the target z is -3 * 0.1 - 1.1 = -1.4.
-            slotTransform.DOLocalMoveZ((-num * 0.1f - 1.1f), selectAnimTime).SetEase(selectEase);
-            slotTransform.DOScale(Vector3.one * selectedScale, selectAnimTime).SetEase(selectEase);
+            cardTransform.DOLocalMoveZ((-handIndex * 0.1f - 1.1f), selectAnimTime).SetEase(selectEase);
+            cardTransform.DOScale(Vector3.one * selectedScale, selectAnimTime).SetEase(selectEase);
         }
 
         internal void SetHighlighted(CardSlot cardSlot)
         {
             SoundManager.Instance.PlayClip(inspectSound, volumeMultiplier);
-            Transform slotTransform = cardSlot.card.gameObject.transform;
+            Transform cardTransform = cardSlot.card.gameObject.transform;
             if (cardSlot.card is ISizeShower sizeShower)
             {
                 sizeShower.ShowSize();
             }
             
-            slotTransform.DOLocalMoveY(highlightedHeight, highlightAnimTime).SetEase(highlightEase);
-            slotTransform.DOLocalMoveZ(-1, highlightAnimTime).SetEase(highlightEase);
-            slotTransform.DOScale(Vector3.one * highlightedScale, highlightAnimTime).SetEase(highlightEase);
+            cardTransform.DOLocalMoveY(highlightedHeight, highlightAnimTime).SetEase(highlightEase);
+            cardTransform.DOLocalMoveZ(-1, highlightAnimTime).SetEase(highlightEase);
+            cardTransform.DOScale(Vector3.one * highlightedScale, highlightAnimTime).SetEase(highlightEase);
         }
 
         internal void SetDefault(CardSlot cardSlot)
         {
-            Transform slotTransform = cardSlot.card.gameObject.transform;
+            Transform cardTransform = cardSlot.card.gameObject.transform;
             if (cardSlot.card is ISizeShower sizeShower)
             {
                 sizeShower.HideSize();
             }
-            slotTransform.DOLocalMoveY(0, returnAnimTime).SetEase(returnEase);
-            slotTransform.DOLocalMoveZ(0, returnAnimTime).SetEase(returnEase);
-            slotTransform.DOScale(Vector3.one, returnAnimTime).SetEase(returnEase);
+            cardTransform.DOLocalMoveY(0, returnAnimTime).SetEase(returnEase);
+            cardTransform.DOLocalMoveZ(0, returnAnimTime).SetEase(returnEase);
+            cardTransform.DOScale(Vector3.one, returnAnimTime).SetEase(returnEase);
             // The rotation is reset at once, not tweened, so the card returns upright while its
             // slot keeps the fan angle.
-            slotTransform.localEulerAngles = Vector3.zero;
+            cardTransform.localEulerAngles = Vector3.zero;
         }
 
         internal void UpdateSlotsPosition()
         {
-            int num = 0;
+            int slotIndex = 0;
             foreach (CardSlot slot in _slots)
             {
-                Vector3 nextCardPos = GetNextCardPos(num);
+                Vector3 nextCardPos = GetNextCardPos(slotIndex);
                 Transform slotTransform = slot.gameObject.transform;
                 slotTransform.DOLocalMoveX(nextCardPos.x, resizeAnimTime).SetEase(resizeEase);
                 // Each later slot sits CardZDistance closer to the camera, so the right-hand
-                // neighbour draws on top. The third slot (num 2) goes to z = -0.12.
-                slotTransform.DOLocalMoveZ((-CardZDistance * (num + 1)), resizeAnimTime).SetEase(resizeEase);
+                // neighbour draws on top. The third slot (index 2) goes to z = -0.12.
+                slotTransform.DOLocalMoveZ((-CardZDistance * (slotIndex + 1)), resizeAnimTime).SetEase(resizeEase);
                 // The z component from GetNextCardPos is a tilt angle in degrees, not a depth. It
                 // is turned into a rotation about the forward axis here.
-                Vector3 euler = -Vector3.forward * nextCardPos.z;
-                slotTransform.DOLocalRotate(euler, resizeAnimTime);
+                slotTransform.DOLocalRotate(-Vector3.forward * nextCardPos.z, resizeAnimTime);
                 slotTransform.DOLocalMoveY(nextCardPos.y, resizeAnimTime).SetEase(resizeEase);
-                ++num;
+                ++slotIndex;
             }
         }
 
@@ -482,27 +481,27 @@ namespace CardSystem
         /// Works out the fan layout for a slot index, with -1 meaning the last slot. The result
         /// packs the x offset, a y drop, and a tilt in degrees into x, y and z.
         /// </summary>
-        private Vector3 GetNextCardPos(int cardCount = -1)
+        private Vector3 GetNextCardPos(int slotIndex = -1)
         {
-            if (cardCount == -1)
+            if (slotIndex == -1)
             {
-                cardCount = _slots.Count - 1;
+                slotIndex = _slots.Count - 1;
             }
             // Spacing shrinks from maxCardsDistance toward minCardsDistance as the hand fills up
             // to maxCardCountForUI. Lerp clamps the ratio, so hands larger than that keep the
             // minimum spacing.
-            float num1 = Mathf.Lerp(maxCardsDistance, minCardsDistance, (float)_slots.Count / (float)maxCardCountForUI);
+            float spacing = Mathf.Lerp(maxCardsDistance, minCardsDistance, (float)_slots.Count / maxCardCountForUI);
             // This half-width centres the row. With 5 slots and spacing 2, x runs -4, -2, 0, 2, 4.
-            float num2 = (float)(_slots.Count - 1) * num1 / 2f;
-            float x = (float)cardCount * num1 - num2;
+            float halfWidth = (_slots.Count - 1) * spacing / 2f;
+            float x = slotIndex * spacing - halfWidth;
             // The tilt is the angle between the vertical pivot and the line from a point
             // anglePivot above the centre to the card. A centre card gets 0°. Cards on either side
             // get the same positive tilt, since Vector3.Angle is unsigned.
-            float num3 = -Vector3.Angle((Vector3.up * anglePivot + Vector3.right * x), Vector3.right) + 90f;
+            float tilt = -Vector3.Angle((Vector3.up * anglePivot + Vector3.right * x), Vector3.right) + 90f;
             // The drop grows with the square of the tilt. With a tilt of 10° and an angleYModifier
             // of 1, y is -100 * 1 * 0.001 = -0.1.
-            float y = -Mathf.Abs(num3 * num3) * angleYModifier * 0.001f;
-            return new Vector3(x, y, num3);
+            float y = -Mathf.Abs(tilt * tilt) * angleYModifier * 0.001f;
+            return new Vector3(x, y, tilt);
         }
 
         public void OnCardClicked(CardSlot cardSlot)
@@ -540,7 +539,7 @@ namespace CardSystem
             HandChangedEvents();
         }
 
-        private void AddToCard(Card c)
+        private void AddToHand(Card c)
         {
             Hand.Add(c);
             CardGainEvents(c);
@@ -625,7 +624,7 @@ namespace CardSystem
             _slots.Add(slot);
             // The card joins Hand and _slots before GetNextCardPos runs, so the new card takes the
             // last fan position.
-            AddToCard(card);
+            AddToHand(card);
             SetDefault(slot);
             slot.transform.position = deckPos.transform.position;
             var nextCardPos = GetNextCardPos();
@@ -779,14 +778,14 @@ namespace CardSystem
             UpdateSlotsPosition();
         }
 
-        public Card FindMostExpensiveCard(bool questIncluded = true)
+        public Card FindMostExpensiveCard(bool stickyIncluded = true)
         {
-            return Hand.FindMostExpensiveCard(questIncluded);
+            return Hand.FindMostExpensiveCard(stickyIncluded);
         }
 
-        public Card FindMostCheapestCard(bool questIncluded = true)
+        public Card FindMostCheapestCard(bool stickyIncluded = true)
         {
-            return Hand.FindMostCheapestCard(questIncluded);
+            return Hand.FindMostCheapestCard(stickyIncluded);
         }
 
         public void UpdateHandActive()

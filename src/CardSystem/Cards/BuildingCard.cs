@@ -41,10 +41,9 @@ namespace CardSystem.Cards
             base.InitializeCard(cInfo);
             _buildingCardInfo = (BuildingCardInfo)cInfo;
             reqBonus = _buildingCardInfo.bonusReq;
-            var count = _buildingCardInfo.structures.Count;
             // A structure is picked at random once per card instance, so copies of the same card
             // can differ in size.
-            _structure = _buildingCardInfo.structures[Random.Range(0, count)];
+            _structure = _buildingCardInfo.structures[Random.Range(0, _buildingCardInfo.structures.Count)];
             _resources = _buildingCardInfo.resources;
             _population = _buildingCardInfo.population;
             _officer = _buildingCardInfo.officer;

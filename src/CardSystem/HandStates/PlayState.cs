@@ -22,7 +22,7 @@ namespace CardSystem.HandStates
         /// Kept after selection ends so a pick or confirm state can still play the card. Cleared
         /// only when the card is played, deselected or removed.
         /// </summary>
-        private CardSlot _lastSelectedCard;
+        private CardSlot _lastSelectedSlot;
 
         public void AddCardPlayCondition(ICardPlayCondition cardPlayCondition)
         {
@@ -110,14 +110,14 @@ namespace CardSystem.HandStates
                 if (_selectedSlot == cardSlot)
                 {
                     _selectedSlot = null;
-                    _lastSelectedCard = null;
+                    _lastSelectedSlot = null;
                     MapManager.Instance.ChangeState(MapManager.Instance.DefaultState);
                     return;
                 }
             }
 
             _selectedSlot = cardSlot;
-            _lastSelectedCard = _selectedSlot;
+            _lastSelectedSlot = _selectedSlot;
             handManager.SetSelected(cardSlot);
             // The card may move into another state here, or play right away.
             cardSlot.card.OnSelect();
@@ -158,9 +158,9 @@ namespace CardSystem.HandStates
                 _selectedSlot = null;
             }
 
-            if (slot == _lastSelectedCard)
+            if (slot == _lastSelectedSlot)
             {
-                _lastSelectedCard = null;
+                _lastSelectedSlot = null;
             }
         }
 
@@ -168,7 +168,7 @@ namespace CardSystem.HandStates
         {
             // Falls back to the last selected card because cost states have already cleared the
             // current selection.
-            var selectedSlot = _selectedSlot != null ? _selectedSlot : _lastSelectedCard;
+            var selectedSlot = _selectedSlot != null ? _selectedSlot : _lastSelectedSlot;
             if (selectedSlot == null)
             {
                 return;
@@ -189,7 +189,7 @@ namespace CardSystem.HandStates
             MapManager.Instance.ChangeState(MapManager.Instance.DefaultState);
 
             _selectedSlot = null;
-            _lastSelectedCard = null;
+            _lastSelectedSlot = null;
 
             handManager.CardPlayEvents(card);
             handManager.UpdateSlotsPosition();
