@@ -43,25 +43,25 @@ namespace Classes
         public static Vector3 GetCenterPositionOfArea(this List<Vector2Int> coordinates)
         {
             var worldPositions = (from c in coordinates select GridMap.GetWorldPositionOfTileCenter(c.x, c.y)).ToList();
-            var averageX = 0f;
-            var averageZ = 0f;
+            var sumX = 0f;
+            var sumZ = 0f;
             foreach (var worldPos in worldPositions)
             {
-                averageX += worldPos.x;
-                averageZ += worldPos.z;
+                sumX += worldPos.x;
+                sumZ += worldPos.z;
             }
-            return new Vector3(averageX / worldPositions.Count, 0, averageZ / worldPositions.Count);
+            return new Vector3(sumX / worldPositions.Count, 0, sumZ / worldPositions.Count);
         }
         
         /* SHUFFLE LIST */
         public static List<T> Shuffle<T>(this List<T> list)
         {
-            var c = list.Count;
-            var last = c - 1;
+            var count = list.Count;
+            var last = count - 1;
             for (var i = 0; i < last; ++i)
             {
-                // Int range excludes c, so r falls in i..c-1 and may equal i.
-                var r = Random.Range(i, c);
+                // Int range excludes count, so r falls in i..count-1 and may equal i.
+                var r = Random.Range(i, count);
                 (list[i], list[r]) = (list[r], list[i]);
             }
             return list;

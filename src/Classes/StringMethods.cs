@@ -44,14 +44,14 @@ namespace Classes
 
         private static readonly (string, string) Education = ("#Education", "<sprite=8>");
         private static readonly (string, string) Industry = ("#Industry", "<sprite=9>");
-        private static readonly (string, string) Industry2 = ("#industry", "<sprite=9>");
+        private static readonly (string, string) IndustryAlt = ("#industry", "<sprite=9>");
 
         private static readonly (string, string) Cup = ("#Cup", "<sprite=10>");
         private static readonly (string, string) Target = ("#Target", "<sprite=11>");
         private static readonly (string, string) Star = ("#Star", "<sprite=12>");
 
         private static readonly (string, string) TroubleMeter = ("#Tm", "<sprite=13>");
-        private static readonly (string, string) TroubleMeter2 = ("#Troublemeter", "<sprite=13>");
+        private static readonly (string, string) TroubleMeterAlt = ("#Troublemeter", "<sprite=13>");
 
         private static readonly (string, string) Tourism = ("#tourism", "<sprite=14>");
         private static readonly (string, string) TourismAlt = ("#Tourism", "<sprite=14>");
@@ -64,9 +64,9 @@ namespace Classes
         /// </summary>
         private static readonly (string, string)[] Rules =
         {
-            Water, Ele, Safety, Envi, Money, Pop, Alert, AlertAlt, Officer, Education, Industry, Industry2, Tourism, TourismAlt, Cup, Target, Star,
+            Water, Ele, Safety, Envi, Money, Pop, Alert, AlertAlt, Officer, Education, Industry, IndustryAlt, Tourism, TourismAlt, Cup, Target, Star,
             TroubleMeter,
-            TroubleMeter2
+            TroubleMeterAlt
         };
 
         /// <summary>
