@@ -15,10 +15,10 @@ namespace CityEventSystem
         /// <summary>
         /// The event's name and description come from the given title and text.
         /// </summary>
-        public CityEvent(TitleAndText troubleInfo)
+        public CityEvent(TitleAndText info)
         {
-            Name = troubleInfo.title;
-            Description = troubleInfo.text;
+            Name = info.title;
+            Description = info.text;
         }
 
         public virtual void OnStart()

@@ -45,7 +45,7 @@ namespace CityEventSystem
         private List<Festival> _freeFestivals;
         private List<Festival> _activeFestivals;
         public List<Disaster> Disasters { get; private set; }
-        private List<Disaster> _disasters;
+        private List<Disaster> _disasterPool;
         /// <summary>
         /// Each unit cancels one upcoming trouble or disaster start. StartEvent spends one unit per
         /// blocked start.
@@ -357,7 +357,7 @@ namespace CityEventSystem
             };
             // The random disaster pool starts with set B only. Disasters keeps every instance so
             // that Load and starting rules can find any of them by Id.
-            _disasters = new List<Disaster>(Disasters.Where(d => d.Set == CardSet.B).ToList());
+            _disasterPool = new List<Disaster>(Disasters.Where(d => d.Set == CardSet.B).ToList());
         }
 
         private void SetListeners()
@@ -421,7 +421,7 @@ namespace CityEventSystem
             // A disaster can be picked only if it is inactive, its MinGainLevel has been reached,
             // and it is not custom. If none qualify, nothing happens and the trouble flag is left
             // as it is.
-            var availableDisasters = _disasters.Where(d => !d.Active && d.MinGainLevel <= CityLevelManager.Instance.activeLevel && !d.customEvent).ToArray();
+            var availableDisasters = _disasterPool.Where(d => !d.Active && d.MinGainLevel <= CityLevelManager.Instance.activeLevel && !d.customEvent).ToArray();
 
             if (availableDisasters.Length < 1)
             {
@@ -583,7 +583,7 @@ namespace CityEventSystem
         /// </summary>
         public void ClearAllCondition()
         {
-            foreach (var condition in _disasters)
+            foreach (var condition in _disasterPool)
             {
                 EndEvent(condition);
             }
@@ -717,7 +717,7 @@ namespace CityEventSystem
         {
             // A snapshot is taken first because EndEvent changes the disasters' Active state
             // during the loop.
-            var activeConditions = _disasters.Where(d => d.Active).ToList();
+            var activeConditions = _disasterPool.Where(d => d.Active).ToList();
             if(activeConditions.Count < 1)
                 return;
 
@@ -741,11 +741,11 @@ namespace CityEventSystem
             // Adds the newly unlocked set to both pools and skips entries already present, so
             // unlocking the same set twice adds nothing. A running festival joins the free pool
             // when it ends.
-            foreach (var disaster in Disasters.Where(d => d.Set == set).ToList().Where(d => !_disasters.Contains(d)).ToList())
+            foreach (var disaster in Disasters.Where(d => d.Set == set).ToList().Where(d => !_disasterPool.Contains(d)).ToList())
             {
-                _disasters.Add(disaster);
+                _disasterPool.Add(disaster);
             }
-            foreach (var festival in Festivals.Where(d => d.Set == set).ToList().Where(f => !_freeFestivals.Contains(f) && !_activeFestivals.Contains(f)).ToList())
+            foreach (var festival in Festivals.Where(f => f.Set == set).ToList().Where(f => !_freeFestivals.Contains(f) && !_activeFestivals.Contains(f)).ToList())
             {
                 _freeFestivals.Add(festival);
             }
@@ -757,11 +757,11 @@ namespace CityEventSystem
         /// </summary>
         public void Load(CityEventsData data)
         {
-            _disasters.Clear();
+            _disasterPool.Clear();
             foreach (var disasterData in data.disasterPool)
             {
                 var disaster = Disasters.First(d => d.Id == disasterData.id);
-                _disasters.Add(disaster);
+                _disasterPool.Add(disaster);
             }
             // Active disasters are restored through their own Load and are not started again, so
             // no sound, message or blocker is involved.
@@ -799,35 +799,35 @@ namespace CityEventSystem
         /// </summary>
         public void OnDataNull()
         {
-            foreach (var f in ProgressionManager.Instance.GetUnlockedList().Where(m => m.type == UnlockType.Festival))
+            foreach (var unlock in ProgressionManager.Instance.GetUnlockedList().Where(m => m.type == UnlockType.Festival))
             {
                 // Each unlock value must match a festival Id, otherwise First throws.
-                _freeFestivals.Add(Festivals.First(id => id.Id == f.value));
+                _freeFestivals.Add(Festivals.First(festival => festival.Id == unlock.value));
             }
-            foreach (var fest in _startingFestivals)
+            foreach (var festivalRule in _startingFestivals)
             {
-                if (fest.customCountdown)
+                if (festivalRule.customCountdown)
                 {
-                    StartEvent(Festivals.First(f => f.Id == fest.id), fest.countdown, false);
+                    StartEvent(Festivals.First(f => f.Id == festivalRule.id), festivalRule.countdown, false);
                 }
                 else
                 {
-                    StartEvent(Festivals.First(f => f.Id == fest.id), showMessage: false);
+                    StartEvent(Festivals.First(f => f.Id == festivalRule.id), showMessage: false);
                 }
 
             }
-            foreach (var disaster in _startingDisasters)
+            foreach (var disasterRule in _startingDisasters)
             {
-                if (disaster.customCountdown)
+                if (disasterRule.customCountdown)
                 {
                     // Starting disasters go through StartEvent, so a blocker count above 0 would
                     // cancel them. Here that count is still the initial value, because nothing has
                     // been loaded.
-                    StartEvent(Disasters.First(f => f.Id == disaster.id), disaster.countdown, disaster.solvable, false);
+                    StartEvent(Disasters.First(d => d.Id == disasterRule.id), disasterRule.countdown, disasterRule.solvable, false);
                 }
                 else
                 {
-                    StartEvent(Disasters.First(f => f.Id == disaster.id), solvable: disaster.solvable, showMessage: false);
+                    StartEvent(Disasters.First(d => d.Id == disasterRule.id), solvable: disasterRule.solvable, showMessage: false);
                 }
 
             }
@@ -840,9 +840,9 @@ namespace CityEventSystem
         /// </summary>
         public CityEventsData GetData()
         {
-            var savedDisasters = new List<Disaster>(_disasters)
+            var savedDisasters = new List<Disaster>(_disasterPool)
                 .Select(d => d.GetData()).ToList();
-            var savedActiveDisasters = new List<Disaster>(_disasters.Where(d => d.Active))
+            var savedActiveDisasters = new List<Disaster>(_disasterPool.Where(d => d.Active))
                 .Select(d => d.GetData()).ToList();
             var savedActiveFestivals = new List<Festival>(_activeFestivals)
                 .Select(f => f.GetData()).ToList();

@@ -11,6 +11,6 @@ namespace CityEventSystem.BadConditions
 	/// </summary>
 	public abstract class BadCondition : CityEvent
 	{
-		public BadCondition(TitleAndText troubleInfo) : base(troubleInfo) { }
+		public BadCondition(TitleAndText info) : base(info) { }
 	}
 }

@@ -42,8 +42,8 @@ namespace CityEventSystem.CityGoals
             if (card is BuildingCard)
             {
                 // Only bonuses of type T from the most recent build count toward the threshold.
-                var list = MapManager.Instance.BuildState.LastBuildBonuses.Where(b => b is T).ToList();
-                if (list.Count >= _bonusCount)
+                var matchingBonuses = MapManager.Instance.BuildState.LastBuildBonuses.Where(b => b is T).ToList();
+                if (matchingBonuses.Count >= _bonusCount)
                 {
                     // One play adds at most one count, however many bonuses it gave.
                     Counter++;

@@ -6,29 +6,29 @@ namespace CityEventSystem.CityGoals
 {
 	public class ResourceGoal : CityGoal, IResourcesChangedEvent, IQuestScoreChangedEvent
 	{
-		private readonly int _res, _amount;
+		private readonly int _threshold, _amount;
 
 		public ResourceGoal(GoalInfo goalInfo) : base(goalInfo)
 		{
-			_res = goalInfo.value1;
+			_threshold = goalInfo.value1;
 			_amount = goalInfo.value2;
 		}
 
 		public override string GetProgress()
 		{
-			// Counts every resource and every score at or above _res, so progress reads "how many
-			// entries reached the threshold" out of _amount; e.g. resources 5,2,7 and score 6 with
-			// _res 5 gives "3/4".
-			return (Managers.ResourceManager.Instance.Resources.GetAsList().Count(r => r >= _res) + 
-			         Managers.ResourceManager.Instance.Scores.GetAsList().Count(r => r >= _res)).ToString()
+			// Counts every resource and every score at or above _threshold, so progress reads "how
+			// many entries reached the threshold" out of _amount; e.g. resources 5,2,7 and score 6
+			// with _threshold 5 gives "3/4".
+			return (Managers.ResourceManager.Instance.Resources.GetAsList().Count(r => r >= _threshold) + 
+			         Managers.ResourceManager.Instance.Scores.GetAsList().Count(r => r >= _threshold)).ToString()
 			       + "/" + _amount;
 		}
 
 		public override bool Control()
 		{
 			// Must stay the same count as GetProgress so the shown progress and completion agree.
-			return Managers.ResourceManager.Instance.Resources.GetAsList().Count(r => r >= _res) + 
-			       Managers.ResourceManager.Instance.Scores.GetAsList().Count(r => r >= _res) >= _amount;
+			return Managers.ResourceManager.Instance.Resources.GetAsList().Count(r => r >= _threshold) + 
+			       Managers.ResourceManager.Instance.Scores.GetAsList().Count(r => r >= _threshold) >= _amount;
 		}
 
 		public override void Activate()

@@ -18,12 +18,10 @@ namespace CityEventSystem.Festivals
         public override void OnStart()
         {
             ResourceManager.Instance.AddScore(QuestScores.Tourism * 7);
-            HandManager hi = HandManager.Instance;
-            DeckManager ci = DeckManager.Instance;
-            Card c1 = ci.CreateCard(2058);
-            hi.AddCard(c1, true);
-            Card c2 = ci.CreateCard(2059);
-            hi.AddCard(c2, true);
+            HandManager handManager = HandManager.Instance;
+            DeckManager deckManager = DeckManager.Instance;
+            handManager.AddCard(deckManager.CreateCard(2058), true);
+            handManager.AddCard(deckManager.CreateCard(2059), true);
         }
     }
 }

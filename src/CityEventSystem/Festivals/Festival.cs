@@ -60,12 +60,11 @@ namespace CityEventSystem.Festivals
         /// </summary>
         public EventData GetData()
         {
-            EventData data = new EventData
+            return new EventData
             {
                 id = Id,
                 countdown = Countdown
             };
-            return data;
         }
     }
 }

@@ -29,10 +29,10 @@ namespace CityEventSystem.Festivals
 
         private static void Destroy0CostCards()
         {
-            var list = CardSystem.HandManager.Instance.Hand.Where(c => !c.Sticky && c.GetCost() == 0).ToList();
+            var zeroCostCards = CardSystem.HandManager.Instance.Hand.Where(c => !c.Sticky && c.GetCost() == 0).ToList();
             // With no matching card nothing is destroyed.
-            if (list.Count < 1) return;
-            CardSystem.HandManager.Instance.DestroyCard(list.PickRandom());
+            if (zeroCostCards.Count < 1) return;
+            CardSystem.HandManager.Instance.DestroyCard(zeroCostCards.PickRandom());
         }
         
         /// <summary>

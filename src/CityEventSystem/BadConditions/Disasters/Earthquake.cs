@@ -21,7 +21,7 @@ namespace CityEventSystem.BadConditions.Disasters
 			AudioClip[] sounds = GridSystem.MapManager.Instance.quake;
 			// Roads are never picked for destruction.
 			System.Collections.Generic.List<GridSystem.Structures.Structure> buildings =  GridSystem.MapManager.Instance.PlacedBuildings.Where(b => !(b is GridSystem.Structures.Road)).ToList();
-			GameObject Trash = GridSystem.MapManager.Instance.Trash;
+			GameObject trashPrefab = GridSystem.MapManager.Instance.Trash;
 			GameObject trashcan = GridSystem.MapManager.Instance.TrashCan;
 			AnimationCurve curvex = GridSystem.MapManager.Instance.Trashcurvex;
 			AnimationCurve curvey = GridSystem.MapManager.Instance.Trashcurvey;
@@ -49,27 +49,27 @@ namespace CityEventSystem.BadConditions.Disasters
 				GridSystem.Structures.Structure b = buildings.PickRandom();
 				buildings.Remove(b);
 				// The trash object stands in for the building during the flight to the can.
-				GameObject obj = UnityEngine.Object.Instantiate(Trash, b.transform.position, Quaternion.identity);
+				GameObject trash = UnityEngine.Object.Instantiate(trashPrefab, b.transform.position, Quaternion.identity);
 				b.transform.DOMove(new Vector3(b.transform.position.x, b.transform.position.y + 3, b.transform.position.z), 0.15f).SetEase(Ease.OutBack);
 				Managers.SoundManager.Instance.PlayClip(sounds[0], 1f);
 				b.transform.DOScale(Vector3.zero, 0.25f).SetEase(Ease.InSine).OnComplete(() => {
 					float timeX = UnityEngine.Random.Range(0.7f, 0.9f);
 					float timeY = UnityEngine.Random.Range(0.9f, 1.1f);
-					int z = UnityEngine.Random.Range(720, 1440);
+					int spin = UnityEngine.Random.Range(720, 1440);
 					Vector3 trashcanPos = trashcan.transform.position;
 					// The building is removed from the grid only after its shrink animation ends.
 					DestroyMapState.DestroyBuilding(b.BaseTile, false);
-					obj.transform.DOMoveX(trashcanPos.x, timeX).SetEase(curvex);
-					obj.transform.DOMoveZ(trashcanPos.z, timeX).SetEase(curvez);
-					obj.transform.DOMoveY(trashcanPos.y - 0.1f, timeY).SetEase(curvey).OnComplete(() => {
+					trash.transform.DOMoveX(trashcanPos.x, timeX).SetEase(curvex);
+					trash.transform.DOMoveZ(trashcanPos.z, timeX).SetEase(curvez);
+					trash.transform.DOMoveY(trashcanPos.y - 0.1f, timeY).SetEase(curvey).OnComplete(() => {
 						trashcan.transform.DOPunchPosition(new Vector3(0,-0.6f,0),0.1f);
 					});
-					obj.transform.DORotate(new Vector3(z, z, z), timeY, RotateMode.Fast).SetEase(Ease.Linear);
-					obj.transform.DOScale(Vector3.zero, 1.25f).SetEase(scale).OnComplete(() =>{
+					trash.transform.DORotate(new Vector3(spin, spin, spin), timeY, RotateMode.Fast).SetEase(Ease.Linear);
+					trash.transform.DOScale(Vector3.zero, 1.25f).SetEase(scale).OnComplete(() =>{
 						Managers.SoundManager.Instance.PlayClip(sounds[2], 1f);
 						// Each destroyed building hides the can again when its own tween finishes.
 						trashcan.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).OnComplete(() => {Managers.SoundManager.Instance.PlayClip(sounds[3], 1f); trashcan.SetActive(false);});
-						GameObject.Destroy(obj, 1f);
+						GameObject.Destroy(trash, 1f);
 					});
 				});
 			}

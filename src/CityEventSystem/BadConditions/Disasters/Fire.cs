@@ -64,16 +64,16 @@ namespace CityEventSystem.BadConditions.Disasters
         /// </summary>
         private string GetTilesAsString()
         {
-            var newString = "";
+            var tilesText = "";
             foreach (var tile in _tiles.Where(t => t.GetBaseTile() == null))
             {
                 var coordinate = tile.Coordinate;
                 // Zero padding keeps every chunk at four characters for coordinates from 0 to 99.
                 var xTxt = coordinate.x < 10 ? "0" + coordinate.x : coordinate.x.ToString();
                 var yTxt = coordinate.y < 10 ? "0" + coordinate.y : coordinate.y.ToString();
-                newString = newString + xTxt  + yTxt;
+                tilesText = tilesText + xTxt  + yTxt;
             }
-            return newString;
+            return tilesText;
         }
 
         /// <summary>
@@ -86,10 +86,9 @@ namespace CityEventSystem.BadConditions.Disasters
                 .Where(t => t.Filled && t.GetBaseTile() == null && t.GetStructure().structureType == Enums.StructureType.Building && MapManager.Instance.PlacedBuildings.Contains(t.GetStructure()))
                 .ToList().Where(t => !_tiles.Contains(t)).ToList();
             
-            var buildings = availableTiles;
-            if (buildings.Count > 0)
+            if (availableTiles.Count > 0)
             {
-                var tile = buildings.PickRandom();
+                var tile = availableTiles.PickRandom();
                 SetFireToBuilding(tile);
             }
         }
@@ -100,15 +99,14 @@ namespace CityEventSystem.BadConditions.Disasters
                 .Where(t => t.Filled && t.GetBaseTile() == null && t.GetStructure().structureType == Enums.StructureType.Building && MapManager.Instance.PlacedBuildings.Contains(t.GetStructure()))
                 .ToList().Where(t => !_tiles.Contains(t)).ToList();
             
-            var buildings = availableTiles;
-            if (buildings.Count > 0)
+            if (availableTiles.Count > 0)
             {
                 // Even odds each turn: spread to a new building, or drain one random resource per
                 // burning building.
                 switch (Random.Range(0,2))
                 {
                     case 0:
-                        var tile = buildings.PickRandom();
+                        var tile = availableTiles.PickRandom();
                         SetFireToBuilding(tile);
                         break;
                     default:

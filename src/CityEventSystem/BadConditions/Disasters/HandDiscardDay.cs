@@ -16,15 +16,15 @@ namespace CityEventSystem.BadConditions.Disasters
 
         public override void OnStart()
         {
-            RunManager.OnTurnEndPermanentEvents.AddListener(Control);
+            RunManager.OnTurnEndPermanentEvents.AddListener(DiscardHandAtTurnEnd);
         }
 
         public override void OnEnd()
         {
-            RunManager.OnTurnEndPermanentEvents.RemoveListener(Control);
+            RunManager.OnTurnEndPermanentEvents.RemoveListener(DiscardHandAtTurnEnd);
         }
 
-        private static void Control()
+        private static void DiscardHandAtTurnEnd()
         {
             HandManager.Instance.DiscardHand();
         }

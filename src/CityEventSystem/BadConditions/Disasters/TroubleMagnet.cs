@@ -12,15 +12,15 @@ namespace CityEventSystem.BadConditions.Disasters
 
         public override void OnStart()
         {
-            RunManager.OnTurnStartPermanentEvents.AddListener(Event);
+            RunManager.OnTurnStartPermanentEvents.AddListener(RaiseTroubleMeter);
         }
 
         public override void OnEnd()
         { 
-            RunManager.OnTurnStartPermanentEvents.RemoveListener(Event);
+            RunManager.OnTurnStartPermanentEvents.RemoveListener(RaiseTroubleMeter);
         }
 
-        private void Event()
+        private void RaiseTroubleMeter()
         {
             CityEventsManager.Instance.IncreaseTroubleMeter();
             Notify();

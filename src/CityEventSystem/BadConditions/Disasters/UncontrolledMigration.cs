@@ -7,13 +7,13 @@ namespace CityEventSystem.BadConditions.Disasters
 {
     public class UncontrolledMigration : Disaster
     {
-        private readonly int _id;
+        private readonly int _cardId;
         /// <summary>
         /// The resources argument is not stored.
         /// </summary>
         public UncontrolledMigration(DisasterInfo titleAndText, int cardId, CityResources resources) : base(titleAndText)
         {
-            _id = cardId;
+            _cardId = cardId;
         }
 
         /// <summary>
@@ -21,7 +21,7 @@ namespace CityEventSystem.BadConditions.Disasters
         /// </summary>
         public override void OnEveryTurn()
         {
-            HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(_id), true);
+            HandManager.Instance.AddCard(DeckManager.Instance.CreateCard(_cardId), true);
             var randomResource = CityResources.RandomOne();
             ResourceManager.Instance.SpendResource(randomResource);
             

@@ -20,12 +20,12 @@ namespace CityEventSystem.BadConditions.Troubles
 			// Always costs one safety; a coin flip may cost one more.
 			ResourceManager.Instance.SpendResource(CityResources.Safety);
 			
-			UnityEvent events = new UnityEvent();
-			events.AddListener(LoseSafe);
+			UnityEvent onTails = new UnityEvent();
+			onTails.AddListener(LoseSafe);
 			
 			// The first event list is empty, so one outcome does nothing and the other calls
 			// LoseSafe.
-			CoinFlipPanel.Instance.SpinCoin(new UnityEvent(), events);
+			CoinFlipPanel.Instance.SpinCoin(new UnityEvent(), onTails);
 		}
 
 		static void LoseSafe()
