@@ -82,13 +82,13 @@ namespace GridSystem {
             var emptyMap = GetEmptyMap(Width, Height);
 
             for (var i = 0; i < emptyMap.Count; i++) {
-                var value = emptyMap[i];
-                var area = GetTileArea(value, size.x, size.y);
+                var origin = emptyMap[i];
+                var area = GetTileArea(origin, size.x, size.y);
                 if (!area.All(t => GetTile(t) != null && !GetTile(t).Filled)) continue;
 
-                areas.Add(value);
-                foreach (var vector2Int in area) {
-                    emptyMap.Remove(vector2Int);
+                areas.Add(origin);
+                foreach (var cell in area) {
+                    emptyMap.Remove(cell);
                 }
 
                 // The origin, at i, was removed and the rest of the block lies after it, so the

@@ -351,17 +351,17 @@ namespace GridSystem
                 where _activeState.BuildingSelectCondition(building)
                 select building;
 
-            var sortedStructures = new List<Structure>();
+            var sideStructures = new List<Structure>();
             
             // Only buildings strictly on the pressed side are considered, along that axis. Then
             // the nearest one by straight-line distance is taken.
-            sortedStructures = (direction.x switch
+            sideStructures = (direction.x switch
             {
                 0 => direction.y switch
                 {
                     < 0 => structures.Where(b => b.BaseTile.Coordinate.y < _activeCoordinate.y).ToList(),
                     > 0 => structures.Where(b => b.BaseTile.Coordinate.y > _activeCoordinate.y).ToList(),
-                    _ => sortedStructures
+                    _ => sideStructures
                 },
                 < 0 => structures.Where(b => b.BaseTile.Coordinate.x < _activeCoordinate.x).ToList(),
                 > 0 => structures.Where(b => b.BaseTile.Coordinate.x > _activeCoordinate.x).ToList()
@@ -369,28 +369,28 @@ namespace GridSystem
 
             // With no candidate, the current coordinate is returned, and the caller then leaves
             // the selection unchanged.
-            if (sortedStructures.Count < 1)
+            if (sideStructures.Count < 1)
             {
                 return _activeCoordinate;
             }
 
-            var closestStructure = sortedStructures[0];
+            var closestStructure = sideStructures[0];
 
-            for (var i = 1; i < sortedStructures.Count; i++)
+            for (var i = 1; i < sideStructures.Count; i++)
             {
-                var structure = sortedStructures[i];
+                var structure = sideStructures[i];
                 var otherCoordinate = structure.BaseTile.Coordinate;
                 var closestCoordinate = closestStructure.BaseTile.Coordinate;
-                var newRatio = Mathf.Sqrt((otherCoordinate.x - _activeCoordinate.x) *
-                                          (otherCoordinate.x - _activeCoordinate.x) +
-                                          (otherCoordinate.y - _activeCoordinate.y) *
-                                          (otherCoordinate.y - _activeCoordinate.y));
-                var previousRatio = Mathf.Sqrt((closestCoordinate.x - _activeCoordinate.x) *
-                                               (closestCoordinate.x - _activeCoordinate.x) +
-                                               (closestCoordinate.y - _activeCoordinate.y) *
-                                               (closestCoordinate.y - _activeCoordinate.y));
+                var newDistance = Mathf.Sqrt((otherCoordinate.x - _activeCoordinate.x) *
+                                             (otherCoordinate.x - _activeCoordinate.x) +
+                                             (otherCoordinate.y - _activeCoordinate.y) *
+                                             (otherCoordinate.y - _activeCoordinate.y));
+                var closestDistance = Mathf.Sqrt((closestCoordinate.x - _activeCoordinate.x) *
+                                                 (closestCoordinate.x - _activeCoordinate.x) +
+                                                 (closestCoordinate.y - _activeCoordinate.y) *
+                                                 (closestCoordinate.y - _activeCoordinate.y));
 
-                if (newRatio < previousRatio)
+                if (newDistance < closestDistance)
                 {
                     closestStructure = structure;
                 }
@@ -488,7 +488,7 @@ namespace GridSystem
         {
             // The old width and height are kept before doubling: they are the offset at which the
             // old tiles sit in the new grid, since the board grows by that amount on every side.
-            var oldTimes = new[] { x, y };
+            var oldTileOffset = new[] { x, y };
             // The requested amount is added on both sides, so the width grows by twice x. For
             // example x = 2 on a 5-wide map gives a 9-wide map with the old tiles at columns 2 to
             // 6.
@@ -513,13 +513,13 @@ namespace GridSystem
                 {
                     // A cell outside the shifted rectangle of the old map is new. It gets a fresh
                     // tile and a ground piece that drops in with an animation.
-                    if (i < oldTimes[0] || i >= oldMap.Width + oldTimes[0] || j < oldTimes[1] ||
-                        j >= oldMap.Height + oldTimes[1])
+                    if (i < oldTileOffset[0] || i >= oldMap.Width + oldTileOffset[0] || j < oldTileOffset[1] ||
+                        j >= oldMap.Height + oldTileOffset[1])
                     {
                         Tile tile = new Tile(new Vector2Int(i, j), highlightObject);
                         newMap.Map[i, j] = tile;
 
-                        int delayAmount = Random.Range(5, 10);
+                        int dropHeight = Random.Range(5, 10);
                         int punchFactor = Random.Range(-55, 55);
                         // The ground sits 0.01 below the tile position, so it stays just under
                         // anything placed on the tile.
@@ -529,17 +529,17 @@ namespace GridSystem
                         newGroundMap[i, j] = ground;
 
                         var punchDuration = Random.Range(0.8f, 2.0f);
-                        var scaleDuration = Random.Range(0.1f, 0.6f);
+                        var scaleDelay = Random.Range(0.1f, 0.6f);
 
                         var scaleTransform = ground.transform.GetChild(0);
                         scaleTransform.localScale = Vector3.zero;
 
                         scaleTransform.DOScale(Vector3.one * 0.8f, punchDuration * 0.35f).SetEase(groundScaleCurve)
-                            .SetDelay(scaleDuration);
+                            .SetDelay(scaleDelay);
                         ground.transform.DOPunchRotation(new Vector3(0, 0, punchFactor), punchDuration * 0.5f, 0, 0f);
-                        // From() makes the ground fall from height delayAmount down to its place.
+                        // From() makes the ground fall from height dropHeight down to its place.
                         // The dust appears only once the fall ends.
-                        ground.transform.DOMoveY(delayAmount, punchDuration, false).From().OnComplete(() =>
+                        ground.transform.DOMoveY(dropHeight, punchDuration, false).From().OnComplete(() =>
                         {
                             Instantiate(dustParticle, ground.transform.GetChild(0).transform);
                         });
@@ -550,11 +550,11 @@ namespace GridSystem
                         // and their existing ground objects are reused rather than spawned again.
                         newMap.Map[i, j] =
                             new Tile(new Vector2Int(i, j), highlightObject,
-                                oldMap.Map[i - oldTimes[0], j - oldTimes[1]]);
+                                oldMap.Map[i - oldTileOffset[0], j - oldTileOffset[1]]);
 
                         // This relies on GroundMap having the same size as the old GridMap. Load
                         // and OnDataNull keep them in step.
-                        newGroundMap[i, j] = GroundMap[i - oldTimes[0], j - oldTimes[1]];
+                        newGroundMap[i, j] = GroundMap[i - oldTileOffset[0], j - oldTileOffset[1]];
                     }
                 }
             }

@@ -64,10 +64,10 @@ namespace GridSystem
             for (int a = 0; a < HighlightCount; a++)
             {
                 _highlight[a] = UnityEngine.Object.Instantiate(tileHighlight);
-                var a1 = _highlight[a].transform.GetChild(0);
-                a1.localScale = new Vector3(1, 0.2f, 1);
+                var highlightChild = _highlight[a].transform.GetChild(0);
+                highlightChild.localScale = new Vector3(1, 0.2f, 1);
                 // The second highlight sits higher so two colors can show stacked on one tile.
-                a1.localPosition = new Vector3(0.5f, a * HighlightYMultiplier, 0.5f);
+                highlightChild.localPosition = new Vector3(0.5f, a * HighlightYMultiplier, 0.5f);
                 _highlight[a].transform.position =
                     GridMap.GetWorldPositionOfTile(Coordinate.x, Coordinate.y);
                 _highlight[a].transform.localScale = new Vector3(GridMap.CellSize, 0.4f, GridMap.CellSize);

@@ -112,8 +112,7 @@ namespace GridSystem.GridStates
         }
         private void HideOldGhosts()
         {
-            var parentsChildren = _ghostParent.GetComponentsInChildren<Transform>(true);
-            foreach (var child in parentsChildren)
+            foreach (var child in _ghostParent.GetComponentsInChildren<Transform>(true))
             {
                 if (child == _ghostParent.transform)
                     continue;
@@ -137,17 +136,17 @@ namespace GridSystem.GridStates
 
         public override void OnLeftClick()
         {
-            var flowGrid = Map.GridMap.GetTile(Map.GetActiveCoordinate());
-            if (flowGrid == null)
+            var activeTile = Map.GridMap.GetTile(Map.GetActiveCoordinate());
+            if (activeTile == null)
             {
                 CloseHighlight(); 
                 return;
             }
-            var area = GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x,
+            var area = GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x,
                 ActiveBuilding.size.y, GetDirection());
-            if (CanBuild(area, flowGrid))
+            if (CanBuild(area, activeTile))
             {
-                BuildStructure(flowGrid, Map.GetActiveCoordinate(), area, ActiveBuilding);
+                BuildStructure(activeTile, Map.GetActiveCoordinate(), area, ActiveBuilding);
                 HandManager.Instance.PlayState.PlayCard();
                 CloseHighlight();
             }
@@ -156,17 +155,17 @@ namespace GridSystem.GridStates
         public override void OnLeftClickRelease() // Drag & Drop
         {
             if (MapManager.Instance.LastReleaseObjectIsCard) return;
-            var flowGrid = Map.GridMap.GetTile(Map.GetActiveCoordinate());
-            if (flowGrid == null)
+            var activeTile = Map.GridMap.GetTile(Map.GetActiveCoordinate());
+            if (activeTile == null)
             {
                 CloseHighlight(); 
                 return;
             }
-            var area = GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x,
+            var area = GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x,
                 ActiveBuilding.size.y, GetDirection());
-            if (CanBuild(area, flowGrid))
+            if (CanBuild(area, activeTile))
             {
-                BuildStructure(flowGrid, Map.GetActiveCoordinate(), area, ActiveBuilding);
+                BuildStructure(activeTile, Map.GetActiveCoordinate(), area, ActiveBuilding);
                 HandManager.Instance.PlayState.PlayCard();
                 CloseHighlight();
             }
@@ -218,9 +217,9 @@ namespace GridSystem.GridStates
 
                 foreach (var b in tile.Bonuses)
                 {
-                    var obj = Object.Instantiate(_bonusMeshes[(int)b.Type], _bonusParent.transform, true);
+                    var bonusMesh = Object.Instantiate(_bonusMeshes[(int)b.Type], _bonusParent.transform, true);
 
-                    obj.transform.position = position + Vector3.up * counter;
+                    bonusMesh.transform.position = position + Vector3.up * counter;
                     counter++;
 
                 }
@@ -372,19 +371,19 @@ namespace GridSystem.GridStates
                     // Bonuses lying under the new footprint are absorbed: they are recorded in
                     // LastBuildBonuses and then cleared from those tiles. The clear runs in a
                     // separate loop after the recording, so no bonus is lost before it is logged.
-                    var engBonus = (MapManager.Instance.GridMap.GetTileArea(area).Where(n => n.Bonuses.Count > 0)).ToArray();
+                    var tilesWithBonuses = (MapManager.Instance.GridMap.GetTileArea(area).Where(n => n.Bonuses.Count > 0)).ToArray();
 
-                    foreach (var tile1 in engBonus)
+                    foreach (var bonusTile in tilesWithBonuses)
                     {
-                        foreach (var tileBonus in tile1.Bonuses)
+                        foreach (var tileBonus in bonusTile.Bonuses)
                         {
                             LastBuildBonuses.Add(tileBonus);
                         }
                     }
 
-                    foreach (var tile1 in engBonus)
+                    foreach (var bonusTile in tilesWithBonuses)
                     {
-                        tile1.Bonuses.Clear();
+                        bonusTile.Bonuses.Clear();
                     }
                     // The floating bonus meshes are hidden after a build. They are rebuilt on the
                     // next OnStart.
@@ -397,16 +396,16 @@ namespace GridSystem.GridStates
             // Updateable structures, such as connecting pieces, refresh themselves and their 1x1
             // neighbours. The neighbours are taken around the base coordinate only, not the whole
             // footprint.
-            if(build.TryGetComponent(out IUpdateable item))
+            if(build.TryGetComponent(out IUpdateable updateable))
             {
                 var neighbors = GridMap.GetTileAreaNeighbors(coordinate, 1, 1, Enums.Direction.Down);
-                item.UpdateIt(neighbors);
+                updateable.UpdateIt(neighbors);
                 foreach (var n in neighbors)
                 {
                     var currentTile = Map.GridMap.GetTile(n);
 
-                    if (currentTile != null && currentTile.GetStructure() != null && currentTile.GetStructure().TryGetComponent(out IUpdateable item2))
-                        item2.UpdateIt(GridMap.GetTileAreaNeighbors(n, 1, 1, Enums.Direction.Down));
+                    if (currentTile != null && currentTile.GetStructure() != null && currentTile.GetStructure().TryGetComponent(out IUpdateable neighborUpdateable))
+                        neighborUpdateable.UpdateIt(GridMap.GetTileAreaNeighbors(n, 1, 1, Enums.Direction.Down));
                 }
             }
 
@@ -440,33 +439,31 @@ namespace GridSystem.GridStates
                 // The sign of the summed population bonus picks the face: positive, negative, or
                 // neutral at zero. One face is spawned per population point, all at the footprint
                 // centroid.
-                var neighbors = LastBuildBonuses.TotalPopBonus();
+                var popBonus = LastBuildBonuses.TotalPopBonus();
 
-                var areas = area.Select(t => GridMap.GetWorldPositionOfTileCenter(t.x, t.y));
-                var vectors = areas.Aggregate(Vector3.zero, (current, Vector3s) => current + Vector3s);
+                var tileCenters = area.Select(t => GridMap.GetWorldPositionOfTileCenter(t.x, t.y));
+                var centroid = tileCenters.Aggregate(Vector3.zero, (sum, center) => sum + center);
 
                 // The centroid is the mean of the footprint's tile centres. Example: tiles centred
                 // at x=1 and x=3 give x=2.
-                vectors = vectors / areas.Count();
+                centroid = centroid / tileCenters.Count();
 
-                if (neighbors > 0)
+                if (popBonus > 0)
                 {
                     for (var i = 0; i < Mathf.Abs(population); i++)
                     {
                         var instance = Object.Instantiate(_positivePopFace);
                         instance.gameObject.SetActive(true);
-                        var pos = vectors;
-                        instance.transform.position = pos;
+                        instance.transform.position = centroid;
                     }
                 }
-                else if (neighbors < 0)
+                else if (popBonus < 0)
                 {
                     for (var i = 0; i < Mathf.Abs(population); i++)
                     {
                         var instance = Object.Instantiate(_negativePopFace);
                         instance.gameObject.SetActive(true);
-                        var pos = vectors;
-                        instance.transform.position = pos;
+                        instance.transform.position = centroid;
                     }
                 }
                 else
@@ -475,8 +472,7 @@ namespace GridSystem.GridStates
                     {
                         var instance = Object.Instantiate(_notrPopFace);
                         instance.gameObject.SetActive(true);
-                        var pos = vectors;
-                        instance.transform.position = pos;
+                        instance.transform.position = centroid;
                     }
                 }
             }
@@ -485,10 +481,10 @@ namespace GridSystem.GridStates
         }
 
         /// <summary>
-        /// A non-rotatable structure is always built facing direction 0.
+        /// A non-rotatable structure is always built facing Down.
         /// </summary>
         internal void BuildStructure(Tile tile, Vector2Int coordinate, List<Vector2Int> area, Structure structure, bool systemBuild = false) 
-            => BuildStructure(tile, coordinate, area, structure, structure.rotatable ? GetDirection() : 0, systemBuild);
+            => BuildStructure(tile, coordinate, area, structure, structure.rotatable ? GetDirection() : Enums.Direction.Down, systemBuild);
         
          /// <summary>
          /// Public entry point for placing a structure from code. It returns null when the
@@ -542,7 +538,7 @@ namespace GridSystem.GridStates
                 MapManager.IntToDirection(direction + 3), false);
             var side = sideDown.Concat(sideRight).Concat(sideUp).Concat(sideLeft).ToList();
 
-            var side2 = false;
+            var sideReqMet = false;
 
             if (DeckManager.Instance.CustomReqsActive)
             {
@@ -572,8 +568,8 @@ namespace GridSystem.GridStates
             }
 
             // Per-side mode: each side that has a requirement must touch at least one structure of
-            // the required type. With no side requirement set, side2 stays false and the placement
-            // is rejected.
+            // the required type. With no side requirement set, sideReqMet stays false and the
+            // placement is rejected.
             if (ActiveBuilding.setNeighborReqsForEachSide)
             {
                 IEnumerable<Structure> newStructureList;
@@ -586,7 +582,7 @@ namespace GridSystem.GridStates
 
                     if (sideStructures.Any(structure =>
                             structure != null && structure.structureType == ActiveBuilding.downSideReq))
-                        side2 = true;
+                        sideReqMet = true;
                     else
                         return false;
                 }
@@ -598,7 +594,7 @@ namespace GridSystem.GridStates
                     sideStructures = newStructureList.ToList();
                     if (sideStructures.Any(structure =>
                             structure != null && structure.structureType == ActiveBuilding.rightSideReq))
-                        side2 = true;
+                        sideReqMet = true;
                     else
                         return false;
                 }
@@ -610,7 +606,7 @@ namespace GridSystem.GridStates
                     sideStructures = newStructureList.ToList();
                     if (sideStructures.Any(structure =>
                             structure != null && structure.structureType == ActiveBuilding.upSideReq))
-                        side2 = true;
+                        sideReqMet = true;
                     else
                         return false;
                 }
@@ -623,12 +619,12 @@ namespace GridSystem.GridStates
 
                     if (sideStructures.Any(structure =>
                             structure != null && structure.structureType == ActiveBuilding.leftSideReq))
-                        side2 = true;
+                        sideReqMet = true;
                     else
                         return false;
                 }
 
-                return side2;
+                return sideReqMet;
             }
 
             // Any-side mode: one matching structure anywhere around the perimeter is enough. With
@@ -649,8 +645,8 @@ namespace GridSystem.GridStates
 
         private void UpdateHighlight()
         {
-            var flowGrid = Map.GridMap.GetTile(Map.GetActiveCoordinate());
-            if (flowGrid == null)
+            var activeTile = Map.GridMap.GetTile(Map.GetActiveCoordinate());
+            if (activeTile == null)
             {
                 MapManager.Instance.CloseAllHighlights();
                 CloseHighlight();
@@ -662,7 +658,7 @@ namespace GridSystem.GridStates
             // tile.
             if (_ghost == null)
             {
-                var area = GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y, GetDirection());
+                var area = GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y, GetDirection());
                 _highlight.SetActive(true);
                 float xMul = ActiveBuilding.size.x;
                 float yMul = ActiveBuilding.size.y;
@@ -683,12 +679,12 @@ namespace GridSystem.GridStates
                 _highlight.transform.position =
                     GridMap.GetWorldPositionOfTile(Map.GetActiveCoordinate().x, Map.GetActiveCoordinate().y);
 
-                _highlightMesh.material = CanBuild(area, flowGrid) ?  _blue : _red;
+                _highlightMesh.material = CanBuild(area, activeTile) ?  _blue : _red;
 
             }
             else
             {
-                var area = GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y, GetDirection());
+                var area = GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y, GetDirection());
                 var rotation = GetDirection();
                 _ghost.SetActive(true);
 
@@ -700,17 +696,17 @@ namespace GridSystem.GridStates
                                                  _ghostParent.transform.eulerAngles = new Vector3(0, MapManager.GetDirectionAngle(rotation),
                                                      0);
                 
-                _ghostMesh.material = CanBuild(area, flowGrid) ? _blue : _red;
+                _ghostMesh.material = CanBuild(area, activeTile) ? _blue : _red;
             }
 
             // Other highlights are cleared before the new bonus and neighbour previews are drawn,
             // so they do not carry over from the previous tile.
             MapManager.Instance.CloseAllHighlights();
-            var flowGrids = GridMap.GetTileAreaAsTile(flowGrid.Coordinate, ActiveBuilding.size.x,
+            var footprintTiles = GridMap.GetTileAreaAsTile(activeTile.Coordinate, ActiveBuilding.size.x,
                 ActiveBuilding.size.y, GetDirection());
             var counter = 0;
             var safetyCounter = 0;
-            foreach (var tile in flowGrids)
+            foreach (var tile in footprintTiles)
             {
                 // The environment preview is the net count: positive bonuses minus negative ones.
                 // Example: 2 positive and 1 negative show +1.
@@ -719,8 +715,8 @@ namespace GridSystem.GridStates
                 safetyCounter += tile.Bonuses.Count(b => b is SafetyBonus);
             }
 
-            if (CanBuild(GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y,
-                    GetDirection()), flowGrid))
+            if (CanBuild(GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y,
+                    GetDirection()), activeTile))
             {
                 // The bonus panel is shown only for population cards on a valid placement, and it
                 // is raised by the structure's uiHeightMultiplier.
@@ -732,7 +728,7 @@ namespace GridSystem.GridStates
                         _bonusUI.gameObject.SetActive(true);
                         var tileCenter = GridMap.GetWorldPositionOfTileCenter(Map.GetActiveCoordinate().x,
                             Map.GetActiveCoordinate().y);
-                        _bonusUI.transform.position = new Vector3(tileCenter.x, 15 * ActiveBuilding.uiHeightMultiplier, tileCenter.z);
+                        _bonusUI.transform.position = new Vector3(tileCenter.x, BonusUIPanel.BaseHeight * ActiveBuilding.uiHeightMultiplier, tileCenter.z);
                         break;
                     }
                     default:
@@ -746,7 +742,7 @@ namespace GridSystem.GridStates
 
             if (bonus != null)
             {
-                var neighbors = GridMap.GetTileAreaNeighborsAsTile(flowGrid.Coordinate, ActiveBuilding.size.x, 
+                var neighbors = GridMap.GetTileAreaNeighborsAsTile(activeTile.Coordinate, ActiveBuilding.size.x, 
                     ActiveBuilding.size.y, GetDirection(), true);
                 // Empty neighbours are tinted with the card's bonus colours to show where the
                 // bonuses would spread.
@@ -757,9 +753,9 @@ namespace GridSystem.GridStates
                 var structures = new List<Structure>();
                 foreach (var t in neighbors)
                 {
-                    var c = t.GetStructure();
-                    if (c != null && c.Pop > 0)
-                        structures.Add(c);
+                    var neighborStructure = t.GetStructure();
+                    if (neighborStructure != null && neighborStructure.Pop > 0)
+                        structures.Add(neighborStructure);
                 }
 
                 foreach (var item in _bonusTexts)
@@ -768,8 +764,8 @@ namespace GridSystem.GridStates
                 }
 
                 // The per-neighbour bonus labels stay hidden when the placement is invalid.
-                if (!CanBuild(GridMap.GetTileArea(flowGrid.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y,
-                        GetDirection()), flowGrid))
+                if (!CanBuild(GridMap.GetTileArea(activeTile.Coordinate, ActiveBuilding.size.x, ActiveBuilding.size.y,
+                        GetDirection()), activeTile))
                     return;
                 var structs = new List<Structure>();
   

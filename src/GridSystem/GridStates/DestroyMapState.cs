@@ -152,11 +152,11 @@ namespace GridSystem.GridStates
 			}
 
 			_highlight.SetActive(true);
-			Transform highlightComp = _highlight.transform.GetChild(0);
+			Transform highlightBox = _highlight.transform.GetChild(0);
 			// The box is 5 units tall and offset by half its extent, so its corner sits on the
 			// base tile's world position.
-			highlightComp.transform.localScale = new Vector3(lenghtValue * Map.GridMap.GetCellSize(), 5, widthValue * Map.GridMap.GetCellSize());
-			highlightComp.transform.localPosition = new Vector3(lenghtValue * Map.GridMap.GetCellSize() / 2, 2.5f, widthValue * Map.GridMap.GetCellSize() / 2);
+			highlightBox.transform.localScale = new Vector3(lenghtValue * Map.GridMap.GetCellSize(), 5, widthValue * Map.GridMap.GetCellSize());
+			highlightBox.transform.localPosition = new Vector3(lenghtValue * Map.GridMap.GetCellSize() / 2, 2.5f, widthValue * Map.GridMap.GetCellSize() / 2);
 			_highlight.transform.position = GridMap.GetWorldPositionOfTile(tile.Coordinate.x, tile.Coordinate.y);
         }
         

@@ -79,7 +79,7 @@ namespace GridSystem.Structures
                 StringMethods.HandleIcons(UiText.GetText().text);
 
             // Example: a multiplier of 2 places the label 30 units above UiTextPos.
-            UiText.transform.position = UiTextPos + Vector3.up * (15 * uiHeightMultiplier);
+            UiText.transform.position = UiTextPos + Vector3.up * (BonusUIPanel.BaseHeight * uiHeightMultiplier);
         }
 
         /// <summary>
