@@ -214,9 +214,9 @@ namespace CameraControl
         }
         private void OnMouseZoomInput(InputAction.CallbackContext context)
         {
-            var val = SettingsManager.Instance.MouseSensitive;
-            var c = isMac ? 0.02f : 0.5f;
-            _zoomInput = context.ReadValue<float>() * c * (val + 0.05f);
+            var sensitivity = SettingsManager.Instance.MouseSensitive;
+            var multiplier = isMac ? 0.02f : 0.5f;
+            _zoomInput = context.ReadValue<float>() * multiplier * (sensitivity + 0.05f);
         }
 
         private void Awake()
@@ -350,14 +350,14 @@ namespace CameraControl
         {
             if (_manuelPov) return;
 
-            var t = InputManager.TimeSinceLastInput;
+            var idleTime = InputManager.TimeSinceLastInput;
 
-            if (t > ScreenSaverEnableTime)
+            if (idleTime > ScreenSaverEnableTime)
             {
                 if(_inPov) return;
                 LookFromEnvironmentObjectPov();
             }
-            else if (t < ScreenSaverEnableTime)
+            else if (idleTime < ScreenSaverEnableTime)
             {
                 if(!_inPov) return;
                 DisablePov();
@@ -405,9 +405,9 @@ namespace CameraControl
             float verticalRotationInRad = transform.eulerAngles.y * Mathf.PI / 180f;
             // minAngle and maxAngle are in the range 1 to 89, which keeps the tangent away from 0
             // and infinity.
-            float tan = 1f / Mathf.Tan(horizontalRotationInRad);
-            float x = tan * Mathf.Sin(verticalRotationInRad);
-            float y = tan * Mathf.Cos(verticalRotationInRad);
+            float cotangent = 1f / Mathf.Tan(horizontalRotationInRad);
+            float x = cotangent * Mathf.Sin(verticalRotationInRad);
+            float y = cotangent * Mathf.Cos(verticalRotationInRad);
 
             var tPos = transform.position;
             var parent = originalTransform.parent;
