@@ -35,19 +35,19 @@ namespace AnimScripts
         {
             // Reads the count after the current card is counted, so 1 means the first end-game
             // card.
-            int x = RunManager.Instance.PlayedEndGameCard;
-            switch (x)
+            int playedCount = RunManager.Instance.PlayedEndGameCard;
+            switch (playedCount)
             {
                 case 1:
-                    foreach (var obj in level1)
+                    foreach (var stagePart in level1)
                     {
-                        obj.SetActive(true);
+                        stagePart.SetActive(true);
                     }
                     break;
                 case 2:
-                    foreach (var obj in level2)
+                    foreach (var stagePart in level2)
                     {
-                        obj.SetActive(true);
+                        stagePart.SetActive(true);
                     }
                     break;
                 case 3:
@@ -58,30 +58,30 @@ namespace AnimScripts
 
         private void FirstControl()
         {
-            int x = RunManager.Instance.PlayedEndGameCard;
-            if (x >= 1)
+            int playedCount = RunManager.Instance.PlayedEndGameCard;
+            if (playedCount >= 1)
             {
-                foreach (var obj in level1)
+                foreach (var stagePart in level1)
                 {
-                    obj.SetActive(true);
+                    stagePart.SetActive(true);
                 }
             }
 
-            if (x >= 2)
+            if (playedCount >= 2)
             {
-                foreach (var obj in level2)
+                foreach (var stagePart in level2)
                 {
-                    obj.SetActive(true);
+                    stagePart.SetActive(true);
                 }
             }
 
             // At three or more, level2 is hidden again; the final animation is not replayed on
             // load.
-            if (x >= 3)
+            if (playedCount >= 3)
             {
-                foreach (var obj in level2)
+                foreach (var stagePart in level2)
                 {
-                    obj.SetActive(false);
+                    stagePart.SetActive(false);
                 }
             }
         }

@@ -49,7 +49,7 @@ namespace Environment
             var o = other.gameObject;
             // Only the slower car of a colliding pair jumps, and _canJump blocks a second jump
             // until the landing tween finishes.
-            if (!_canJump || !o.TryGetComponent(out Car c) || Speed >= c.Speed) return;
+            if (!_canJump || !o.TryGetComponent(out Car otherCar) || Speed >= otherCar.Speed) return;
             _canJump = false;
             pivot.transform.DOLocalMoveY(JumpUpAmount, JumpUpTime)
                 .SetEase(inCurve)

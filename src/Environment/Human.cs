@@ -18,8 +18,8 @@ namespace Environment
 
         protected override void OnStart()
         {
-            var x = CornerCenters.PickRandom() + Random.Range(-.7f, RSide);
-            var z = CornerCenters.PickRandom() + Random.Range(-.7f, RSide);
+            var x = CornerCenters.PickRandom() + Random.Range(-RSide, RSide);
+            var z = CornerCenters.PickRandom() + Random.Range(-RSide, RSide);
             pivot.transform.localPosition = new Vector3(x, 0, z);
             transform.localScale = Vector3.one;
         }

@@ -12,7 +12,7 @@ namespace Props
     {
         [SerializeField] private AudioClip clip;
         private Animator _animator;
-        private Animator _animator2;
+        private Animator _glassAnimator;
         [SerializeField] private GameObject glass;
         [SerializeField] private ParticleSystem snowParticle;
         [SerializeField] private ParticleSystem snowParticle2;
@@ -20,7 +20,7 @@ namespace Props
         void Start()
         {
             _animator = GetComponent<Animator>();
-            _animator2 = glass.GetComponent<Animator>();
+            _glassAnimator = glass.GetComponent<Animator>();
             // Sets the glass state at once, since the listener only reacts to later changes.
             ElecInteraction();
             ResourceManager.Instance.AddResourceChangedListener(this);
@@ -41,13 +41,13 @@ namespace Props
             // Negative electricity puts the glass in State2; zero or more puts it in State1.
             if (ResourceManager.Instance.Resources.electricity < 0)
             {
-                _animator2.SetBool("isState2", true);
-                _animator2.SetBool("isState1", false);
+                _glassAnimator.SetBool("isState2", true);
+                _glassAnimator.SetBool("isState1", false);
             }
             else
             {
-                _animator2.SetBool("isState1", true);
-                _animator2.SetBool("isState2", false);
+                _glassAnimator.SetBool("isState1", true);
+                _glassAnimator.SetBool("isState2", false);
             }
         }
 
