@@ -164,13 +164,13 @@ namespace Managers
         public void Load(AlertsData data)
         {
             RedAlerts = new List<RedAlert>();
-            foreach (var c in data.redAlerts)
+            foreach (var alertData in data.redAlerts)
             {
                 RedAlerts.Add(new RedAlert()
                 {
-                    Lit = c.lit,
-                    Type = c.type,
-                    Reason = c.reason,
+                    Lit = alertData.lit,
+                    Type = alertData.type,
+                    Reason = alertData.reason,
                 });
             }
         }

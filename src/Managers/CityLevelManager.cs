@@ -64,9 +64,9 @@ namespace Managers
             if (!LevelActive) return;
 
 
-            foreach (var hand in new List<ILevelUpEvent>(_levelUpEvents))
+            foreach (var levelUpEvent in new List<ILevelUpEvent>(_levelUpEvents))
             {
-                hand.OnLevelUp();
+                levelUpEvent.OnLevelUp();
             }
         }
         
@@ -81,9 +81,9 @@ namespace Managers
             
             // Levels must be ascending: counting stops at the first unmet threshold, so a later
             // lower value is never reached.
-            foreach (var l in Levels)
+            foreach (var threshold in Levels)
             {
-                if (pop >= l)
+                if (pop >= threshold)
                 {
                     level++;
                 }

@@ -163,9 +163,9 @@ namespace Managers
 
         public List<EnvironmentObject> GetAllActiveObjects()
         {
-            var list =  _activeCars.Cast<EnvironmentObject>().ToList();
-            list.AddRange(_activeHumans);
-            return list;
+            var activeObjects =  _activeCars.Cast<EnvironmentObject>().ToList();
+            activeObjects.AddRange(_activeHumans);
+            return activeObjects;
         }
         #endregion
 
@@ -264,18 +264,18 @@ namespace Managers
 
             HandleObjectForMapEnlarge(penSizeLimit, newSize, pen);
 
-            foreach (var c in chairs)
-                HandleObjectForMapEnlarge(chairsSizeLimit, newSize, c);
+            foreach (var chair in chairs)
+                HandleObjectForMapEnlarge(chairsSizeLimit, newSize, chair);
 
             // Active walkers and cars get new paths after the enlarge.
             ResetCity();
         }
 
-        private static void HandleObjectForMapEnlarge(Vector2Int size, Vector2Int newSize, GameObject gameObj)
+        private static void HandleObjectForMapEnlarge(Vector2Int sizeLimit, Vector2Int newSize, GameObject gameObj)
         {
             // Hides the prop only when the new size exceeds its limit on both axes. A prop is
             // never shown again here.
-            if (size.x < newSize.x && size.y < newSize.y) //Turn off when enlarge
+            if (sizeLimit.x < newSize.x && sizeLimit.y < newSize.y) //Turn off when enlarge
             {
                 // Shrinks over one second and deactivates it when the tween ends.
                 gameObj.transform.DOScale(Vector3.zero, 1).OnComplete(() =>

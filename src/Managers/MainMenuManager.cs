@@ -88,16 +88,16 @@ namespace Managers
 	        var gameManager = GameManager.Instance;
 	        gameManager.activeInterfaceManager = this;
 
-	        var result = gameManager.GetSaveData().highScore;
+	        var savedHighScore = gameManager.GetSaveData().highScore;
 	        
 	        // A high score of 0 counts as no score and hides the label.
-	        if (result == 0)
+	        if (savedHighScore == 0)
 	        {
 		        highScore.gameObject.SetActive(false);
 	        }
 	        else
 	        {
-		        highScore.text = highScoreText.title + "\n" + result;
+		        highScore.text = highScoreText.title + "\n" + savedHighScore;
 	        }
 	        
 	        foreach (var uiGamepadButton in uiGamepadButtons)
@@ -153,18 +153,18 @@ namespace Managers
 	        // base panel, or to the main panel if they have none.
 	        if (activePanel == mainPanel) return;
 
-	        var piv = activePanel;
-	        ClosePanel(piv, piv.basePanel != null);
-	        OpenPanel(piv.basePanel != null ? piv.basePanel : mainPanel);
+	        var closingPanel = activePanel;
+	        ClosePanel(closingPanel, closingPanel.basePanel != null);
+	        OpenPanel(closingPanel.basePanel != null ? closingPanel.basePanel : mainPanel);
         }
 
         public override void OnPauseKey()
         {
 	        if (activePanel == mainPanel) return;
 	        
-	        var piv = activePanel;
-	        ClosePanel(piv, piv.basePanel != null);
-	        OpenPanel(piv.basePanel != null ? piv.basePanel : mainPanel);
+	        var closingPanel = activePanel;
+	        ClosePanel(closingPanel, closingPanel.basePanel != null);
+	        OpenPanel(closingPanel.basePanel != null ? closingPanel.basePanel : mainPanel);
         }
         
         //Play Button
@@ -214,8 +214,8 @@ namespace Managers
         public void Localize()
         {
 	        // Unlike Start, a score of 0 is written here too, though the label stays hidden.
-	        var result = GameManager.Instance.GetSaveData().highScore;
-	        highScore.text = highScoreText.title + "\n" + result;
+	        var savedHighScore = GameManager.Instance.GetSaveData().highScore;
+	        highScore.text = highScoreText.title + "\n" + savedHighScore;
         }
 
         public void OnInputModuleChanged(bool gamepadModeActive)

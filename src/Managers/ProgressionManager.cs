@@ -35,7 +35,7 @@ namespace Managers
         {
             // Iterates over a copy so a handler may add or remove xp listeners while the event
             // runs.
-            foreach (var n in new List<IXpGainEvent>(_xpGainEvents)) n.OnXpGain();
+            foreach (var xpGainEvent in new List<IXpGainEvent>(_xpGainEvents)) xpGainEvent.OnXpGain();
         }
 
         private void Awake()

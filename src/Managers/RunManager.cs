@@ -91,14 +91,14 @@ namespace Managers
         {
             // Iterates over a copy so a listener can unsubscribe during the callback without
             // breaking the loop.
-            foreach (var item in new List<ISetUnlockEvent>(_setUnlockEvents)) item.OnSetUnlocked(set);
+            foreach (var setUnlockEvent in new List<ISetUnlockEvent>(_setUnlockEvents)) setUnlockEvent.OnSetUnlocked(set);
         }
 
         public void AddDrawCountListener(IDrawCountChanged drawCountChanged) => _drawCountChangedEvents.Add(drawCountChanged);
         public void RemoveDrawCountListener(IDrawCountChanged drawCountChanged) => _drawCountChangedEvents.Remove(drawCountChanged);
         private void CardDrawCountChangedEvents()
         {
-            foreach (var item in new List<IDrawCountChanged>(_drawCountChangedEvents)) item.OnDrawCountChanged();
+            foreach (var drawCountChanged in new List<IDrawCountChanged>(_drawCountChangedEvents)) drawCountChanged.OnDrawCountChanged();
         }
 
         public void AddGameOverListener(IGameOverEvent gameOverEvent) => _gameOverEvents.Add(gameOverEvent);
@@ -107,7 +107,7 @@ namespace Managers
         public ParticleSystem voteParticle;
         private void GameOverEvents()
         {
-            foreach (var item in new List<IGameOverEvent>(_gameOverEvents)) item.OnGameOver();
+            foreach (var gameOverEvent in new List<IGameOverEvent>(_gameOverEvents)) gameOverEvent.OnGameOver();
         }
 
         private void Awake()
@@ -236,26 +236,26 @@ namespace Managers
             if (!ignoreEvents) GameOverEvents();
 
             // 250 only when every tile is filled, otherwise 0.
-            var noFillComp = MapManager.Instance.GridMap.GetAllTiles().All(t => t.Filled) ? 250 : 0;
+            var fullGridBonus = MapManager.Instance.GridMap.GetAllTiles().All(t => t.Filled) ? 250 : 0;
             var population = ResourceManager.Instance.Population;
             // Resources count at most 50000 and never below 0.
             var resourceSum = Mathf.Clamp(ResourceManager.Instance.Resources.Total, 0, 50000);
-            var prevXp = ProgressionManager.Instance;
+            var progressionManager = ProgressionManager.Instance;
             // Example: vote 10, population 40, resources 60000 clamped to 50000, and a full grid
             // give 10 + 40 + 50000 + 250 = 50300.
-            var totalScore = Vote + population + resourceSum + noFillComp;
+            var totalScore = Vote + population + resourceSum + fullGridBonus;
 
             // A total under 16 shows all zeros and grants no XP.
             if (totalScore < 16)
             {
-                GameOverPanel.Instance.SetScores(0, 0, 0, 0, prevXp.Xp, fail);
+                GameOverPanel.Instance.SetScores(0, 0, 0, 0, progressionManager.Xp, fail);
             }
             else
             {
                 // Read before AddXp, so it holds the XP total from before this run.
-                var gainedXp = ProgressionManager.Instance.Xp;
-                ProgressionManager.Instance.AddXp(Vote + population + resourceSum + noFillComp);
-                GameOverPanel.Instance.SetScores(Vote, population, resourceSum, noFillComp, gainedXp, fail);
+                var previousXp = ProgressionManager.Instance.Xp;
+                ProgressionManager.Instance.AddXp(Vote + population + resourceSum + fullGridBonus);
+                GameOverPanel.Instance.SetScores(Vote, population, resourceSum, fullGridBonus, previousXp, fail);
             }
             
             UIManager.Instance.OpenPanel(GameOverPanel.Instance);
@@ -484,7 +484,7 @@ namespace Managers
                 _activeSets = new List<Enums.CardSet>(data.unlockedSets);
                 // Only the quest manager is told about restored sets. The set-unlock listeners are
                 // not.
-                foreach (var t in _activeSets) QuestManager.Instance.OnSetUnlocked(t);
+                foreach (var set in _activeSets) QuestManager.Instance.OnSetUnlocked(set);
 
                 ActiveTurn = data.day;
                 

@@ -66,10 +66,10 @@ namespace Managers
             Tutorials = PlayerPrefs.GetInt("tutorial") == 1;
         }
 
-        public void SetSens(float tempSens)
+        public void SetSens(float sensitivity)
         {
-            MouseSensitive = tempSens;
-            PlayerPrefs.SetFloat("sens", tempSens);
+            MouseSensitive = sensitivity;
+            PlayerPrefs.SetFloat("sens", sensitivity);
         }
 
         public void SetTutorial(bool value)

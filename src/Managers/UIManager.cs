@@ -274,9 +274,9 @@ namespace Managers
 
             // Toggles the HUD and its camera together. This is blocked while a panel is open,
             // since OnPause already controls both.
-            var value = !uiCam.enabled;
-            uiCam.enabled = value;
-            playerUI.SetActive(value);
+            var showHud = !uiCam.enabled;
+            uiCam.enabled = showHud;
+            playerUI.SetActive(showHud);
             CardSystem.HandManager.Instance.UpdateHandActive();
         }
 
@@ -318,9 +318,9 @@ namespace Managers
             }
             // A panel opts into tab and arrow input by carrying the IHaveTabs or IArrowInputUI
             // component on the same object.
-            if (activePanel.TryGetComponent<IHaveTabs>(out var iTabuUI))
+            if (activePanel.TryGetComponent<IHaveTabs>(out var tabs))
             {
-                iTabuUI.LeftTab();
+                tabs.LeftTab();
             }
         }
 
@@ -330,9 +330,9 @@ namespace Managers
             {
                 return;
             }
-            if (activePanel.TryGetComponent<IHaveTabs>(out var iTabuUI))
+            if (activePanel.TryGetComponent<IHaveTabs>(out var tabs))
             {
-                iTabuUI.RightTab();
+                tabs.RightTab();
             }
         }
 

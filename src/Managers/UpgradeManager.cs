@@ -258,8 +258,8 @@ namespace Managers
             /// </summary>
             public void OnSetUnlocked(CardSet set)
             {
-                var updateList = AllUpgrades.Where(u => u.Set == set);
-                foreach(var upgrade in updateList)
+                var setUpgrades = AllUpgrades.Where(u => u.Set == set);
+                foreach(var upgrade in setUpgrades)
                 {
                     _freeUpgrades.Add(upgrade);
                 }
@@ -298,22 +298,22 @@ namespace Managers
             public void OnDataNull()
             {
                 //unlock regional upgrade cards
-                var upgradesToAdd = ProgressionManager.Instance
+                var upgradeUnlocks = ProgressionManager.Instance
                     .GetUnlockedList()
                     .Where(m => m.type == UnlockType.Upgrade)
                     .ToList();
 
-                foreach (var u in upgradesToAdd)
+                foreach (var unlock in upgradeUnlocks)
                 {
                     // Unlock entries store the card Id in value. First throws if no card has that
                     // Id.
-                    _freeUpgrades.Add(AllUpgrades.First(id => id.Id == u.value));
+                    _freeUpgrades.Add(AllUpgrades.First(u => u.Id == unlock.value));
                 }
                 
                 //unlock starting upgrades
-                foreach(var i in _startingUpgrades)
+                foreach(var upgradeId in _startingUpgrades)
                 {
-                    var upgrade = AllUpgrades.First(u => u.Id == i);
+                    var upgrade = AllUpgrades.First(u => u.Id == upgradeId);
                     GainUpgrade(upgrade);
                 }
             }
@@ -325,11 +325,11 @@ namespace Managers
             public UpgradesData GetData()
             {
                 var data = new UpgradesData();
-                var activeEventData = _activeUpgrades.Select(u => u.GetData()).ToList();
+                var activeUpgradeData = _activeUpgrades.Select(u => u.GetData()).ToList();
                 
-                var freeEventData = _freeUpgrades.Select(u => u.GetData()).ToList();
-                data.upgrades = activeEventData;
-                data.freeUpgrades = freeEventData;
+                var freeUpgradeData = _freeUpgrades.Select(u => u.GetData()).ToList();
+                data.upgrades = activeUpgradeData;
+                data.freeUpgrades = freeUpgradeData;
                 
                 return data;
             }
