@@ -214,13 +214,13 @@ namespace Steamworks
             }
 
             // Four bytes per pixel for RGBA32, e.g. 184×184 gives 135424 bytes.
-            byte[] Image = new byte[width * height * 4];
+            byte[] pixels = new byte[width * height * 4];
             Texture2D returnTexture;
 
-            if (SteamUtils.GetImageRGBA(iImage, Image, (int)(width * height * 4)))
+            if (SteamUtils.GetImageRGBA(iImage, pixels, (int)(width * height * 4)))
             {
                 returnTexture = new Texture2D((int)width, (int)height, TextureFormat.RGBA32, false, true);
-                returnTexture.LoadRawTextureData(Image);
+                returnTexture.LoadRawTextureData(pixels);
                 returnTexture.Apply();
             }
             else

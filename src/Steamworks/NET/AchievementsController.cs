@@ -33,34 +33,34 @@ namespace Steamworks.NET
 
         public void OnPopulationChanged(int pop)
         {
-            var rs = ResourceManager.Instance;
-            if (rs.Population >= 200)
+            var resourceManager = ResourceManager.Instance;
+            if (resourceManager.Population >= 200)
             {
                 SteamAchievementManager.Instance.Reach200Pop();
             }
 
-            if (rs.Population >= 500)
+            if (resourceManager.Population >= 500)
             {
                 SteamAchievementManager.Instance.Reach500Pop();
             }
 
-            if (rs.Population >= 1000)
+            if (resourceManager.Population >= 1000)
             {
                 SteamAchievementManager.Instance.Reach1000Pop();
             }
 
-            if(rs.Population >= 2500)
+            if(resourceManager.Population >= 2500)
             {
                 SteamAchievementManager.Instance.Reach2500Pop();
             }
 
             // Mode ids are compared as literals, so renumbering modes breaks these checks.
-            if(rs.Population >= 250 && RunManager.gameMode.id == 5) // id 5 is expanding district
+            if(resourceManager.Population >= 250 && RunManager.gameMode.id == 5) // id 5 is expanding district
             {
                 SteamAchievementManager.Instance.Reach250PopInExpanding();
             }
 
-            if (rs.Population >= 300 && RunManager.gameMode.id == 6) // id 6 is towntanic
+            if (resourceManager.Population >= 300 && RunManager.gameMode.id == 6) // id 6 is towntanic
             {
                 SteamAchievementManager.Instance.Reach300PopInTowntanic();
             }
