@@ -20,15 +20,15 @@ namespace UI
             // = 6, or 16 with includePop.
             var pops = includePop ? pop +  Mathf.CeilToInt(pop * 0.25f) * popBonus : Mathf.CeilToInt(pop * 0.25f) * popBonus;
             // Zero shows as "+0"; negative values carry their own minus sign.
-            var letter = pops > -1 ? "+" : "";
+            var sign = pops > -1 ? "+" : "";
 
             text.text = "";
             // Color follows the sign of popBonus, not of the computed total.
             text.text += popBonus switch
             {
-                > 0 => SetColorToText($"{letter}{pops}#Population\n", positive),
-                < 0 => SetColorToText($"{letter}{pops}#Population\n", negative),
-                _ => SetColorToText($"{letter}{pops}#Population\n", Color.white)
+                > 0 => SetColorToText($"{sign}{pops}#Population\n", positive),
+                < 0 => SetColorToText($"{sign}{pops}#Population\n", negative),
+                _ => SetColorToText($"{sign}{pops}#Population\n", Color.white)
             };
 
             if (safeBonus > 0)

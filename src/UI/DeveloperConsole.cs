@@ -351,8 +351,8 @@ namespace UI
                     {
                         try
                         {
-                            var nu = Convert.ToInt32(parameters[1]);
-                            for (var i = 0; i < nu; i++)
+                            var count = Convert.ToInt32(parameters[1]);
+                            for (var i = 0; i < count; i++)
                             {
                                 EnvironmentManager.Instance.StartRandomCarTour();
                             }
@@ -378,8 +378,8 @@ namespace UI
                     {
                         try
                         {
-                            var nu = Convert.ToInt32(parameters[1]);
-                            for (var i = 0; i < nu; i++)
+                            var count = Convert.ToInt32(parameters[1]);
+                            for (var i = 0; i < count; i++)
                             {
                                 EnvironmentManager.Instance.StartRandomHuman();
                             }
@@ -404,8 +404,8 @@ namespace UI
                     {
                         try
                         {
-                            var nu = Convert.ToInt32(parameters[1]);
-                            for (var i = 0; i < nu; i++)
+                            var count = Convert.ToInt32(parameters[1]);
+                            for (var i = 0; i < count; i++)
                             {
                                 EnvironmentManager.Instance.StartRareRandomHuman();
                             }
@@ -1301,8 +1301,8 @@ namespace UI
                             {
                                 // Parsed as a float and divided by 100, so "set volume 50" passes
                                 // 0.5. The value is not clamped, so 150 passes 1.5.
-                                var intVal = Convert.ToSingle(parameters[2]);
-                                SoundManager.Instance.SetVolume(intVal / 100);
+                                var percent = Convert.ToSingle(parameters[2]);
+                                SoundManager.Instance.SetVolume(percent / 100);
                                 complete = true;
                             }
                             catch

@@ -93,10 +93,10 @@ namespace UI
                 if(i >= entries.Count)
                     break;
                 
-                LeaderboardUserPanel pan = _userPanels[i];
-                pan.gameObject.SetActive(true);
+                LeaderboardUserPanel userPanel = _userPanels[i];
+                userPanel.gameObject.SetActive(true);
                 _separators[i].gameObject.SetActive(true);
-                pan.Set(entries[i]);
+                userPanel.Set(entries[i]);
             }
             
             for (; i < UserPanelCount; i++)

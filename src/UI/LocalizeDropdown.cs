@@ -17,19 +17,19 @@ namespace UI
         /// </summary>
         public void Localize()
         {
-            TMP_Dropdown dp = GetComponent<TMP_Dropdown>();
-            int val = dp.value;
-            dp.ClearOptions();
+            TMP_Dropdown dropdown = GetComponent<TMP_Dropdown>();
+            int selectedIndex = dropdown.value;
+            dropdown.ClearOptions();
             
             List<string> options = new();
             foreach (string id in Ids)
             {
-                string newStr = LocalizationManager.Instance.GetFromTable(id);
-                options.Add(newStr);
+                string localized = LocalizationManager.Instance.GetFromTable(id);
+                options.Add(localized);
             }
-            dp.AddOptions(options);
+            dropdown.AddOptions(options);
             // Option order follows Ids, so the restored index points at the same entry as before.
-            dp.value = val;
+            dropdown.value = selectedIndex;
         }
     }
 }

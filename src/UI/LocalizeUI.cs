@@ -12,10 +12,10 @@ namespace UI
         public string id;
         public void Localize()
         {
-            string newStr = LocalizationManager.Instance.GetFromTable(id);
+            string localized = LocalizationManager.Instance.GetFromTable(id);
             // An empty lookup leaves the existing text in place instead of blanking the label.
-            if (newStr != string.Empty)
-                GetComponent<TMP_Text>().text = newStr;
+            if (localized != string.Empty)
+                GetComponent<TMP_Text>().text = localized;
         }
     }
 }

@@ -110,14 +110,14 @@ namespace UI
             
             if (InputManager.GamepadModeActive)
             {
-                GameObject obj = EventSystem.current.currentSelectedGameObject;
-                if (obj == null)
+                GameObject selected = EventSystem.current.currentSelectedGameObject;
+                if (selected == null)
                 {
                     pointerPos = new Vector2(Screen.width/2f, Screen.height - boxSize.y);
                 }
                 else
                 {
-                    pointerPos = obj.transform.position;
+                    pointerPos = selected.transform.position;
                 }
             }
 

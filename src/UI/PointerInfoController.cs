@@ -43,16 +43,16 @@ namespace UI
             if (InputManager.GamepadModeActive)
             {
                 //Gamepad mode: Get the object that currently selected
-                GameObject obj = eventSystem.currentSelectedGameObject;
+                GameObject selected = eventSystem.currentSelectedGameObject;
                 
-                if (obj)
+                if (selected)
                 {
-                    if (obj.TryGetComponent(out IPointerStringInfo newStringInfo))
+                    if (selected.TryGetComponent(out IPointerStringInfo newStringInfo))
                     {
                         stringInfo = newStringInfo;
                     }
                 
-                    if (obj.TryGetComponent(out IPointerCardInfo newCardInfo))
+                    if (selected.TryGetComponent(out IPointerCardInfo newCardInfo))
                     {
                         cardInfo = newCardInfo;
                     }
@@ -60,15 +60,15 @@ namespace UI
                 else
                 {
                     //Gamepad mode: Get the object that was last selected
-                    obj = InputManager.Instance.GetSelectedGameObject();
-                    if (obj)
+                    selected = InputManager.Instance.GetSelectedGameObject();
+                    if (selected)
                     {
-                        if (obj.TryGetComponent(out IPointerStringInfo newStringInfo))
+                        if (selected.TryGetComponent(out IPointerStringInfo newStringInfo))
                         {
                             stringInfo = newStringInfo;
                         }
                 
-                        if (obj.TryGetComponent(out IPointerCardInfo newCardInfo))
+                        if (selected.TryGetComponent(out IPointerCardInfo newCardInfo))
                         {
                             cardInfo = newCardInfo;
                         }

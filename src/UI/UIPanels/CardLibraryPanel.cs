@@ -57,12 +57,12 @@ namespace UI.UIPanels {
         private void Start() {
             // Order here fixes grid order: demolition, road, building, QBuilding, then quest
             // cards.
-            List<CardInfo> a = CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Demolition);
-            a.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Road));
-            a.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Building));
-            a.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.QBuilding));
-            a.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Quest));
-            this.SetCards(a);
+            List<CardInfo> cards = CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Demolition);
+            cards.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Road));
+            cards.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Building));
+            cards.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.QBuilding));
+            cards.AddRange(CardSystem.DeckManager.Instance.FindCards(Enums.CardType.Quest));
+            this.SetCards(cards);
             // Read after SetCards; the grid layout size is used only in OnUpdate, so it is not
             // needed earlier.
             _yLength = _gridLayout.cellSize.y + _gridLayout.spacing.y;

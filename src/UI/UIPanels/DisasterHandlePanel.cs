@@ -104,11 +104,10 @@ namespace UI.UIPanels {
         }
 
         public DisasterHandleData GetData() {
-            DisasterHandleData data = new() {
+            return new DisasterHandleData {
                 resMultiplier = _resourceMultiplier,
                 officerMultiplier = _officerMultiplier
             };
-            return data;
         }
     }
 }

@@ -92,7 +92,7 @@ namespace UI.UIPanels {
         private float logarithmicIntensity = 100f;
         private readonly List<MetaUnlock> addedList = new();
 
-        private Coroutine _progressbar;
+        private Coroutine _progressRoutine;
         /// <summary>
         /// Starts true so unlocks are not checked until the bar has passed half a level.
         /// </summary>
@@ -112,11 +112,11 @@ namespace UI.UIPanels {
         }
 
         public override void OnOpen() {
-            _progressbar = StartCoroutine(ProgressLoadHandle());
+            _progressRoutine = StartCoroutine(ProgressLoadHandle());
         }
 
         public override void OnClose() {
-            StopCoroutine(_progressbar);
+            StopCoroutine(_progressRoutine);
         }
 
         public override void OnUpdate() {
@@ -150,7 +150,7 @@ namespace UI.UIPanels {
         /// Score is the sum of all parts; the map-full line is left out when that part is 0.
         /// </summary>
         public void SetScores(int vote, int pop, int res, int filled, int oldXp, bool gameOver) {
-            string empty = "\n    ";
+            string lineBreak = "\n    ";
             int result = vote + pop + res + filled;
             this._activeScore = result;
             this._oldXp = oldXp;
@@ -169,8 +169,8 @@ namespace UI.UIPanels {
             }
             headerText.text = header.text.ToString();
             string txt = totalScore.text + ": " + (vote + pop + res + filled);
-            txt += empty + this.vote.text + ": " + vote + empty + "#Population" + this.bonus.text + ": " + pop + empty + "#Water#Environment#Safety#Electricity" + this.bonus.text + ": " + res;
-            txt += filled == 0 ? "" : empty + this.mapFull.text + ": " + filled;
+            txt += lineBreak + this.vote.text + ": " + vote + lineBreak + "#Population" + this.bonus.text + ": " + pop + lineBreak + "#Water#Environment#Safety#Electricity" + this.bonus.text + ": " + res;
+            txt += filled == 0 ? "" : lineBreak + this.mapFull.text + ": " + filled;
             scoreText.text = StringMethods.HandleIcons(txt);
         }
 
@@ -190,7 +190,7 @@ namespace UI.UIPanels {
             UpdateProgressInfos();
             yield return new WaitForSeconds(delay / 1000f);
             if (_oldXp < expToReach) {
-                _progressbar = StartCoroutine(ProgressLoadHandle());
+                _progressRoutine = StartCoroutine(ProgressLoadHandle());
             }
         }
 
@@ -227,10 +227,10 @@ namespace UI.UIPanels {
                             >= Enums.UnlockType.Card and < Enums.UnlockType.Deck => cardUnlockInfo,
                             _ => iconUnlockInfo
                         };
-                        var panel = Instantiate(prefab, unlocksParent);
+                        var unlockInfo = Instantiate(prefab, unlocksParent);
                         SoundManager.Instance.PlayClip(unlockSound, 1f);
-                        panel.Set(unlock);
-                        panel.gameObject.SetActive(true);
+                        unlockInfo.Set(unlock);
+                        unlockInfo.gameObject.SetActive(true);
                     }
                 }
             }

@@ -117,8 +117,8 @@ namespace UI.UIPanels
         [SerializeField] private Color starColorActive = Color.yellow;
         [SerializeField] private Color starColorDone = new Color(0, 1, 0, 1f);
         [SerializeField] private GameObject starParticleParent;
-        private bool _control = true;
-        private bool _control2 = true;
+        private bool _activeStarPunchReady = true;
+        private bool _doneStarPunchReady = true;
         private RectTransform _rbRect;
         private RectTransform _lbRect;
 
@@ -223,17 +223,17 @@ namespace UI.UIPanels
 
             resourceAndAlertPanel.SetActive(alertActive || resourceActive);
 
-            var tmeterLenght = ceManager.MeterLenght;
+            var meterLength = ceManager.MeterLenght;
             var i = 0;
 
-            var trouble = ceManager.MeterTroublesActive;
-            troubleIndicator.SetActive(trouble);
+            var troublesActive = ceManager.MeterTroublesActive;
+            troubleIndicator.SetActive(troublesActive);
             // Separators past the meter length are hidden, and the last shown one is made
             // transparent. The trouble markers are attached to the separator at index MeterLenght
             // minus TroubleDay minus 1.
             foreach (var go in troubleMeterSeparators)
             {
-                if (trouble && ceManager.TroubleDay + 1 == tmeterLenght - i)
+                if (troublesActive && ceManager.TroubleDay + 1 == meterLength - i)
                 {
                     troubleIndicator.transform.SetParent(go.transform);
                     troubleIndicator.GetComponent<RectTransform>().anchoredPosition = Vector2.left * 40;
@@ -242,12 +242,12 @@ namespace UI.UIPanels
                     nextTroubleIcon.GetComponent<RectTransform>().anchoredPosition = Vector2.right * 65;
                 }
 
-                if (i == tmeterLenght - 1)
+                if (i == meterLength - 1)
                 {
                     go.GetComponent<Image>().color = new Color(0, 0, 0, 0);
                 }
 
-                go.SetActive(i < tmeterLenght);
+                go.SetActive(i < meterLength);
                 i++;
             }
 
@@ -351,10 +351,10 @@ namespace UI.UIPanels
 
             // Levels holds the population needed for each level. When activeLevel is past the last
             // entry, there is no next target, so only the current population is shown.
-            var nextPopStruct = levelManager.activeLevel >= levelManager.Levels.Count
+            var nextPopTarget = levelManager.activeLevel >= levelManager.Levels.Count
                 ? ""
                 : "/" + CityLevelManager.Instance.Levels[CityLevelManager.Instance.activeLevel];
-            populationText.text = ResourceManager.Instance.Population + nextPopStruct;
+            populationText.text = ResourceManager.Instance.Population + nextPopTarget;
         }
 
         private void UpdateTurn()
@@ -384,10 +384,11 @@ namespace UI.UIPanels
                     stars[i].DOColor(starColorActive, 1f);
 
 
-                    // _control and _control2 stop the spin and punch from restarting while an
-                    // earlier punch is still running. Only the colour tweens run every time.
-                    if (!_control) continue;
-                    _control = false;
+                    // _activeStarPunchReady and _doneStarPunchReady stop the spin and punch from
+                    // restarting while an earlier punch is still running. Only the colour tweens
+                    // run every time.
+                    if (!_activeStarPunchReady) continue;
+                    _activeStarPunchReady = false;
                     stars[i].transform.DOLocalRotate(
                             new Vector3(360f, 360f, 360f),
                             .75f,
@@ -396,16 +397,16 @@ namespace UI.UIPanels
                         .SetEase(Ease.OutBounce);
                     stars[i].transform.DOPunchScale(Vector3.one, 3f)
                         .SetEase(Ease.OutBounce)
-                        .OnComplete(() => _control = true);
+                        .OnComplete(() => _activeStarPunchReady = true);
                 }
                 else if (i + 2 == qLevel && qLevel != 1)
                 {
                     stars[i].DOColor(starColorDone, .5f);
-                    if (!_control2) continue;
-                    _control2 = false;
+                    if (!_doneStarPunchReady) continue;
+                    _doneStarPunchReady = false;
                     stars[i].transform.DOPunchScale(Vector3.one * 1.2f, 1f)
                         .SetEase(Ease.OutBounce)
-                        .OnComplete(() => _control2 = true);
+                        .OnComplete(() => _doneStarPunchReady = true);
                 }
                 else
                 {
@@ -818,9 +819,9 @@ namespace UI.UIPanels
         public void OnGameOver()
         {
             nextDayButton.interactable = false;
-            foreach (var img in gameOverHideObjects)
+            foreach (var hideObject in gameOverHideObjects)
             {
-                img.SetActive(false);
+                hideObject.SetActive(false);
             }
         }
 
@@ -872,8 +873,8 @@ namespace UI.UIPanels
             var activeHand = HandManager.Instance.Hand;
             // The side buttons show only with two or more cards. They sit symmetric about the
             // centre at 62 units per card plus 15, so 4 cards give ±263.
-            var pAc = activeHand.Count > 1;
-            if (pAc)
+            var showSideButtons = activeHand.Count > 1;
+            if (showSideButtons)
             {
                 _rbRect.DOKill();
                 _lbRect.DOKill();
@@ -881,8 +882,8 @@ namespace UI.UIPanels
                 _lbRect.DOAnchorPos(new Vector2(-(activeHand.Count * 62 + 15), 16), 0.5f);
             }
 
-            lb.gameObject.SetActive(pAc);
-            rb.gameObject.SetActive(pAc);
+            lb.gameObject.SetActive(showSideButtons);
+            rb.gameObject.SetActive(showSideButtons);
         }
     }
 }

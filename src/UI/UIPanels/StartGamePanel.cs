@@ -73,18 +73,18 @@ namespace UI.UIPanels
             foreach (GameMode mode in gameModes)
             {
                 // Int Range excludes the upper bound, so angles are -10..9 and offsets -5..4.
-                int randomAngleRange = UnityEngine.Random.Range(-10, 10);
-                int randomPositionRange = UnityEngine.Random.Range(-5, 5);
+                int randomAngle = UnityEngine.Random.Range(-10, 10);
+                int randomOffset = UnityEngine.Random.Range(-5, 5);
 
                 ModeButton modeBtn = Instantiate(modeButton, buttonsParent, true);
                 // Relies on the button prefab's child order: child 2 is the lock image, child 3
                 // the coming-soon label.
                 Transform lockImage = modeBtn.transform.GetChild(2);
-                lockImage.transform.position = new Vector3(lockImage.transform.position.x + randomPositionRange,
-                    lockImage.transform.position.y + randomPositionRange, 0);
+                lockImage.transform.position = new Vector3(lockImage.transform.position.x + randomOffset,
+                    lockImage.transform.position.y + randomOffset, 0);
                 // Adds the random angle to the lock image's current tilt, in degrees.
                 lockImage.transform.rotation = Quaternion.Euler(0, 0,
-                    lockImage.transform.eulerAngles.z + randomAngleRange);
+                    lockImage.transform.eulerAngles.z + randomAngle);
 
 
                 modeBtn.SetMode(mode);
@@ -248,27 +248,27 @@ namespace UI.UIPanels
         /// </summary>
         public void InputFieldChangedEvent()
         {
-            string temp = textField.text;
+            string townName = textField.text;
 
             if (textField.text.Length > townNameLimit)
             {
-                temp = textField.text.Substring(0, townNameLimit);
+                townName = textField.text.Substring(0, townNameLimit);
             }
 
-            textField.text = temp;
-            PlayerPrefs.SetString("townName", temp);
+            textField.text = townName;
+            PlayerPrefs.SetString("townName", townName);
         }
 
         public void InputFieldStringChangedEvent()
         {
-            string temp = textField.text;
+            string townName = textField.text;
 
             if (textField.text.Length > townNameLimit)
             {
-                temp = textField.text.Substring(0, townNameLimit);
+                townName = textField.text.Substring(0, townNameLimit);
             }
 
-            textField.text = temp;
+            textField.text = townName;
             PlayerPrefs.SetString("townName", textField.text);
         }
     }
