@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 15, job 2: walkers, cars, the bus, desk props, pop faces and the city's sounds.</summary>
+    /// <summary>Walkers, cars, the bus, desk props, pop faces and the city's sounds.</summary>
     public class AmbienceTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 15, jobs 1 and 5: the camera, and switching between mouse and gamepad.</summary>
+    /// <summary>The camera, and switching between mouse and gamepad.</summary>
     public class CameraInputTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

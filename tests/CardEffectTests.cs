@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 7, job 1: the effects of src/Events played from cards.</summary>
+    /// <summary>The effects of src/Events played from cards.</summary>
     public class CardEffectTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

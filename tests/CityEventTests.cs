@@ -14,7 +14,7 @@ using Random = UnityEngine.Random;
 
 namespace Tests
 {
-    /// <summary>Issue 8, jobs 1-3: the trouble meter and troubles, disasters, festivals.</summary>
+    /// <summary>The trouble meter and troubles, disasters, festivals.</summary>
     public class CityEventTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

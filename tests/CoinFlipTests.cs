@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 7, job 2: coin-flip cards.</summary>
+    /// <summary>Coin-flip cards.</summary>
     public class CoinFlipTests
     {
         [Fact]

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 14: the developer console, its gate and history, and its command families.</summary>
+    /// <summary>The developer console, its gate and history, and its command families.</summary>
     public class ConsoleTests
     {
         private static string Run(params string[] commands) => PlayerHarness.Continue(commands);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 7: cards whose effects are the methods of Events.CustomEvents.</summary>
+    /// <summary>Cards whose effects are the methods of Events.CustomEvents.</summary>
     public class CustomEventTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

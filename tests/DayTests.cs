@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5, jobs 1 and 3: ending the day, the day's draw, autosave and continue.</summary>
+    /// <summary>Ending the day, the day's draw, autosave and continue.</summary>
     public class DayTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 4, jobs 4 and 5: the start button builds the game scene and a fresh run's day 1.</summary>
+    /// <summary>The start button builds the game scene and a fresh run's day 1.</summary>
     public class GameStartTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Random = UnityEngine.Random;
 
 namespace Tests
 {
-    /// <summary>Issue 8, jobs 4 and 5: star quests, and card-set unlocks with their upkeep.</summary>
+    /// <summary>Star quests, and card-set unlocks with their upkeep.</summary>
     public class GoalTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

@@ -10,13 +10,13 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 9: the city level, upgrades and the mayor perks.</summary>
+    /// <summary>The city level, upgrades and the mayor perks.</summary>
     public class LevelUpgradePerkTests
     {
         /// <summary>A new run in the mode of that button (2 short, 6 sandbox), then more commands.</summary>
-        private static string[] NewRun(int mode, params string[] then)
+        private static string[] NewRun(int modeButton, params string[] then)
         {
-            return new[] { "click Settings", "set Tutorial off", "click Back", "click Play", $"click ButtonsParent/ModeButton(Clone)#{mode}", "type TextField Town",
+            return new[] { "click Settings", "set Tutorial off", "click Back", "click Play", $"click ButtonsParent/ModeButton(Clone)#{modeButton}", "type TextField Town",
                 "click PlayButton", "wait 3" }.Concat(then).ToArray();
         }
 

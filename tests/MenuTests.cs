@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 3: launch to the main menu, its navigation, and quitting.</summary>
+    /// <summary>Launch to the main menu, its navigation, and quitting.</summary>
     public class MenuTests
     {
         private static MainMenuManager Menu => (MainMenuManager)System.GameManager.Instance.activeInterfaceManager;

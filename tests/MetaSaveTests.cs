@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 10: XP and the meta unlocks, and the save file.</summary>
+    /// <summary>XP and the meta unlocks, and the save file.</summary>
     public class MetaSaveTests
     {
         private static string SaveFile => Path.Combine(TestSetup.DataPath, "saves", "save.stratera");

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 4, jobs 1-3: choosing a mode, the town name and the custom-mode editor.</summary>
+    /// <summary>Choosing a mode, the town name and the custom-mode editor.</summary>
     public class NewRunTests
     {
         private const string Buttons = "StartGamePanel/Panel/ButtonsParent/ModeButton(Clone)";

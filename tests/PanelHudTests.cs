@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 12: the pause menu and panel stack, the deck inspector, tooltips and the HUD.</summary>
+    /// <summary>The pause menu and panel stack, the deck inspector, tooltips and the HUD.</summary>
     public class PanelHudTests
     {
         // Tutorials off, so no tutorial panel takes the keys.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5, job 2: the pick panel offers a few choices, and a click takes one.</summary>
+    /// <summary>The pick panel offers a few choices, and a click takes one.</summary>
     public class PickTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 6: cards played from the hand through the player.</summary>
+    /// <summary>Cards played from the hand through the player.</summary>
     public class PlayCardTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Issue 15: the desk props, the music and the sound effects.</summary>
+    /// <summary>The desk props, the music and the sound effects.</summary>
     public class PropsSoundTests
     {
         private static AudioSource Music => SoundManager.Instance.GetComponent<AudioSource>();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5, jobs 4 and 5: red alerts and the loss, the max-day end, the results.</summary>
+    /// <summary>Red alerts and the loss, the max-day end, the results.</summary>
     public class RunEndTests
     {
         private static readonly string[] NewRun = PlayerHarness.NewRun;

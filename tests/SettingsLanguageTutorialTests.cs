@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 11: settings, language, tutorials and message popups.</summary>
+    /// <summary>Settings, language, tutorials and message popups.</summary>
     public class SettingsLanguageTutorialTests
     {
         private static readonly string[] TutorialsOff = { "click Settings", "set Tutorial off", "click Back" };

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 13: the leaderboards and achievements, kept by the Steam stand-in.</summary>
+    /// <summary>The leaderboards and achievements, kept by the Steam stand-in.</summary>
     public class SteamTests
     {
         // A Short run (mode 1, the second tab) that ends at the first day's end with a score of 40;
