@@ -250,9 +250,9 @@ namespace Player
         private static void AddCall(UnityEventBase unityEvent, JsonElement call)
         {
             var full = call.GetProperty("call").GetString();
-            var split = full.LastIndexOf('.');
-            var type = FindType(full.Substring(0, split));
-            var methodName = full.Substring(split + 1);
+            var lastDot = full.LastIndexOf('.');
+            var type = FindType(full.Substring(0, lastDot));
+            var methodName = full.Substring(lastDot + 1);
             object argument = null;
             if (call.TryGetProperty("arg", out var arg))
             {
